@@ -186,7 +186,7 @@ public class AIChatManager : MSingleton<AIChatManager>
     /// <param name="type">气泡类型</param>
     /// <param name="awake">是否常驻气泡</param>
     /// <param name="coexist">是否共存</param>
-    public void ShowChat(GameObject targetObj, int type, int msgID, int awake, int coexist = 0)
+    public void ShowChat(GameObject targetObj, int type, int msgID, int awake = 0, int coexist = 0)
     {
         // A non-persistent bubble first clears the other bubbles, as described in HaveChatItem.
         if (awake == 0)

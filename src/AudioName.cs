@@ -81,5 +81,6 @@ public enum AudioName
     littleMonkeyVoice,
     marmotBigVoice,
     marmotBigVoice1,
-    marmotVoice1
+    marmotVoice1,
+    TallenorDownVoice
 }

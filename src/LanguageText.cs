@@ -18,7 +18,7 @@ public class LanguageText : LanguageFont
   {
     base.Awake();
 
-    if (mType == DicType.UI && mText.text != string.Empty)
+    if (mType == DicType.UILanData && mText.text != string.Empty)
     {
       key = mText.text;
 
@@ -42,7 +42,7 @@ public class LanguageText : LanguageFont
     // An id takes priority over a key when both are set.
     if (id != 0)
       RefershTextById();
-    else if (key != string.Empty && mType == DicType.UI)
+    else if (key != string.Empty && mType == DicType.UILanData)
       RefershTextByKey();
   }
 
@@ -72,7 +72,7 @@ public class LanguageText : LanguageFont
 
   void RefershTextById()
   {
-    if (mType == DicType.UI)
+    if (mType == DicType.UILanData)
       mText.text = mMgr.GetUIText(id);
     else
       mText.text = mMgr.GetText(id);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Game.UI;
 /// <summary>
 /// Loads one mission at a time: its data tables, map prefab and little games, behind a loading
 /// screen. nowMission is -1 when no mission is loaded.

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Game.UI;
 
 public class NewbieGuideCtrl : MSingleton<NewbieGuideCtrl>
 {

@@ -274,7 +274,7 @@ public class ScenesManager : MSingleton<ScenesManager>
         }
     }
 
-    public void OpenOrCloseTouch(bool state)//目前 true 关闭拖动 false 允许拖动
+    public void OpenOrCloseTouch(bool state = true)//true 允许拖动 false 关闭拖动
     {
         GameMainManager.Ins.OpenOrCloseTouch(state);
     }
@@ -288,8 +288,7 @@ public class ScenesManager : MSingleton<ScenesManager>
         if (state)
         {
             MSingleton<UIManager>.Ins.Open(PanelName.LockPanel);
-            // The argument is inverted: locking passes false, which by the OpenOrCloseTouch note
-            // above allows dragging.
+            // The argument is inverted: locking passes false, which turns dragging off.
             OpenOrCloseTouch(!state);
             StoryManager.Ins.thiefGame.PauseGame();
         }

@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+
+/// <summary>
+/// Spine side of a story character, on the character's root object: its id (the key of
+/// ScenesManager.aiDic), its outfit and its animations. The outfit (skin name and slot regions) is
+/// chosen once per character from CharactData and RoleTypeData through SkinManage and then kept in
+/// nowSkinName and attachments, which RecordPanel copies to show the same character again.
+/// </summary>
+public class AISpineControl : MonoBehaviour
+{
+    public int id;
+    public SkeletonGraphic mSpineSkeleton;
+    public List<SlotRegionPair> attachments = new List<SlotRegionPair>();
+    public AtlasAssetBase atlasAsset;
+    /// <summary>True once the outfit is chosen; a copy made with it set keeps the copied outfit.</summary>
+    public bool randomed;
+    public string nowSkinName;
+
+    /// <summary>The looping animation a one-shot animation goes back to when it ends.</summary>
+    private string baseAnim = "idle";
+
+    void Start()
+    {
+        Init();
+    }
+
+    /// <summary>
+    /// Finds the skeleton when it is not set, chooses the outfit unless randomed, then applies the
+    /// skin and every slot region. Safe to call again: it only re-applies the same outfit.
+    /// </summary>
+    public void Init()
+    {
+        FindSkeleton();
+        if (!randomed)
+        {
+            randomed = true;
+            ChooseOutfit();
+        }
+        if (mSpineSkeleton == null)
+            return;
+        if (!string.IsNullOrEmpty(nowSkinName))
+            mSpineSkeleton.Skeleton.SetSkin(nowSkinName);
+        if (attachments != null)
+        {
+            foreach (SlotRegionPair pair in attachments)
+                SetRegion(pair);
+        }
+    }
+
+    /// <summary>
+    /// A character with changeSkin takes a random skin and slot regions of its role type; any other
+    /// takes one of its basicSkins ("a|b"); one without a CharactData row keeps its own skin.
+    /// </summary>
+    private void ChooseOutfit()
+    {
+        CharactData data = MSingleton<MissionManager>.Ins.mCharactData;
+        CharactData.Param param = data == null ? null : data.param.Find(p => p.id == id);
+        if (param == null)
+            return;
+        if (param.changeSkin && HasRoleType(param.roleTypeID))
+        {
+            ChangeSkinInfo info = MSingleton<SkinManage>.Ins.GetRandomSkinInfoByRoleType(param.roleTypeID);
+            if (info == null)
+                return;
+            nowSkinName = info.skinName;
+            if (info.pairs != null)
+                attachments = info.pairs;
+        }
+        else if (!string.IsNullOrEmpty(param.basicSkins) && param.basicSkins != "null")
+        {
+            string[] skins = param.basicSkins.Split('|');
+            nowSkinName = skins[Random.Range(0, skins.Length)];
+        }
+    }
+
+    /// <summary>SkinManage throws on an unknown role or a missing string, so those are checked first.</summary>
+    private bool HasRoleType(int roleId)
+    {
+        RoleTypeData roles = MSingleton<MissionManager>.Ins.mRoleTypeData;
+        return roles != null && roles.param.Exists(r => r.id == roleId && r.skins != null
+            && r.canChangeSlot != null && r.bindingSlot != null);
+    }
+
+    /// <summary>Shows region pair.region in slot pair.slot and keeps it in attachments.</summary>
+    public void ChangeSkin(SlotRegionPair pair)
+    {
+        if (attachments == null)
+            attachments = new List<SlotRegionPair>();
+        SlotRegionPair old = attachments.Find(p => p.slot == pair.slot);
+        if (old != null)
+            old.region = pair.region;
+        else
+            attachments.Add(pair);
+        FindSkeleton();
+        SetRegion(pair);
+    }
+
+    private void SetRegion(SlotRegionPair pair)
+    {
+        if (mSpineSkeleton != null && pair != null && !string.IsNullOrEmpty(pair.slot))
+            mSpineSkeleton.Skeleton.SetAttachment(pair.slot, pair.region);
+    }
+
+    /// <summary>
+    /// Plays a Spine animation, given by its name ("idle", "walk", "surpris") or by a story
+    /// animation type ("animidle", "animsmail", "animsurprised", "animsurprised2", "animcry").
+    /// Idle-like animations loop; any other plays once and then goes back to the last looping one.
+    /// </summary>
+    public void SetAnim(string anim)
+    {
+        FindSkeleton();
+        if (mSpineSkeleton == null || string.IsNullOrEmpty(anim))
+            return;
+        string animName = SpineName(anim);
+        Spine.AnimationState state = mSpineSkeleton.AnimationState;
+        if (IsLoop(animName))
+        {
+            baseAnim = animName;
+            TrackEntry current = state.GetCurrent(0);
+            // A running loop is not restarted.
+            if (current != null && current.Loop && current.Animation.Name == animName)
+                return;
+            state.SetAnimation(0, animName, true);
+            return;
+        }
+        TrackEntry entry = state.SetAnimation(0, animName, false);
+        entry.Complete += (TrackEntry done) =>
+        {
+            if (state.GetCurrent(0) == done)
+                state.SetAnimation(0, baseAnim, true);
+        };
+    }
+
+    private static string SpineName(string anim)
+    {
+        switch (anim)
+        {
+            case StoryManager.type_anim_idle: return "idle";
+            case StoryManager.type_anim_smail: return "smile";
+            case StoryManager.type_anim_surprised: return "surpris";
+            case StoryManager.type_anim_surprised2: return "surpris1";
+            case StoryManager.type_anim_cry: return "cry_loop";
+            default: return anim;
+        }
+    }
+
+    private static bool IsLoop(string animName)
+    {
+        return animName == "idle" || animName == "walk" || animName == "run" || animName == "smile"
+            || animName.EndsWith("loop");
+    }
+
+    private void FindSkeleton()
+    {
+        if (mSpineSkeleton == null)
+            mSpineSkeleton = GetComponentInChildren<SkeletonGraphic>();
+    }
+}

@@ -1,0 +1,185 @@
+using UnityEngine;
+
+/// <summary>
+/// Sliding of the Klotski blocks. A block dragged along its length moves by whole cells, as many
+/// as the drag covers (rounded) and the free cells in that direction allow; gridFill and the
+/// block's woodFiled follow. When the red block reaches the bottom row the game is won. Nothing
+/// moves while canDrag is false (before a reset and after the end).
+/// </summary>
+public class DragMove : MonoBehaviour
+{
+    private static DragMove instance;
+
+    /// <summary>
+    /// The DragMove of the loaded game; one is made when the game prefab has none.
+    /// </summary>
+    public static DragMove Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = FindObjectOfType<DragMove>();
+                if (instance == null)
+                    instance = new GameObject("DragMove").AddComponent<DragMove>();
+            }
+            return instance;
+        }
+    }
+
+    public bool canDrag;
+
+    private KlotskiItem dragItem;
+    private Vector2 dragSum;
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    public void BeginDrag(KlotskiItem item)
+    {
+        dragItem = canDrag ? item : null;
+        dragSum = Vector2.zero;
+    }
+
+    /// <summary>
+    /// Adds a drag step given in screen pixels.
+    /// </summary>
+    public void Drag(KlotskiItem item, Vector2 screenDelta)
+    {
+        if (!canDrag || item != dragItem)
+            return;
+        dragSum += ScreenToLocal(item.transform.parent, screenDelta);
+    }
+
+    public void EndDrag(KlotskiItem item)
+    {
+        if (!canDrag || item != dragItem)
+            return;
+        dragItem = null;
+
+        KlotskiGameCtrl ctrl = KlotskiGameCtrl.Instance;
+        if (ctrl == null)
+            ctrl = item.GetComponentInParent<KlotskiGameCtrl>();
+        if (ctrl == null || ctrl.gridFill == null || item.woodFiled.Count == 0)
+            return;
+
+        float step = StepLength(ctrl);
+        bool horizontal = IsHorizontal(item);
+        float along = horizontal ? dragSum.x : dragSum.y;
+        int cells = Mathf.RoundToInt(along / step);
+        if (cells == 0)
+            return;
+
+        int dir = cells > 0 ? 1 : -1;
+        int moved = 0;
+        for (int n = 0; n < Mathf.Abs(cells); n++)
+        {
+            if (!StepOne(ctrl.gridFill, item, horizontal, dir))
+                break;
+            moved++;
+        }
+        if (moved == 0)
+            return;
+
+        Vector3 pos = item.transform.localPosition;
+        if (horizontal)
+            pos.x += dir * moved * step;
+        else
+            pos.y += dir * moved * step;
+        item.transform.localPosition = pos;
+
+        if (item.isRedWood && MinIndex(item, 1) == 0)
+        {
+            canDrag = false;
+            MSingleton<AudioManager>.Ins.PlaySound(AudioName.klotskiSuccess);
+            ctrl.FinishedGame(true);
+        }
+    }
+
+    /// <summary>
+    /// Moves the block one cell if the cell ahead is on the board and free.
+    /// </summary>
+    private bool StepOne(int[,] grid, KlotskiItem item, bool horizontal, int dir)
+    {
+        int axis = horizontal ? 0 : 1;
+        int other = 1 - axis;
+        int lead = dir > 0 ? MaxIndex(item, axis) + 1 : MinIndex(item, axis) - 1;
+        int tail = dir > 0 ? MinIndex(item, axis) : MaxIndex(item, axis);
+        int line = item.woodFiled[0][other];
+        if (lead < 0 || lead >= grid.GetLength(axis))
+            return false;
+
+        int leadCol = horizontal ? lead : line;
+        int leadRow = horizontal ? line : lead;
+        if (grid[leadCol, leadRow] != 0)
+            return false;
+
+        int tailCol = horizontal ? tail : line;
+        int tailRow = horizontal ? line : tail;
+        grid[tailCol, tailRow] = 0;
+        grid[leadCol, leadRow] = 1;
+        for (int i = 0; i < item.woodFiled.Count; i++)
+            item.woodFiled[i][axis] += dir;
+        return true;
+    }
+
+    /// <summary>
+    /// A block whose cells differ in column lies horizontally; a one-cell block counts as vertical.
+    /// </summary>
+    private static bool IsHorizontal(KlotskiItem item)
+    {
+        return MaxIndex(item, 0) != MinIndex(item, 0);
+    }
+
+    private static int MinIndex(KlotskiItem item, int axis)
+    {
+        int min = int.MaxValue;
+        foreach (int[] cell in item.woodFiled)
+            min = Mathf.Min(min, cell[axis]);
+        return min;
+    }
+
+    private static int MaxIndex(KlotskiItem item, int axis)
+    {
+        int max = int.MinValue;
+        foreach (int[] cell in item.woodFiled)
+            max = Mathf.Max(max, cell[axis]);
+        return max;
+    }
+
+    /// <summary>
+    /// Distance between neighbouring cell centres in gridManager (88 on the 528-unit board).
+    /// </summary>
+    private static float StepLength(KlotskiGameCtrl ctrl)
+    {
+        if (ctrl.gridManager != null && ctrl.gridManager.GetLength(0) > 1)
+        {
+            float step = ctrl.gridManager[1, 0].x - ctrl.gridManager[0, 0].x;
+            if (step > 0)
+                return step;
+        }
+        return 88f;
+    }
+
+    /// <summary>
+    /// A screen-pixel delta as a local delta under parent, through the UI camera when there is one.
+    /// </summary>
+    private static Vector2 ScreenToLocal(Transform parent, Vector2 screenDelta)
+    {
+        Vector2 world = screenDelta;
+        GameObject camObj = GameObject.Find("UICamera");
+        Camera cam = camObj != null ? camObj.GetComponent<Camera>() : null;
+        if (cam != null)
+        {
+            Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
+            Vector3 b = cam.ScreenToWorldPoint(new Vector3(screenDelta.x, screenDelta.y, 0));
+            world = new Vector2(b.x - a.x, b.y - a.y);
+        }
+        if (parent == null)
+            return world;
+        Vector3 s = parent.lossyScale;
+        return new Vector2(s.x != 0 ? world.x / s.x : world.x, s.y != 0 ? world.y / s.y : world.y);
+    }
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opens the story dialog (UIStoryPanel) for a story output: the UIStoryData rows whose need is
+/// that output. Each output has one list, made once and returned again, so the panel can tell a
+/// repeat. A dialog is never opened straight away: it waits in a queue and opens on a later frame
+/// once no story dialog is open, because UIStoryPanel.Close asks for the next output before it
+/// has finished closing.
+/// </summary>
+public class UIStoryManager : MSingleton<UIStoryManager>
+{
+    private readonly Dictionary<int, List<UIStoryData.Param>> outPutDic = new Dictionary<int, List<UIStoryData.Param>>();
+    private readonly List<List<UIStoryData.Param>> waitLists = new List<List<UIStoryData.Param>>();
+    private readonly List<bool> waitTweens = new List<bool>();
+    /// <summary>The list last opened; a request for it while it is still shown is dropped.</summary>
+    private List<UIStoryData.Param> showing;
+
+    /// <summary>
+    /// The rows of the output (possibly none; output 0 is none); a non-empty list is queued for
+    /// the dialog unless it is already queued or shown.
+    /// </summary>
+    public List<UIStoryData.Param> AddOutPut(int output, bool useTween = false)
+    {
+        List<UIStoryData.Param> list;
+        if (!outPutDic.TryGetValue(output, out list))
+        {
+            UIStoryData data = MSingleton<MissionManager>.Ins.mUIStoryData;
+            list = new List<UIStoryData.Param>();
+            if (data != null && output != 0)
+                list.AddRange(data.param.FindAll(p => p.need == output));
+            // Kept only once the mission's data is loaded.
+            if (data != null)
+                outPutDic.Add(output, list);
+        }
+        if (list.Count == 0 || waitLists.Contains(list))
+            return list;
+        if (list == showing && MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
+            return list;
+        waitLists.Add(list);
+        waitTweens.Add(useTween);
+        return list;
+    }
+
+    void Update()
+    {
+        if (waitLists.Count == 0 || MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
+            return;
+        showing = waitLists[0];
+        bool useTween = waitTweens[0];
+        waitLists.RemoveAt(0);
+        waitTweens.RemoveAt(0);
+        MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, showing, useTween);
+    }
+
+    /// <summary>Drops the lists and the queue of the mission being left.</summary>
+    public void ClearData()
+    {
+        outPutDic.Clear();
+        waitLists.Clear();
+        waitTweens.Clear();
+        showing = null;
+    }
+}
