@@ -29,12 +29,15 @@ public class GameHost
         Engine.Reset();
         ResetStatics(typeof(GameMainManager).Assembly);
 
-        new GameObject("UICamera").AddComponent<Camera>();
+        var uiCamera = new GameObject("UICamera");
+        uiCamera.AddComponent<Camera>();
+        // The listener sits on the UI camera, which stays active while a mini game hides the map
+        // and its camera (AudioManager plays every sound at the active listener).
+        uiCamera.AddComponent<AudioListener>();
         var main = new GameObject("Main Camera");
         main.AddComponent<Camera>();
         main.AddComponent<ProCamera2D>();
         main.AddComponent<ProCamera2DPanAndZoom>();
-        main.AddComponent<AudioListener>();
         UIRoot = new GameObject("UIRoot").transform;
         SceneUIRoot = new GameObject("SceneUIRoot").transform;
         new GameObject("GameMainManager").AddComponent<GameMainManager>();
@@ -82,6 +85,12 @@ public class GameHost
                     PrintTree(SceneUIRoot, 0);
                 else if (args.Length > 0 && args[0] == "audio")
                     ShowAudio();
+                else if (args.Length > 0)
+                {
+                    var obj = FindPath(args[0]);
+                    if (obj == null) Error("no such object: " + args[0]);
+                    else PrintTree(obj.transform, 0, true);
+                }
                 else
                     ShowPanels();
                 return;
@@ -179,7 +188,9 @@ public class GameHost
             yield return t.GetChild(i);
     }
 
-    void PrintTree(Transform t, int depth)
+    /// <summary>Prints an active object and its active children; geometry adds each one's
+    /// position (anchored for UI objects) and its z rotation when it is turned.</summary>
+    void PrintTree(Transform t, int depth, bool geometry = false)
     {
         if (!t.gameObject.activeSelf)
             return;
@@ -196,9 +207,18 @@ public class GameHost
         var toggle = t.GetComponent<Toggle>();
         if (toggle != null)
             sb.Append(" toggle=").Append(toggle.isOn ? "on" : "off");
+        if (geometry)
+        {
+            Vector2 p = t is RectTransform rt ? rt.anchoredPosition : (Vector2)t.localPosition;
+            sb.Append(" pos=(").Append(p.x.ToString("0.#", CultureInfo.InvariantCulture)).Append(", ")
+              .Append(p.y.ToString("0.#", CultureInfo.InvariantCulture)).Append(')');
+            int rot = Mathf.RoundToInt(t.localEulerAngles.z) % 360;
+            if (rot != 0)
+                sb.Append(" rot=").Append(rot);
+        }
         output.AppendLine(sb.ToString());
         foreach (var c in Children(t))
-            PrintTree(c, depth + 1);
+            PrintTree(c, depth + 1, geometry);
     }
 
     void ShowAudio()

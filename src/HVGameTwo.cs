@@ -270,6 +270,8 @@ public class HVGameTwo : LittleGameCtrlUIBase
         UIEventListener.Get(m_btnKnife).onClick += OnEventListener;
         UIEventListener.Get(m_btnCookies).onClick += OnEventListener;
         UIEventListener.Get(m_btnDonut).onClick += OnEventListener;
+        UIEventListener.Get(m_btnDoorbell).onClick += OnEventListener;
+        UIEventListener.Get(mAnimal.gameObject).onClick += OnEventListener;
         UIEventListener.Get(m_btnUpChestTop).onClick += OnStateSwitchClick;
         UIEventListener.Get(m_btnUpChestBottom).onClick += OnStateSwitchClick;
 

@@ -1,0 +1,145 @@
+using System;
+using System.Linq;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue: mini games part 2 (Klotski 6, the photo puzzle 1, the house games 9 and 11) in the shell.</summary>
+public class LittleGame2Tests : GameTest
+{
+    static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+    T Get<T>(string path) where T : Component => Host.FindPath(path).GetComponent<T>();
+    bool Active(string path) => Host.FindPath(path) != null;
+
+    /// <summary>The mission data loaded and the game opened through the shell, as a task icon does.</summary>
+    void Open(int id)
+    {
+        MSingleton<MissionManager>.Ins.LoadMissionData(1);
+        MSingleton<MissionManager>.Ins.LoadLittleGame(id);
+        Play("wait 1.2");
+        Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGamePanel));
+    }
+
+    void WaitUntil(Func<bool> done, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+            Play("wait 0.1");
+        Assert.True(done());
+    }
+
+    void AssertWon()
+    {
+        WaitUntil(() => Find<LittleGameCtrlBase>().Finished);
+        Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
+    }
+
+    [Fact]
+    public void KlotskiBlocksSlideAlongTheirAxisOnlyIntoFreeCells()
+    {
+        Open(6);
+        var grid = Find<KlotskiGameCtrl>().gridFill;
+        string Cells(string block) => string.Join(" ", Get<KlotskiItem>(block).woodFiled.Select(c => c[0] + "," + c[1]));
+        Play("drag WoodX6 88 0", "drag WoodX6 0 88", "drag WoodY6 -88 0");
+        Assert.Equal("3,2 4,2", Cells("WoodX6"));
+        Assert.Equal("5,1 5,2", Cells("WoodY6"));
+        Play("drag WoodYRed 0 -264");
+        Assert.Equal("3,3 3,4", Cells("WoodYRed"));
+        Assert.Equal(0, grid[3, 5]);
+        Assert.Equal(1, grid[3, 3]);
+        Assert.Equal(new Vector3(44, 88, 0), Host.FindPath("WoodYRed").transform.localPosition);
+        Assert.Equal(28, grid.Cast<int>().Sum());
+    }
+
+    [Fact]
+    public void KlotskiRedBlockSlidesOutAndWins()
+    {
+        Open(6);
+        foreach (var move in new[] { "WoodY6 0 -88", "WoodX6 88 0", "WoodYRed 0 -176", "WoodX3 264 0", "WoodYRed 0 176",
+            "WoodY4 0 176", "WoodX2 176 0", "WoodY3 0 264", "WoodX2 -88 0", "WoodX5 -88 0", "WoodX6 -264 0",
+            "WoodY5 0 88", "WoodY6 0 88", "WoodX4 176 0" })
+            Play("drag " + move);
+        Assert.False(Find<LittleGameCtrlBase>().Finished);
+        Play("drag WoodYRed 0 -352", "wait 2.2");
+        Assert.Equal(-600, Host.FindPath("WoodYRed").transform.localPosition.y);
+        AssertWon();
+    }
+
+    [Fact]
+    public void PhotoPiecesFitTheirOwnSlotsAndAMissGoesBack()
+    {
+        Open(1);
+        Vector3 Pos(string path) => Host.FindPath(path).transform.position;
+        var spots = Enumerable.Range(0, 6).Select(i => Host.FindPath("Pieces/" + i).transform.localPosition).ToList();
+        Assert.Equal(6, spots.Distinct().Count());
+        var before = Pos("Pieces/0");
+        Play("drag Pieces/0 30 700");
+        Assert.Equal(before, Pos("Pieces/0"));
+        for (int i = 0; i < 6; i++)
+        {
+            var delta = Pos("Slots/" + i) - Pos("Pieces/" + i);
+            Play($"drag Pieces/{i} {delta.x} {delta.y}");
+            Assert.Equal(Pos("Slots/" + i), Pos("Pieces/" + i));
+        }
+        AssertWon();
+    }
+
+    [Fact]
+    public void HouseOneCatBringsTheKeyAndTheOldManOpensTheLockedRoom()
+    {
+        Open(9);
+        var game = Find<HVGameOne>();
+        var man = game.mPeople;
+        WaitUntil(() => man.mState == HVGamePeopleCtrl.PeopleState.InLoopWalk && man.hlv == 2);
+        Play("click BtnBottomChestTL", "click BtnBall");
+        WaitUntil(() => game.mCat.mRt.anchoredPosition.x == 470);
+        Play("click BtnPhone");
+        WaitUntil(() => Get<HvTriggerObj>("BtnPhone").mCount == 1);
+        Assert.Equal(new[] { "BtnBall" }, game.willTrigger.Select(t => t.name));
+        Play("click BtnDoorbell");
+        AssertWon();
+        Assert.Equal(720, man.mRt.anchoredPosition.x);
+        Assert.False(Active("Bottom/key"));
+        Assert.False(Active("BtnDoorLocked/Show"));
+        Assert.Equal("arm_r_item_001", man.mSpine.Skeleton.Attachments["arm_r_item"]);
+    }
+
+    [Fact]
+    public void SafeRefusesAWrongCode()
+    {
+        Open(11);
+        Play("click BtnSafeBox", "click Grid/1/Image", "click Grid/2/Image", "click Grid/3/Image", "click Grid/4/Image", "click Grid/5/Image");
+        Assert.Contains("Text \"1234\"", Play("show PartSecret"));
+        var seen = Play("click Grid/Sure/Image", "show audio", "show PartSecret", "wait 2");
+        Assert.Contains("errorWarning", seen);
+        Assert.DoesNotContain("1234", seen);
+        Assert.True(Active("BtnSafeBox/Show"));
+    }
+
+    [Fact]
+    public void HouseTwoHurtBurglarAndMouseWithTheGoldThenThePolice()
+    {
+        Open(11);
+        var game = Find<HVGameTwo>();
+        var man = game.mPeople;
+        var mouse = game.mAnimal;
+        Play("click BtnHelmet");
+        WaitUntil(() => man.hlv == 1);
+        Play("click BtnSafeBox", "click Grid/1/Image", "click Grid/9/Image", "click Grid/8/Image", "click Grid/7/Image", "click Grid/Sure/Image");
+        WaitUntil(() => !Active("BtnSafeBox/Show"));
+        Play("click BtnCookies");
+        WaitUntil(() => mouse.GetComponent<SkeletonGraphic>().Skeleton.Skin?.Name == "B");
+        WaitUntil(() => Active("BtnSafeBox/Show") && man.hlv == 2);
+        Play("click BtnBottomLight", "click BtnHelmet");
+        Assert.False(Active("BtnBottomLight/Show"));
+        float knife = Host.FindPath("BtnKnife").GetComponent<RectTransform>().anchoredPosition.x;
+        WaitUntil(() => man.hlv == 1 && Mathf.Abs(man.mRt.anchoredPosition.x - knife) <= 28);
+        Play("click BtnKnife", "wait 2");
+        Assert.Equal("hurt_loop", man.mSpine.AnimationState.GetCurrent(0).Animation.Name);
+        Play("click BtnDonut");
+        WaitUntil(() => game.mAnimalState == HVGameTwo.MouseState.ShowInBottom);
+        Assert.Contains("TextMsgL \"The mouse has carried the gold", Play("show"));
+        Play("click BtnGun", "wait 5");
+        Assert.Contains("Text \"Police! Don't move!\"", Play("show Police"));
+        AssertWon();
+    }
+}
