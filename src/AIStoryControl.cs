@@ -277,8 +277,9 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>
     /// Tells the scene objects at the node: GetTogetherControl counts the node index of the own
     /// route; a node named like a door (BaseDoorControl) takes the character in; at the last node
-    /// of a scene walk CashMachine1 counts a runner, StreetStall11 and StreetStall5 go on with the
-    /// hot-dog stall; then a story walk runs its next step.
+    /// of a scene walk CashMachine1 counts a runner (for the machine that sent the runners, the one
+    /// without canPick), StreetStall11 and StreetStall5 go on with the hot-dog stall; then a story
+    /// walk runs its next step.
     /// </summary>
     private void OnNodeReached(int index, Transform node, bool end)
     {
@@ -304,9 +305,9 @@ public class AIStoryControl : MonoBehaviour
             hotDog = scenes.missionRoot.GetComponentInChildren<HotDogStallControl>();
         if (sceneWalk && node.name == "CashMachine1")
         {
-            CashmachineControl cash = scenes.missionRoot.GetComponentInChildren<CashmachineControl>();
-            if (cash != null)
-                cash.UpdateCount();
+            foreach (CashmachineControl cash in scenes.missionRoot.GetComponentsInChildren<CashmachineControl>())
+                if (!cash.canPick)
+                    cash.UpdateCount();
         }
         else if (hotDog != null && node.name == "StreetStall11" && id == 80)
             hotDog.BeggerPickHotDog();

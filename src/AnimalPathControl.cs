@@ -143,7 +143,12 @@ public class AnimalPathControl : AILerp
 
     public virtual void OnTargetReachedEnd()
     {
-
+        // A single-loop animal goes back to startNode, waits there and walks its route again.
+        if (animalControl.singleLoop)
+        {
+            Reset();
+            animalControl.Reset();
+        }
     }
 
     public void Init()

@@ -302,6 +302,10 @@ public class MissionMainPanel : BaseUIPanel
         m_imgTip.gameObject.SetActive(false);
         m_textRecordTip.gameObject.SetActive(false);
         thiefTime.SetActive(false);
+        // A trigger card cut off by closing the panel mid-animation would otherwise stay shown.
+        newPartMain.SetActive(false);
+        newPartBranch.SetActive(false);
+        newPartThief.SetActive(false);
         // Resets the thief counter text to 0/9 without playing the accept sound.
         ThiefUpdateTask(0,false);
     }

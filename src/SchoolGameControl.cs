@@ -121,6 +121,7 @@ public class SchoolGameControl : MonoBehaviour
     {
         // Timeline: 0.5 seconds, both chats for 2, seeker's second line for 2, 1 more, then the
         // kid walks off. That is about 5.5 seconds in total.
+        bool lastKid = kidDic.Count == 3;
         yield return new WaitForSeconds(0.5f);
         MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIPathControl>().Stop();
         MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[40], 2, 5);
@@ -165,9 +166,9 @@ public class SchoolGameControl : MonoBehaviour
             MSingleton<ScenesManager>.Ins.aiDic[103].GetComponent<AIStoryControl>().ScenceMoveNode("KidSchoolGameC");
         }
 
-        // Checked after the delays, so only the coroutine of the third kid found sends the seeker
-        // to KidSchoolGameD and moves task 16 to 510.
-        if (kidDic.Count == 3)
+        // Only the coroutine of the third kid found sends the seeker to KidSchoolGameD and moves
+        // task 16 to 510 (the count is taken before the delays, which overlap between finds).
+        if (lastKid)
         {
             MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIStoryControl>().ScenceMoveNode("KidSchoolGameD");
             MSingleton<StoryManager>.Ins.UpdateTask(16, 510);

@@ -433,6 +433,14 @@ public class StoryManager : MSingleton<StoryManager>
             }
         }
 
+        // A task saved in the middle of its story goes on from the saved step, re-entered through
+        // UpdateTask as RecordJPGame does for task 2.
+        foreach (KeyValuePair<int, int> item in new Dictionary<int, int>(taskDic))
+        {
+            if (item.Key != 2 && !finishTaskDic.ContainsKey(item.Key))
+                UpdateTask(item.Key, item.Value);
+        }
+
         // These run after every task step is restored, because they read taskDic and
         // finishTaskDic.
         RecordJPGame();

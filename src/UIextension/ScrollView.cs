@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UIextension
@@ -13,9 +14,11 @@ namespace UIextension
     /// Template: the itemTemplate field, else a child of the view (inactive ones too) carrying a
     /// ScrollItem, else the nearest object named "ScrollItem" beside the view or beside one of its
     /// parents. The template itself is hidden. A row gets the template's ScrollItem (or subclass),
-    /// or a plain ScrollItem when the template has none.
+    /// or a plain ScrollItem when the template has none. Rows are laid out downward from the
+    /// template's place, one template height apart. A vertical drag scrolls the list: the
+    /// scrollbar goes from 1 (top) to 0 (bottom) over the height the rows overflow the view.
     /// </summary>
-    public class ScrollView : MonoBehaviour
+    public class ScrollView : MonoBehaviour, IDragHandler
     {
         public GameObject itemTemplate;
         /// <summary>Parent of the rows; defaults to a child "Viewport/Content" or "Content", else the view.</summary>
@@ -93,6 +96,19 @@ namespace UIextension
                 itemTemplate.SetActive(false);
         }
 
+        public void OnDrag(PointerEventData eventData)
+        {
+            Setup();
+            RectTransform view = transform as RectTransform;
+            RectTransform row = itemTemplate != null ? itemTemplate.transform as RectTransform : null;
+            int count = datas != null ? datas.Count : 0;
+            if (view == null || row == null)
+                return;
+            float over = count * row.sizeDelta.y - view.sizeDelta.y;
+            if (over > 0)
+                verticalScrollbar.value -= eventData.delta.y / over;
+        }
+
         private GameObject FindTemplate()
         {
             ScrollItem own = GetComponentInChildren<ScrollItem>(true);
@@ -120,6 +136,9 @@ namespace UIextension
                 }
                 GameObject go = Instantiate(itemTemplate, content);
                 go.name = itemTemplate.name + rows.Count;
+                RectTransform rt = go.transform as RectTransform;
+                if (rt != null)
+                    rt.anchoredPosition -= new Vector2(0, rows.Count * rt.sizeDelta.y);
                 ScrollItem item = go.GetComponent<ScrollItem>();
                 if (item == null)
                     item = go.AddComponent<ScrollItem>();

@@ -34,7 +34,7 @@ public class CityTests : GameTest
         Assert.False(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LoadingPanel));
         Assert.True(MSingleton<UIManager>.Ins.IsTop(PanelName.MissionMainPanel));
         var scene = Play("show scene");
-        foreach (var name in new[] { "OldLady4", "Friend24", "Chaofan40", "Plumber83", "Boss108" })
+        foreach (var name in new[] { "OldLady4", "Friend24", "Chaofan40", "ManholeCoverMan83", "Boss108" })
             Assert.Contains(name, scene);
         Assert.DoesNotContain("RobberMan110", scene);
         Assert.Equal(43, Scenes.aiDic.Count);

@@ -29,8 +29,8 @@ public class LittleGame2Tests : GameTest
 
     void AssertWon()
     {
-        WaitUntil(() => Find<LittleGameCtrlBase>().Finished);
-        Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
+        WaitUntil(() => MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
+        Assert.True(Find<LittleGameCtrlBase>().Finished);
     }
 
     [Fact]
@@ -51,9 +51,15 @@ public class LittleGame2Tests : GameTest
     }
 
     [Fact]
-    public void KlotskiRedBlockSlidesOutAndWins()
+    public void KlotskiFromThePuzzleMansIconToTheEndOfTask7()
     {
-        Open(6);
+        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
+        PlayerPrefs.SetInt("Player_isNewbie", 0);
+        Restart();
+        Play("click BtnLv", "click BtnLv1", "wait 2", "click PuzzleMan81", "wait 1.5");
+        Assert.Equal(701, MSingleton<StoryManager>.Ins.taskDic[7]);
+        Assert.Contains("TextTip \"A pile of planks", Play("click TaskIcon6", "show"));
+        Play("click BtnSure", "wait 1.2");
         foreach (var move in new[] { "WoodY6 0 -88", "WoodX6 88 0", "WoodYRed 0 -176", "WoodX3 264 0", "WoodYRed 0 176",
             "WoodY4 0 176", "WoodX2 176 0", "WoodY3 0 264", "WoodX2 -88 0", "WoodX5 -88 0", "WoodX6 -264 0",
             "WoodY5 0 88", "WoodY6 0 88", "WoodX4 176 0" })
@@ -62,6 +68,12 @@ public class LittleGame2Tests : GameTest
         Play("drag WoodYRed 0 -352", "wait 2.2");
         Assert.Equal(-600, Host.FindPath("WoodYRed").transform.localPosition.y);
         AssertWon();
+        Play("click BtnCancle", "wait 0.5");
+        Assert.Contains("Text \"It slid right out!", Play("show scene"));
+        Play("wait 2");
+        Assert.Equal(705, MSingleton<StoryManager>.Ins.taskDic[7]);
+        Assert.True(MSingleton<StoryManager>.Ins.finishTaskDic.ContainsKey(7));
+        Assert.False(Active("TaskIcon6"));
     }
 
     [Fact]
