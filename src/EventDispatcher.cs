@@ -58,7 +58,7 @@ public static class EventDispatcher
             if (a != null)
                 a(arg);
             else
-                InvokeLoose(key, d, arg);
+                Mismatch(key, d);
         }
     }
 
@@ -72,7 +72,7 @@ public static class EventDispatcher
             if (a != null)
                 a(arg1, arg2);
             else
-                InvokeLoose(key, d, arg1, arg2);
+                Mismatch(key, d);
         }
     }
 
@@ -86,7 +86,7 @@ public static class EventDispatcher
             if (a != null)
                 a(arg1, arg2, arg3);
             else
-                InvokeLoose(key, d, arg1, arg2, arg3);
+                Mismatch(key, d);
         }
     }
 
@@ -130,40 +130,6 @@ public static class EventDispatcher
     {
         List<Delegate> list;
         return Table.TryGetValue(key, out list) && list.Contains(d);
-    }
-
-    /// <summary>
-    /// A handler declared with other (compatible) parameter types, e.g. Action&lt;object&gt; for a
-    /// string trigger, is called by reflection; an incompatible one is skipped.
-    /// </summary>
-    private static void InvokeLoose(string key, Delegate d, params object[] args)
-    {
-        System.Reflection.ParameterInfo[] ps = d.Method.GetParameters();
-        if (ps.Length != args.Length)
-        {
-            Mismatch(key, d);
-            return;
-        }
-        for (int i = 0; i < ps.Length; i++)
-        {
-            Type t = ps[i].ParameterType;
-            bool ok = args[i] == null ? !t.IsValueType || Nullable.GetUnderlyingType(t) != null : t.IsInstanceOfType(args[i]);
-            if (!ok)
-            {
-                Mismatch(key, d);
-                return;
-            }
-        }
-        try
-        {
-            d.DynamicInvoke(args);
-        }
-        catch (System.Reflection.TargetInvocationException e)
-        {
-            if (e.InnerException == null)
-                throw;
-            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-        }
     }
 
     private static void Mismatch(string key, Delegate d)
