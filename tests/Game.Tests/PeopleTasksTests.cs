@@ -32,6 +32,8 @@ public class PeopleTasksTests : GameTest
     public void TheCashMachineFeedsTheBankerAndStartsAFightAmongTheOthers()
     {
         City();
+        // The runners count for the machine that sent them, whichever machine comes first.
+        Host.FindPath("CashMachineBank").transform.SetAsFirstSibling();
         Play("click CashMachine", "wait 2.1");
         Assert.Equal(-1, Scenes.aiDic[43].transform.Find("Child").localScale.x);
         Play("wait 2");
