@@ -434,10 +434,10 @@ public class StoryManager : MSingleton<StoryManager>
         }
 
         // A task saved in the middle of its story goes on from the saved step, re-entered through
-        // UpdateTask as RecordJPGame does for task 2.
+        // UpdateTask as RecordJPGame does for task 2 from 2018 on.
         foreach (KeyValuePair<int, int> item in new Dictionary<int, int>(taskDic))
         {
-            if (item.Key != 2 && !finishTaskDic.ContainsKey(item.Key))
+            if ((item.Key != 2 || item.Value < 2018) && !finishTaskDic.ContainsKey(item.Key))
                 UpdateTask(item.Key, item.Value);
         }
 
@@ -813,6 +813,10 @@ public class StoryManager : MSingleton<StoryManager>
                     MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIPathControl>().speed = 80;        //还原超凡冲速度
                     UpdateTask(story.taskID, story.output);
                 }
+                // The robbers are caught behind the transition: the scene is set as a restore
+                // sets it from 2018 on (the police car and the robber appear), and goes on at 2025.
+                else if (story.taskID == 2)
+                    RecordJPGame();
 
             }
             else if (item.type.Equals(type_ui_story))

@@ -2,27 +2,53 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A traffic crossing. Its TrafficOutTigger child reports every car whose tail has left the
-/// crossing. For now it only keeps the cars that left.
+/// A crossing and its light, the parent of a TrafficOutTigger. The lights are its children named
+/// after TrafficLightType (traffic_people, traffic_car1, traffic_car2); the one of lightType is on.
+/// A car light stays on until a car's tail has left the crossing (UpdateCarOut): the crossing is
+/// then clear, so the people may cross for peopleTime seconds, after which the other road's cars
+/// get the light.
 /// </summary>
 public class TrafficLightControl : MonoBehaviour
 {
-    public TrafficLightType lightType;
+    public TrafficLightType lightType = TrafficLightType.traffic_car1;
+    public float peopleTime = 3f;
 
-    private readonly List<GameObject> carsOut = new List<GameObject>();
+    private Dictionary<TrafficLightType, GameObject> lights;
+    private TrafficLightType nextCarLight;
 
-    /// <summary>
-    /// A car (its root object) left the crossing; each car is counted once.
-    /// </summary>
-    public void UpdateCarOut(GameObject car)
+    private void Awake()
     {
-        if (car == null || carsOut.Contains(car))
-            return;
-        carsOut.Add(car);
+        lights = new Dictionary<TrafficLightType, GameObject>();
+        foreach (TrafficLightType type in System.Enum.GetValues(typeof(TrafficLightType)))
+        {
+            Transform light = transform.Find(type.ToString());
+            if (light != null)
+                lights.Add(type, light.gameObject);
+        }
+        nextCarLight = TrafficLightType.traffic_car1;
+        SetLight(lightType);
     }
 
-    public int CarOutCount
+    /// <summary>A car (its root object) has left the crossing.</summary>
+    public void UpdateCarOut(GameObject car)
     {
-        get { return carsOut.Count; }
+        if (lightType == TrafficLightType.traffic_people)
+            return;
+
+        nextCarLight = lightType == TrafficLightType.traffic_car1 ? TrafficLightType.traffic_car2 : TrafficLightType.traffic_car1;
+        SetLight(TrafficLightType.traffic_people);
+        Invoke("CarsGo", peopleTime);
+    }
+
+    private void CarsGo()
+    {
+        SetLight(nextCarLight);
+    }
+
+    private void SetLight(TrafficLightType type)
+    {
+        lightType = type;
+        foreach (KeyValuePair<TrafficLightType, GameObject> light in lights)
+            light.Value.SetActive(light.Key == type);
     }
 }

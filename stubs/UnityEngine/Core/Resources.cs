@@ -289,7 +289,9 @@ namespace UnityEngine
             {
                 if (ctx.root == null) throw Bad(ctx, $"a {t.Name} reference needs a prefab");
                 var path = e.GetString();
-                var at = ctx.root.tr.Find(path) ?? throw Bad(ctx, $"no object at path \"{path}\" for a {t.Name}");
+                // A path starting with "/" names an object of the scene (GameObject.Find), as a scene's own objects may.
+                var at = (path.StartsWith("/") ? GameObject.Find(path)?.tr : ctx.root.tr.Find(path))
+                    ?? throw Bad(ctx, $"no object at path \"{path}\" for a {t.Name}");
                 if (t == typeof(GameObject)) return at.go;
                 return at.go.GetComponent(t) ?? throw Bad(ctx, $"object \"{path}\" has no {t.Name}");
             }
