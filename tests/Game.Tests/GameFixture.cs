@@ -29,6 +29,27 @@ public abstract class GameTest : IDisposable
         return all;
     }
 
+    /// <summary>Saved progress past the tutorial (plus the given prefs), then Continue and the city.</summary>
+    protected void City(params (string key, int value)[] prefs)
+    {
+        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
+        PlayerPrefs.SetInt("Player_isNewbie", 0);
+        foreach (var (key, value) in prefs)
+            PlayerPrefs.SetInt(key, value);
+        Restart();
+        Play("click BtnLv", "click BtnLv1", "wait 2");
+    }
+
+    /// <summary>Runs the game a tenth of a second at a time until done holds; returns the time it took.</summary>
+    protected float WaitFor(Func<bool> done, float seconds = 30)
+    {
+        float t = 0;
+        for (; t < seconds && !done(); t += 0.1f)
+            Play("wait 0.1");
+        Assert.True(done());
+        return t;
+    }
+
     /// <summary>Quits and starts again on the same saved data, as a new Player process would.</summary>
     protected void Restart()
     {

@@ -11,17 +11,6 @@ public class HudTests : GameTest
     static TaskDataManaer Data => MSingleton<TaskDataManaer>.Ins;
     static UIManager UI => MSingleton<UIManager>.Ins;
 
-    /// <summary>Saved progress past the tutorial (plus the given prefs), then Continue and the city.</summary>
-    void Continue(params (string key, int value)[] prefs)
-    {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        foreach (var (key, value) in prefs)
-            PlayerPrefs.SetInt(key, value);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2");
-    }
-
     /// <summary>The game's own event for happiness won at a character (a star flies from it).</summary>
     void AddHappiness(int add)
     {
@@ -55,7 +44,7 @@ public class HudTests : GameTest
     [Fact]
     public void ATriggeredTaskGetsAButtonDetailsAndItsStar()
     {
-        Continue();
+        City();
         var card = Play("click Friend24", "wait 1.5", "show");
         Assert.Contains("ImageBranchIcon [taskicon_13]", card);
         Assert.Contains("TextBranchInfo \"Three Old Friends\"", card);
@@ -92,7 +81,7 @@ public class HudTests : GameTest
     [Fact]
     public void HappinessOpensRateUsShowsNextLightsStarsAndSettles()
     {
-        Continue(("Player_task_grad1", 25));
+        City(("Player_task_grad1", 25));
         Assert.Contains("Text_happiness \"25\"", Play("show"));
         AddHappiness(5);
         var rate = Play("show");
@@ -125,7 +114,7 @@ public class HudTests : GameTest
     [Fact]
     public void TheSettlementSavesTheScoreAndQuitsToTheMissions()
     {
-        Continue(("Player_task_grad1", 72), ("Player_hasRateUse", 1));
+        City(("Player_task_grad1", 72), ("Player_hasRateUse", 1));
         var s = Play("click BtnNext", "show");
         Assert.Contains("TextValue \"72/100\"", s);
         Assert.Contains("TextMainName \"The City\"", s);
@@ -149,7 +138,7 @@ public class HudTests : GameTest
         PlayerPrefs.SetString("Player_task_base1", "{\"13\":1302}");
         PlayerPrefs.SetString("Player_task_triggedd1", "[{\"taskID\":13,\"isNew\":true}]");
         PlayerPrefs.SetInt("Player_task_grad1", 85);
-        Continue();
+        City();
         Assert.Contains("13 [btn_task_branch]", Play("show"));
         var list = Play("click BtnSetting", "click BtnQuit", "click BtnSure", "click BtnLv", "show");
         Assert.Contains("TextNoUnlock1 \"85/100\"", list);
@@ -169,7 +158,7 @@ public class HudTests : GameTest
     [Fact]
     public void RecordsListEveryLineHeardAndShowTheSpeaker()
     {
-        Continue();
+        City();
         Assert.Contains("TextNone \"No records yet. Tap the people in the city to hear what they think.\"", Play("click BtnData", "show"));
         Play("click BtnMask");
         Play("click OldLady4", "wait 1.1", "click Jogger21", "wait 3.1", "click Jogger21");
@@ -212,7 +201,7 @@ public class HudTests : GameTest
     [Fact]
     public void ProgressComesBackAfterAQuitAndANewStart()
     {
-        Continue(("Player_task_grad1", 40), ("Player_hasRateUse", 1));
+        City(("Player_task_grad1", 40), ("Player_hasRateUse", 1));
         FinishTheFriends();
         Play("click OldLady4", "wait 6", "click BtnBgL", "click BtnBgR", "wait 1");
         Assert.Equal(113, Story.taskDic[1]);
@@ -240,7 +229,7 @@ public class HudTests : GameTest
     [Fact]
     public void ProgressIsWrittenOnAutosaveAndOnQuittingTheMission()
     {
-        Continue();
+        City();
         Play("click Friend24", "wait 7", "wait 225");
         Assert.False(PlayerPrefs.HasKey("Player_task_base1"));
         Play("wait 10");
@@ -253,7 +242,7 @@ public class HudTests : GameTest
     [Fact]
     public void TaskDataRules()
     {
-        Continue();
+        City();
         var keys = new[] { "Player_task_grad1", "Player_records_1", "Player_task_finished1", "Player_task_triggedd1", "Player_task_base1", "Player_task_tip1", "Player_task_ai1", "Player_task_aipos1" };
         // Empty collections are not written, so an older save under the key stays.
         Data.UnloadNowMissionData();
@@ -301,7 +290,7 @@ public class HudTests : GameTest
     public void HappinessThresholdRules()
     {
         // Restored at 60 or more: the Next button and the first star, without the rate-us box.
-        Continue(("Player_task_grad1", 64));
+        City(("Player_task_grad1", 64));
         var hud = Play("show");
         Assert.Contains("BtnNext [btn_next]", hud);
         Assert.Contains("Toggle_star1 toggle=on", hud);
@@ -309,7 +298,7 @@ public class HudTests : GameTest
 
         // Before the player has answered the rate-us box, it comes first: at 30 to 99 it opens
         // once, and the Next button waits for a later gain.
-        Continue(("Player_task_grad1", 25));
+        City(("Player_task_grad1", 25));
         AddHappiness(40);
         Assert.True(UI.IsPanelOpen(PanelName.RateUsPanel));
         Assert.DoesNotContain("BtnNext", Play("show"));
@@ -326,7 +315,7 @@ public class HudTests : GameTest
     [Fact]
     public void TheSettlementKeepsTheBestScoreAndPlaysItsBand()
     {
-        Continue(("Player_maxGetInOne", 90));
+        City(("Player_maxGetInOne", 90));
         var bands = new Dictionary<int, string> { { 50, "idle" }, { 60, "A" }, { 79, "A" }, { 80, "B" }, { 99, "B" }, { 100, "C" } };
         foreach (var band in bands)
         {

@@ -20,16 +20,9 @@ public class LittleGame2Tests : GameTest
         Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGamePanel));
     }
 
-    void WaitUntil(Func<bool> done, float seconds = 30)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f)
-            Play("wait 0.1");
-        Assert.True(done());
-    }
-
     void AssertWon()
     {
-        WaitUntil(() => MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
+        WaitFor(() => MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
         Assert.True(Find<LittleGameCtrlBase>().Finished);
     }
 
@@ -53,10 +46,8 @@ public class LittleGame2Tests : GameTest
     [Fact]
     public void KlotskiFromThePuzzleMansIconToTheEndOfTask7()
     {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2", "click PuzzleMan81", "wait 1.5");
+        City();
+        Play("click PuzzleMan81", "wait 1.5");
         Assert.Equal(701, MSingleton<StoryManager>.Ins.taskDic[7]);
         Assert.Contains("TextTip \"A pile of planks", Play("click TaskIcon6", "show"));
         Play("click BtnSure", "wait 1.2");
@@ -101,11 +92,11 @@ public class LittleGame2Tests : GameTest
         Open(9);
         var game = Find<HVGameOne>();
         var man = game.mPeople;
-        WaitUntil(() => man.mState == HVGamePeopleCtrl.PeopleState.InLoopWalk && man.hlv == 2);
+        WaitFor(() => man.mState == HVGamePeopleCtrl.PeopleState.InLoopWalk && man.hlv == 2);
         Play("click BtnBottomChestTL", "click BtnBall");
-        WaitUntil(() => game.mCat.mRt.anchoredPosition.x == 470);
+        WaitFor(() => game.mCat.mRt.anchoredPosition.x == 470);
         Play("click BtnPhone");
-        WaitUntil(() => Get<HvTriggerObj>("BtnPhone").mCount == 1);
+        WaitFor(() => Get<HvTriggerObj>("BtnPhone").mCount == 1);
         Assert.Equal(new[] { "BtnBall" }, game.willTrigger.Select(t => t.name));
         Play("click BtnDoorbell");
         AssertWon();
@@ -135,20 +126,20 @@ public class LittleGame2Tests : GameTest
         var man = game.mPeople;
         var mouse = game.mAnimal;
         Play("click BtnHelmet");
-        WaitUntil(() => man.hlv == 1);
+        WaitFor(() => man.hlv == 1);
         Play("click BtnSafeBox", "click Grid/1/Image", "click Grid/9/Image", "click Grid/8/Image", "click Grid/7/Image", "click Grid/Sure/Image");
-        WaitUntil(() => !Active("BtnSafeBox/Show"));
+        WaitFor(() => !Active("BtnSafeBox/Show"));
         Play("click BtnCookies");
-        WaitUntil(() => mouse.GetComponent<SkeletonGraphic>().Skeleton.Skin?.Name == "B");
-        WaitUntil(() => Active("BtnSafeBox/Show") && man.hlv == 2);
+        WaitFor(() => mouse.GetComponent<SkeletonGraphic>().Skeleton.Skin?.Name == "B");
+        WaitFor(() => Active("BtnSafeBox/Show") && man.hlv == 2);
         Play("click BtnBottomLight", "click BtnHelmet");
         Assert.False(Active("BtnBottomLight/Show"));
         float knife = Host.FindPath("BtnKnife").GetComponent<RectTransform>().anchoredPosition.x;
-        WaitUntil(() => man.hlv == 1 && Mathf.Abs(man.mRt.anchoredPosition.x - knife) <= 28);
+        WaitFor(() => man.hlv == 1 && Mathf.Abs(man.mRt.anchoredPosition.x - knife) <= 28);
         Play("click BtnKnife", "wait 2");
         Assert.Equal("hurt_loop", man.mSpine.AnimationState.GetCurrent(0).Animation.Name);
         Play("click BtnDonut");
-        WaitUntil(() => game.mAnimalState == HVGameTwo.MouseState.ShowInBottom);
+        WaitFor(() => game.mAnimalState == HVGameTwo.MouseState.ShowInBottom);
         Assert.Contains("TextMsgL \"The mouse has carried the gold", Play("show"));
         Play("click BtnGun", "wait 5");
         Assert.Contains("Text \"Police! Don't move!\"", Play("show Police"));

@@ -13,16 +13,6 @@ public class LittleGameTests : GameTest
     static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
     Transform T(string path) => Host.FindPath(path).transform;
 
-    /// <summary>Saved progress past the tutorial, the title's Continue and the city loaded.</summary>
-    void City()
-    {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2");
-        Assert.True(UI.IsTop(PanelName.MissionMainPanel));
-    }
-
     /// <summary>Clicks the game's task icon, checks the question and accepts it.</summary>
     void Accept(int game, string question)
     {
@@ -30,13 +20,6 @@ public class LittleGameTests : GameTest
         Play("click BtnSure", "wait 1.2");
         Assert.True(UI.IsPanelOpen(PanelName.LittleGamePanel));
         Assert.NotNull(Host.FindPath("GameRoot/LittleGame" + game + "(Clone)"));
-    }
-
-    void WaitFor(Func<bool> done, float seconds = 10)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f)
-            Play("wait 0.1");
-        Assert.True(done());
     }
 
     /// <summary>Waits for the result, checks it and leaves the game with Cancel.</summary>

@@ -12,22 +12,6 @@ public class PeopleTasksTests : GameTest
     static Vector3 Node(string name) => Scenes.FindNode(name).position;
     static int Happiness => MSingleton<TaskDataManaer>.Ins.nowGrad;
 
-    /// <summary>Saved progress past the tutorial, then Continue and the city.</summary>
-    void City()
-    {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2");
-    }
-
-    void WaitUntil(Func<bool> done, float seconds = 30)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.2f)
-            Play("wait 0.2");
-        Assert.True(done());
-    }
-
     [Fact]
     public void TheCashMachineFeedsTheBankerAndStartsAFightAmongTheOthers()
     {
@@ -111,7 +95,7 @@ public class PeopleTasksTests : GameTest
         Play("click SchoolTopDoor");
         Assert.False(Host.FindPath("SchoolTopDoor/Child") != null);
         var props = new Dictionary<int, string> { [1] = "SchoolLajitongRed", [3] = "SchoolGameCaoQiu" };
-        WaitUntil(() =>
+        WaitFor(() =>
         {
             if (props.TryGetValue(school.canFindState, out var prop))
             {
@@ -120,7 +104,7 @@ public class PeopleTasksTests : GameTest
             }
             return props.Count == 0;
         });
-        WaitUntil(() => Story.taskDic[16] == 510);
+        WaitFor(() => Story.taskDic[16] == 510);
         Assert.Equal(Node("KidSchoolGameB"), Pos(100));
         Play("wait 3");
         Assert.True(Story.finishTaskDic.ContainsKey(16));
@@ -251,7 +235,7 @@ public class PeopleTasksTests : GameTest
     {
         City();
         bool At(string node, params int[] ids) => Array.TrueForAll(ids, id => Pos(id) == Node(node));
-        WaitUntil(() => At("TogA", 12, 21));
+        WaitFor(() => At("TogA", 12, 21));
         Assert.Equal(0, Scenes.aiDic[12].GetComponent<AIPathControl>().speed);
         Play("wait 9.5");
         Assert.True(At("TogA", 12, 21));
@@ -261,7 +245,7 @@ public class PeopleTasksTests : GameTest
         Play("wait 2");
         Assert.False(At("TogA", 12));
 
-        WaitUntil(() => At("TogC", 59, 60, 61));
+        WaitFor(() => At("TogC", 59, 60, 61));
         Play("wait 2.7");
         Assert.True(At("TogC", 59, 60, 61));
         Play("wait 0.5");

@@ -14,21 +14,6 @@ public class SceneObjectsPart1Tests : GameTest
     static Vector3 Node(string name) => Scenes.aStar.transform.Find("AnimalNodes/" + name).position;
     static bool State(Transform t, string state) => t.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
-    void City()
-    {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2");
-    }
-
-    void WaitFor(Func<bool> done, float seconds = 20)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f)
-            Play("wait 0.1");
-        Assert.True(done());
-    }
-
     [Fact]
     public void AnimalsWalkTheirRoutesAndAnswerClicks()
     {

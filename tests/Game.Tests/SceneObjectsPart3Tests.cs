@@ -17,23 +17,6 @@ public class SceneObjectsPart3Tests : GameTest
     static void Win(int game) => EventDispatcher.Trigger(Events.GameEvent.PushLittleGameResult,
         new LittleGameGradeInfo { id = game, isWin = true, grade = 3 });
 
-    void City()
-    {
-        PlayerPrefs.SetInt("Player_nowPlayLv", 1);
-        PlayerPrefs.SetInt("Player_isNewbie", 0);
-        Restart();
-        Play("click BtnLv", "click BtnLv1", "wait 2");
-    }
-
-    float WaitFor(Func<bool> done, float seconds = 20)
-    {
-        float t = 0;
-        for (; t < seconds && !done(); t += 0.1f)
-            Play("wait 0.1");
-        Assert.True(done());
-        return t;
-    }
-
     [Fact]
     public void DoorsAndWindowsOpenAndCloseWithTheirSounds()
     {
