@@ -17,6 +17,13 @@ public abstract class GameTest : IDisposable
     {
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        Start();
+    }
+
+    /// <summary>Starts the game with a fixed random seed, so every run of a test plays the same.</summary>
+    void Start()
+    {
+        UnityEngine.Random.InitState(1);
         Host.Start();
     }
 
@@ -54,7 +61,7 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         Host.Run("quit");
-        Host.Start();
+        Start();
     }
 
     public void Dispose()
