@@ -44,18 +44,26 @@ public class GameHost
         Engine.Frame();
     }
 
-    /// <summary>A new process starts with every static field at its initial value.</summary>
+    static Dictionary<System.Reflection.FieldInfo, object> initialStatics;
+
+    /// <summary>
+    /// A new process starts with every static field at its initial value: the values are noted at
+    /// the first start and put back at each later one (a collection as a new empty one).
+    /// </summary>
     static void ResetStatics(System.Reflection.Assembly asm)
     {
-        foreach (var type in asm.GetTypes())
+        if (initialStatics == null)
         {
-            if (type.ContainsGenericParameters)
-                continue;
-            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly)
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            initialStatics = new Dictionary<System.Reflection.FieldInfo, object>();
+            foreach (var type in asm.GetTypes())
+                if (!type.ContainsGenericParameters)
+                    foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                        if (!f.IsLiteral && !f.IsInitOnly)
+                            initialStatics[f] = f.GetValue(null);
+            return;
         }
+        foreach (var (f, value) in initialStatics)
+            f.SetValue(null, value == null || value is string || value is Delegate || f.FieldType.IsValueType ? value : Activator.CreateInstance(value.GetType()));
     }
 
     /// <summary>Runs one command line and returns what it and the game printed since the last one.</summary>

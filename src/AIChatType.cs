@@ -7,8 +7,6 @@ public static class AIChatType
     public const int HeartText = 0;
     public const int Text = 1;
     public const int Phiz = 2;
-    public const int HeartPhiz = 3;
-    public const int LightBulb = 4;
 
     /// <summary>The manhole man shows an emoji (sprite index 6 of SpriteResources).</summary>
     public const int ManhoverCoverMan = Phiz;

@@ -7,9 +7,9 @@ using UnityEngine;
 /// A* agent of a story character (on its root, with AIDestinationSetter and AISpineControl). It
 /// walks a list of nodes one at a time through the AIDestinationSetter target, once or back and
 /// forth, and reports every node reached to NodeReached. It faces the way it moves through the
-/// x scale sign of its "Child" object (the one AIChatManager reads; without it, the skeleton's):
-/// +1 is the way the art is drawn (left, as the animals), -1 mirrored. Walking plays "walk",
-/// standing "idle". Stop and SetDefaultSpeed pause and resume it where it is.
+/// x scale sign of its "Child" object (the one AIChatManager reads): +1 is the way the art is
+/// drawn (left, as the animals), -1 mirrored. Walking plays "walk", standing "idle". Stop and
+/// SetDefaultSpeed pause and resume it where it is.
 /// </summary>
 public class AIPathControl : AILerp
 {
@@ -33,7 +33,6 @@ public class AIPathControl : AILerp
     private bool pingPong;
     private bool walking;
     private bool pending;
-    private bool parked;
     private bool walkAnim;
 
     /// <summary>A walk is under way (it may be paused by Stop).</summary>
@@ -47,16 +46,8 @@ public class AIPathControl : AILerp
         base.Awake();
         defaultSpeed = speed;
         destination = GetComponent<AIDestinationSetter>();
-        if (destination == null)
-            destination = gameObject.AddComponent<AIDestinationSetter>();
         spine = GetComponent<AISpineControl>();
         facing = transform.Find("Child");
-    }
-
-    void OnDestroy()
-    {
-        if (parking != null)
-            Destroy(parking.gameObject);
     }
 
     /// <summary>Speed 0: the character stands where it is, its walk kept for SetDefaultSpeed.</summary>
@@ -74,36 +65,24 @@ public class AIPathControl : AILerp
     /// <summary>+1 faces the way the art is drawn, -1 the other way.</summary>
     public void SetStoryDirection(int direction)
     {
-        Transform t = facing;
-        if (t == null && spine != null && spine.mSpineSkeleton != null)
-            t = spine.mSpineSkeleton.transform;
-        if (t == null || direction == 0)
-            return;
-        Vector3 scale = t.localScale;
+        Vector3 scale = facing.localScale;
         scale.x = Mathf.Abs(scale.x) * (direction > 0 ? 1 : -1);
-        t.localScale = scale;
+        facing.localScale = scale;
     }
 
-    /// <summary>Walks the nodes from the first; an empty list just stands.</summary>
+    /// <summary>Walks the nodes from the first.</summary>
     public void MoveAlong(List<Transform> list, bool reciprocat)
     {
         version++;
         nodes = list;
         pingPong = reciprocat;
         dir = 1;
-        if (nodes == null || nodes.Count == 0)
-        {
-            Park();
-            return;
-        }
         GoTo(0);
     }
 
     /// <summary>Turns round and walks the current node list back toward its start.</summary>
     public void MoveBack()
     {
-        if (nodes == null || nodes.Count == 0)
-            return;
         version++;
         dir = -dir;
         GoTo(Mathf.Clamp(index + dir, 0, nodes.Count - 1));
@@ -121,7 +100,6 @@ public class AIPathControl : AILerp
             parking.SetParent(transform.parent);
         }
         parking.position = transform.position;
-        parked = true;
         destination.target = parking;
         SetWalkAnim(false);
     }
@@ -131,7 +109,6 @@ public class AIPathControl : AILerp
         index = i;
         walking = true;
         pending = true;
-        parked = false;
         destination.target = nodes[i];
     }
 
@@ -139,7 +116,7 @@ public class AIPathControl : AILerp
     {
         // A node the character already stands on gives no arrival from the mover, so it is taken
         // here, at most once a frame.
-        if (pending && canMove && speed > 0 && destination.target != null
+        if (pending && canMove && speed > 0
             && Vector3.Distance(transform.position, destination.target.position) < 0.5f)
         {
             transform.position = destination.target.position;
@@ -157,9 +134,8 @@ public class AIPathControl : AILerp
     public override void OnTargetReached()
     {
         base.OnTargetReached();
-        if (parked || (walking && !pending))
-            return;
-        Arrive();
+        if (destination.target != parking)
+            Arrive();
     }
 
     public override void FinalizeMovementUpdate(Vector3 startPos, Vector3 endPos)
@@ -192,7 +168,7 @@ public class AIPathControl : AILerp
             return;
         if (!end)
             GoTo(next);
-        else if (pingPong && nodes.Count > 1)
+        else if (pingPong)
         {
             dir = -dir;
             GoTo(reached + dir);
@@ -206,7 +182,6 @@ public class AIPathControl : AILerp
         if (walkAnim == on)
             return;
         walkAnim = on;
-        if (spine != null)
-            spine.SetAnim(on ? "walk" : "idle");
+        spine.SetAnim(on ? "walk" : "idle");
     }
 }

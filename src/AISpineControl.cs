@@ -39,69 +39,41 @@ public class AISpineControl : MonoBehaviour
             randomed = true;
             ChooseOutfit();
         }
-        if (mSpineSkeleton == null)
-            return;
-        if (!string.IsNullOrEmpty(nowSkinName))
-            mSpineSkeleton.Skeleton.SetSkin(nowSkinName);
-        if (attachments != null)
-        {
-            foreach (SlotRegionPair pair in attachments)
-                SetRegion(pair);
-        }
+        mSpineSkeleton.Skeleton.SetSkin(nowSkinName);
+        foreach (SlotRegionPair pair in attachments)
+            SetRegion(pair);
     }
 
     /// <summary>
     /// A character with changeSkin takes a random skin and slot regions of its role type; any other
-    /// takes one of its basicSkins ("a|b"); one without a CharactData row keeps its own skin.
+    /// takes one of its basicSkins ("a|b").
     /// </summary>
     private void ChooseOutfit()
     {
-        CharactData data = MSingleton<MissionManager>.Ins.mCharactData;
-        CharactData.Param param = data == null ? null : data.param.Find(p => p.id == id);
-        if (param == null)
-            return;
-        if (param.changeSkin && HasRoleType(param.roleTypeID))
+        CharactData.Param param = MSingleton<MissionManager>.Ins.mCharactData.param.Find(p => p.id == id);
+        if (param.changeSkin)
         {
             ChangeSkinInfo info = MSingleton<SkinManage>.Ins.GetRandomSkinInfoByRoleType(param.roleTypeID);
-            if (info == null)
-                return;
             nowSkinName = info.skinName;
-            if (info.pairs != null)
-                attachments = info.pairs;
+            attachments = info.pairs;
         }
-        else if (!string.IsNullOrEmpty(param.basicSkins) && param.basicSkins != "null")
+        else
         {
             string[] skins = param.basicSkins.Split('|');
             nowSkinName = skins[Random.Range(0, skins.Length)];
         }
     }
 
-    /// <summary>SkinManage throws on an unknown role or a missing string, so those are checked first.</summary>
-    private bool HasRoleType(int roleId)
-    {
-        RoleTypeData roles = MSingleton<MissionManager>.Ins.mRoleTypeData;
-        return roles != null && roles.param.Exists(r => r.id == roleId && r.skins != null
-            && r.canChangeSlot != null && r.bindingSlot != null);
-    }
-
     /// <summary>Shows region pair.region in slot pair.slot and keeps it in attachments.</summary>
     public void ChangeSkin(SlotRegionPair pair)
     {
-        if (attachments == null)
-            attachments = new List<SlotRegionPair>();
-        SlotRegionPair old = attachments.Find(p => p.slot == pair.slot);
-        if (old != null)
-            old.region = pair.region;
-        else
-            attachments.Add(pair);
-        FindSkeleton();
+        attachments.Add(pair);
         SetRegion(pair);
     }
 
     private void SetRegion(SlotRegionPair pair)
     {
-        if (mSpineSkeleton != null && pair != null && !string.IsNullOrEmpty(pair.slot))
-            mSpineSkeleton.Skeleton.SetAttachment(pair.slot, pair.region);
+        mSpineSkeleton.Skeleton.SetAttachment(pair.slot, pair.region);
     }
 
     /// <summary>
@@ -112,8 +84,6 @@ public class AISpineControl : MonoBehaviour
     public void SetAnim(string anim)
     {
         FindSkeleton();
-        if (mSpineSkeleton == null || string.IsNullOrEmpty(anim))
-            return;
         string animName = SpineName(anim);
         Spine.AnimationState state = mSpineSkeleton.AnimationState;
         if (IsLoop(animName))
@@ -149,8 +119,7 @@ public class AISpineControl : MonoBehaviour
 
     private static bool IsLoop(string animName)
     {
-        return animName == "idle" || animName == "walk" || animName == "run" || animName == "smile"
-            || animName.EndsWith("loop");
+        return animName == "idle" || animName == "walk" || animName == "smile" || animName.EndsWith("loop");
     }
 
     private void FindSkeleton()

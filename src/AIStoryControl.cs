@@ -17,7 +17,7 @@ public class AIStoryControl : MonoBehaviour
     public int taskId;
     public int curStep;
     /// <summary>Emoji (SpriteResources index) shown when an umbrella the character is under is clicked.</summary>
-    public int tiggerPhizID = 4;
+    private const int TiggerPhizID = 4;
 
     /// <summary>The seeker of the school hide-and-seek (SchoolGameControl's AI 40).</summary>
     private const int SchoolSeekerID = 40;
@@ -39,17 +39,14 @@ public class AIStoryControl : MonoBehaviour
     private int clickTurn;
     private Dictionary<string, BaseDoorControl> doors;
     private GetTogetherControl together;
-    private bool togetherSearched;
 
     void Awake()
     {
         mSpine = GetComponent<AISpineControl>();
         mPath = GetComponent<AIPathControl>();
         mPathData = GetComponent<AIPathData>();
-        if (id == 0 && mSpine != null)
-            id = mSpine.id;
-        if (taskId == 0 && MSingleton<MissionManager>.Ins.mCharactData != null)
-            taskId = MSingleton<StoryManager>.Ins.GetTaskID(id);
+        id = mSpine.id;
+        taskId = MSingleton<StoryManager>.Ins.GetTaskID(id);
         if (mPath != null)
             mPath.NodeReached += OnNodeReached;
 
@@ -76,7 +73,7 @@ public class AIStoryControl : MonoBehaviour
 
     void Start()
     {
-        if (mPathData != null && mPathData.autoMove && mPath != null)
+        if (mPathData != null && mPathData.autoMove)
             Walk(ToNodes(mPathData.nodes), mPathData.reciprocat, true, false);
         ShowHint();
     }
@@ -91,11 +88,8 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Only the character registered in aiDic under the id takes story events.</summary>
     private bool IsMine(int aiID)
     {
-        if (aiID != id)
-            return false;
-        Dictionary<int, GameObject> aiDic = MSingleton<ScenesManager>.Ins.aiDic;
         GameObject go;
-        return aiDic != null && aiDic.TryGetValue(id, out go) && go == gameObject;
+        return aiID == id && MSingleton<ScenesManager>.Ins.aiDic.TryGetValue(id, out go) && go == gameObject;
     }
 
     private void OnSendAIChat(AIStorySendMsg msg)
@@ -108,7 +102,7 @@ public class AIStoryControl : MonoBehaviour
 
     private void OnSendAIAnim(int aiID, string anim)
     {
-        if (IsMine(aiID) && mSpine != null)
+        if (IsMine(aiID))
             mSpine.SetAnim(anim);
     }
 
@@ -134,50 +128,28 @@ public class AIStoryControl : MonoBehaviour
 
     private void OnSendAISetDirection(int aiID, int direction, int nextStep)
     {
-        if (IsMine(aiID) && mPath != null)
+        if (IsMine(aiID))
             mPath.SetStoryDirection(direction);
     }
 
     /// <summary>An umbrella the character is under was clicked.</summary>
     private void OnSendAITigger(Dictionary<int, string> ids)
     {
-        if (ids != null && ids.ContainsKey(id) && IsMine(id))
-            MSingleton<AIChatManager>.Ins.ShowTiggerChat(gameObject, AIChatType.Phiz, tiggerPhizID);
-    }
-
-    private void StoryWalk(string nodeNames, bool reciprocat, int nextStep)
-    {
-        List<Transform> list = FindNodes(nodeNames);
-        int task = TaskOfStep(nextStep);
-        if (list.Count == 0 || mPath == null)
-        {
-            Debug.LogError("AIStoryControl " + id + ": no node " + nodeNames);
-            MSingleton<StoryManager>.Ins.UpdateTask(task, nextStep);
-            return;
-        }
-        EnsureSpeed();
-        Walk(list, reciprocat, false, false);
-        waitTask = task;
-        waitStep = nextStep;
-        savePosOnEnd = !reciprocat;
+        if (ids.ContainsKey(id) && IsMine(id))
+            MSingleton<AIChatManager>.Ins.ShowTiggerChat(gameObject, AIChatType.Phiz, TiggerPhizID);
     }
 
     /// <summary>
-    /// The task a story output belongs to: the story row of this character with that output, or
-    /// the row whose need it is; otherwise the character's own task.
+    /// nextStep belongs to the task of the story row that sent the walk: this character's row
+    /// with that output.
     /// </summary>
-    private int TaskOfStep(int step)
+    private void StoryWalk(string nodeNames, bool reciprocat, int nextStep)
     {
-        SceneStoryData data = MSingleton<MissionManager>.Ins.mSceneStoryData;
-        if (data != null)
-        {
-            SceneStoryData.Param row = data.param.Find(p => p.aiID == id && p.output == step);
-            if (row == null)
-                row = data.param.Find(p => p.need == step);
-            if (row != null && row.taskID != 0)
-                return row.taskID;
-        }
-        return taskId;
+        EnsureSpeed();
+        Walk(FindNodes(nodeNames), reciprocat, false, false);
+        waitTask = MSingleton<MissionManager>.Ins.mSceneStoryData.param.Find(p => p.aiID == id && p.output == nextStep).taskID;
+        waitStep = nextStep;
+        savePosOnEnd = !reciprocat;
     }
     #endregion
 
@@ -185,13 +157,7 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Puts the character on the node at once, where it stays, and saves the place.</summary>
     public void SetAIPos(string node)
     {
-        Transform target = FindNode(node);
-        if (target == null)
-        {
-            Debug.LogError("AIStoryControl " + id + ": no node " + node);
-            return;
-        }
-        transform.position = target.position;
+        transform.position = FindNode(node).position;
         Hold();
         MSingleton<TaskDataManaer>.Ins.UpdateAIPosStep(id, transform.position);
     }
@@ -199,8 +165,6 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Walks back and forth between the two nodes of "A,B" until told otherwise.</summary>
     public void AIReciprocat(string nodeNames)
     {
-        if (mPath == null)
-            return;
         EnsureSpeed();
         Walk(FindNodes(nodeNames), true, false, false);
     }
@@ -208,8 +172,6 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Walks to one node and stays there.</summary>
     public void ScenceMoveNode(string node)
     {
-        if (mPath == null)
-            return;
         EnsureSpeed();
         Walk(FindNodes(node), false, false, true);
     }
@@ -220,12 +182,8 @@ public class AIStoryControl : MonoBehaviour
     /// </summary>
     public void ScenceStartMove()
     {
-        if (mPath == null)
-            return;
         mPath.SetDefaultSpeed();
         if (mPath.IsWalking)
-            return;
-        if (mPathData == null)
             return;
         Walk(ToNodes(mPathData.nodes), mPathData.reciprocat, true, true);
     }
@@ -233,8 +191,6 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Walks the nodes in order (back and forth when AIPathData.reciprocat is set).</summary>
     public void ScenceStartMove(List<GameObject> nodeList)
     {
-        if (mPath == null)
-            return;
         mPath.SetDefaultSpeed();
         Walk(ToNodes(nodeList), mPathData != null && mPathData.reciprocat, false, true);
     }
@@ -242,8 +198,6 @@ public class AIStoryControl : MonoBehaviour
     /// <summary>Turns round and walks the current nodes back to the first.</summary>
     public void ScenceBackMove()
     {
-        if (mPath == null)
-            return;
         mPath.SetDefaultSpeed();
         waitStep = 0;
         mPath.MoveBack();
@@ -263,8 +217,7 @@ public class AIStoryControl : MonoBehaviour
         routeWalk = false;
         sceneWalk = false;
         waitStep = 0;
-        if (mPath != null)
-            mPath.Park();
+        mPath.Park();
     }
 
     /// <summary>A character stopped by scene code is set going again before a new walk.</summary>
@@ -286,13 +239,9 @@ public class AIStoryControl : MonoBehaviour
         ScenesManager scenes = MSingleton<ScenesManager>.Ins;
         if (routeWalk)
         {
-            if (!togetherSearched)
-            {
-                togetherSearched = true;
+            if (together == null)
                 together = scenes.missionRoot.GetComponentInChildren<GetTogetherControl>();
-            }
-            if (together != null)
-                together.UpdateCount(id, index);
+            together.UpdateCount(id, index);
         }
         BaseDoorControl door = FindDoor(node.name);
         if (door != null)
@@ -300,21 +249,18 @@ public class AIStoryControl : MonoBehaviour
         if (!end)
             return;
 
-        HotDogStallControl hotDog = null;
-        if (node.name == "StreetStall11" || node.name == "StreetStall5")
-            hotDog = scenes.missionRoot.GetComponentInChildren<HotDogStallControl>();
         if (sceneWalk && node.name == "CashMachine1")
         {
             foreach (CashmachineControl cash in scenes.missionRoot.GetComponentsInChildren<CashmachineControl>())
                 if (!cash.canPick)
                     cash.UpdateCount();
         }
-        else if (hotDog != null && node.name == "StreetStall11" && id == 80)
-            hotDog.BeggerPickHotDog();
-        else if (hotDog != null && sceneWalk && node.name == "StreetStall11" && id == 82)
-            hotDog.BossPickHotDog();
-        else if (hotDog != null && sceneWalk && node.name == "StreetStall5" && id == 82)
-            hotDog.PickCoconut();
+        else if (node.name == "StreetStall11" && id == 80)
+            HotDog().BeggerPickHotDog();
+        else if (sceneWalk && node.name == "StreetStall11" && id == 82)
+            HotDog().BossPickHotDog();
+        else if (sceneWalk && node.name == "StreetStall5" && id == 82)
+            HotDog().PickCoconut();
 
         if (waitStep != 0)
         {
@@ -325,6 +271,11 @@ public class AIStoryControl : MonoBehaviour
                 MSingleton<TaskDataManaer>.Ins.UpdateAIPosStep(id, transform.position);
             MSingleton<StoryManager>.Ins.UpdateTask(task, step);
         }
+    }
+
+    private static HotDogStallControl HotDog()
+    {
+        return MSingleton<ScenesManager>.Ins.missionRoot.GetComponentInChildren<HotDogStallControl>();
     }
 
     private BaseDoorControl FindDoor(string nodeName)
@@ -345,37 +296,18 @@ public class AIStoryControl : MonoBehaviour
     {
         ScenesManager scenes = MSingleton<ScenesManager>.Ins;
         Transform t = scenes.FindNode(nodeName);
-        if (t == null && scenes.storyNodes != null)
-            t = scenes.storyNodes.Find(nodeName);
-        return t;
+        return t != null ? t : scenes.storyNodes.Find(nodeName);
     }
 
+    /// <summary>The nodes of "A" or "A,B,...".</summary>
     private List<Transform> FindNodes(string nodeNames)
     {
-        List<Transform> list = new List<Transform>();
-        if (string.IsNullOrEmpty(nodeNames))
-            return list;
-        foreach (string nodeName in nodeNames.Split(','))
-        {
-            Transform t = FindNode(nodeName.Trim());
-            if (t != null)
-                list.Add(t);
-        }
-        return list;
+        return new List<string>(nodeNames.Split(',')).ConvertAll(FindNode);
     }
 
     private static List<Transform> ToNodes(List<GameObject> objs)
     {
-        List<Transform> list = new List<Transform>();
-        if (objs != null)
-        {
-            foreach (GameObject go in objs)
-            {
-                if (go != null)
-                    list.Add(go.transform);
-            }
-        }
-        return list;
+        return objs.ConvertAll(go => go.transform);
     }
     #endregion
 
@@ -401,30 +333,23 @@ public class AIStoryControl : MonoBehaviour
             umbrella.UpdateAIEnterTigger(id);
         if (id == SchoolSeekerID && other.name.StartsWith("SchoolTigger"))
         {
-            SchoolGameControl school = School();
-            if (school == null)
-                return;
             if (enter)
-                school.SetKidCanFind(other.name);
+                School().SetKidCanFind(other.name);
             else
-                school.ResetKidCanFind();
+                School().ResetKidCanFind();
         }
     }
 
     private SchoolGameControl School()
     {
-        Transform t = MSingleton<ScenesManager>.Ins.bBottom.transform.Find("School");
-        return t == null ? null : t.GetComponent<SchoolGameControl>();
+        return MSingleton<ScenesManager>.Ins.bBottom.transform.Find("School").GetComponent<SchoolGameControl>();
     }
     #endregion
 
     #region 点击
     private List<ClickMsgsData.Param> FindRows(int step, bool awakeOnly)
     {
-        ClickMsgsData data = MSingleton<MissionManager>.Ins.mClickMsgData;
-        if (data == null)
-            return new List<ClickMsgsData.Param>();
-        return data.param.FindAll(p => p.aiID == id && p.need == step && (!awakeOnly || p.awakeShow != 0));
+        return MSingleton<MissionManager>.Ins.mClickMsgData.param.FindAll(p => p.aiID == id && p.need == step && (!awakeOnly || p.awakeShow != 0));
     }
 
     private int TaskOf(ClickMsgsData.Param row)
@@ -486,11 +411,7 @@ public class AIStoryControl : MonoBehaviour
         }
         // Talking to the school characters counts toward task 16.
         if (task == 16)
-        {
-            SchoolGameControl school = School();
-            if (school != null)
-                school.AddKidTalkDic(id);
-        }
+            School().AddKidTalkDic(id);
     }
 
     private void AddRecord(int languageID)
@@ -516,8 +437,7 @@ public class AIStoryControl : MonoBehaviour
             return;
         int task = TaskOf(rows[0]);
         StoryManager story = MSingleton<StoryManager>.Ins;
-        if (task != 0 && story.taskDic != null
-            && (story.taskDic.ContainsKey(task) || story.finishTaskDic.ContainsKey(task)))
+        if (task != 0 && (story.taskDic.ContainsKey(task) || story.finishTaskDic.ContainsKey(task)))
             return;
         MSingleton<AIChatManager>.Ins.ShowChat(gameObject, rows[0].languageType, rows[0].languageID, 1);
     }

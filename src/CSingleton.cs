@@ -1,19 +1,7 @@
 /// <summary>
-/// Plain C# singleton, made on first use of Ins.
+/// Base of the plain C# singletons (IOSHelper). No caller reaches an instance through it, so it
+/// has no members.
 /// </summary>
-public class CSingleton<T> where T : new()
+public class CSingleton<T>
 {
-    private static T ins;
-
-    public static T Ins
-    {
-        get
-        {
-            if (ins == null)
-            {
-                ins = new T();
-            }
-            return ins;
-        }
-    }
 }

@@ -78,8 +78,6 @@ public class CountDownTime : MonoBehaviour
     {
         if (mText == null)
             mText = GetComponent<Text>();
-        if (mText == null)
-            return;
         if (tickType == TICK_TYPE.Count_Up)
             mText.text = Mathf.FloorToInt(timeIncrease).ToString();
         else

@@ -8,38 +8,20 @@ using UnityEngine;
 /// </summary>
 public class DragMove : MonoBehaviour
 {
-    private static DragMove instance;
-
-    /// <summary>
-    /// The DragMove of the loaded game; one is made when the game prefab has none.
-    /// </summary>
-    public static DragMove Instance
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<DragMove>();
-                if (instance == null)
-                    instance = new GameObject("DragMove").AddComponent<DragMove>();
-            }
-            return instance;
-        }
-    }
+    /// <summary>The DragMove of the loaded game (on the game prefab's root).</summary>
+    public static DragMove Instance { get; private set; }
 
     public bool canDrag;
 
-    private KlotskiItem dragItem;
     private Vector2 dragSum;
 
     private void Awake()
     {
-        instance = this;
+        Instance = this;
     }
 
-    public void BeginDrag(KlotskiItem item)
+    public void BeginDrag()
     {
-        dragItem = canDrag ? item : null;
         dragSum = Vector2.zero;
     }
 
@@ -48,24 +30,18 @@ public class DragMove : MonoBehaviour
     /// </summary>
     public void Drag(KlotskiItem item, Vector2 screenDelta)
     {
-        if (!canDrag || item != dragItem)
-            return;
-        dragSum += ScreenToLocal(item.transform.parent, screenDelta);
+        if (canDrag)
+            dragSum += ScreenToLocal(item.transform.parent, screenDelta);
     }
 
     public void EndDrag(KlotskiItem item)
     {
-        if (!canDrag || item != dragItem)
+        if (!canDrag)
             return;
-        dragItem = null;
 
         KlotskiGameCtrl ctrl = KlotskiGameCtrl.Instance;
-        if (ctrl == null)
-            ctrl = item.GetComponentInParent<KlotskiGameCtrl>();
-        if (ctrl == null || ctrl.gridFill == null || item.woodFiled.Count == 0)
-            return;
-
-        float step = StepLength(ctrl);
+        // Distance between neighbouring cell centres (88 on the 528-unit board).
+        float step = ctrl.gridManager[1, 0].x - ctrl.gridManager[0, 0].x;
         bool horizontal = IsHorizontal(item);
         float along = horizontal ? dragSum.x : dragSum.y;
         int cells = Mathf.RoundToInt(along / step);
@@ -150,36 +126,14 @@ public class DragMove : MonoBehaviour
     }
 
     /// <summary>
-    /// Distance between neighbouring cell centres in gridManager (88 on the 528-unit board).
-    /// </summary>
-    private static float StepLength(KlotskiGameCtrl ctrl)
-    {
-        if (ctrl.gridManager != null && ctrl.gridManager.GetLength(0) > 1)
-        {
-            float step = ctrl.gridManager[1, 0].x - ctrl.gridManager[0, 0].x;
-            if (step > 0)
-                return step;
-        }
-        return 88f;
-    }
-
-    /// <summary>
-    /// A screen-pixel delta as a local delta under parent, through the UI camera when there is one.
+    /// A screen-pixel delta as a local delta under parent, through the UI camera.
     /// </summary>
     private static Vector2 ScreenToLocal(Transform parent, Vector2 screenDelta)
     {
-        Vector2 world = screenDelta;
-        GameObject camObj = GameObject.Find("UICamera");
-        Camera cam = camObj != null ? camObj.GetComponent<Camera>() : null;
-        if (cam != null)
-        {
-            Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
-            Vector3 b = cam.ScreenToWorldPoint(new Vector3(screenDelta.x, screenDelta.y, 0));
-            world = new Vector2(b.x - a.x, b.y - a.y);
-        }
-        if (parent == null)
-            return world;
+        Camera cam = MSingleton<GameMainManager>.Ins.mUICamera;
+        Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector3 b = cam.ScreenToWorldPoint(new Vector3(screenDelta.x, screenDelta.y, 0));
         Vector3 s = parent.lossyScale;
-        return new Vector2(s.x != 0 ? world.x / s.x : world.x, s.y != 0 ? world.y / s.y : world.y);
+        return new Vector2((b.x - a.x) / s.x, (b.y - a.y) / s.y);
     }
 }

@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Game-wide events keyed by the strings in the Events namespace. Delivery is synchronous and in
 /// the order the handlers were added; a key can have any number of handlers. A handler may add,
 /// remove or trigger events: handlers added during a trigger get the next one, and a handler
 /// removed during a trigger is not called any more. Removing a handler that is not registered does
-/// nothing. A handler whose argument types do not match the trigger is skipped with an error log.
+/// nothing.
 /// </summary>
 public static class EventDispatcher
 {
-    // Not readonly, so a host that resets static state for a fresh game can replace it.
+    // A host that resets static state for a fresh game leaves this null; the property makes it again.
     private static Dictionary<string, List<Delegate>> table = new Dictionary<string, List<Delegate>>();
 
     private static Dictionary<string, List<Delegate>> Table
@@ -36,64 +35,26 @@ public static class EventDispatcher
 
     public static void Trigger(string key)
     {
-        foreach (Delegate d in Snapshot(key))
-        {
-            if (!StillRegistered(key, d))
-                continue;
-            Action a = d as Action;
-            if (a != null)
-                a();
-            else
-                Mismatch(key, d);
-        }
+        Dispatch(key, d => ((Action)d)());
     }
 
     public static void Trigger<T>(string key, T arg)
     {
-        foreach (Delegate d in Snapshot(key))
-        {
-            if (!StillRegistered(key, d))
-                continue;
-            Action<T> a = d as Action<T>;
-            if (a != null)
-                a(arg);
-            else
-                Mismatch(key, d);
-        }
+        Dispatch(key, d => ((Action<T>)d)(arg));
     }
 
     public static void Trigger<T1, T2>(string key, T1 arg1, T2 arg2)
     {
-        foreach (Delegate d in Snapshot(key))
-        {
-            if (!StillRegistered(key, d))
-                continue;
-            Action<T1, T2> a = d as Action<T1, T2>;
-            if (a != null)
-                a(arg1, arg2);
-            else
-                Mismatch(key, d);
-        }
+        Dispatch(key, d => ((Action<T1, T2>)d)(arg1, arg2));
     }
 
     public static void Trigger<T1, T2, T3>(string key, T1 arg1, T2 arg2, T3 arg3)
     {
-        foreach (Delegate d in Snapshot(key))
-        {
-            if (!StillRegistered(key, d))
-                continue;
-            Action<T1, T2, T3> a = d as Action<T1, T2, T3>;
-            if (a != null)
-                a(arg1, arg2, arg3);
-            else
-                Mismatch(key, d);
-        }
+        Dispatch(key, d => ((Action<T1, T2, T3>)d)(arg1, arg2, arg3));
     }
 
     private static void AddDelegate(string key, Delegate handler)
     {
-        if (key == null || handler == null)
-            return;
         List<Delegate> list;
         if (!Table.TryGetValue(key, out list))
         {
@@ -105,8 +66,6 @@ public static class EventDispatcher
 
     private static void RemoveDelegate(string key, Delegate handler)
     {
-        if (key == null || handler == null)
-            return;
         List<Delegate> list;
         if (!Table.TryGetValue(key, out list))
             return;
@@ -114,26 +73,20 @@ public static class EventDispatcher
         int index = list.LastIndexOf(handler);
         if (index >= 0)
             list.RemoveAt(index);
-        if (list.Count == 0)
-            Table.Remove(key);
     }
 
-    private static Delegate[] Snapshot(string key)
+    /// <summary>
+    /// Calls each handler registered when the trigger starts and still registered when its turn comes.
+    /// </summary>
+    private static void Dispatch(string key, Action<Delegate> call)
     {
         List<Delegate> list;
-        if (key == null || !Table.TryGetValue(key, out list))
-            return new Delegate[0];
-        return list.ToArray();
-    }
-
-    private static bool StillRegistered(string key, Delegate d)
-    {
-        List<Delegate> list;
-        return Table.TryGetValue(key, out list) && list.Contains(d);
-    }
-
-    private static void Mismatch(string key, Delegate d)
-    {
-        Debug.LogError("EventDispatcher: handler " + d.Method.Name + " of " + key + " does not take these arguments");
+        if (!Table.TryGetValue(key, out list))
+            return;
+        foreach (Delegate d in list.ToArray())
+        {
+            if (list.Contains(d))
+                call(d);
+        }
     }
 }

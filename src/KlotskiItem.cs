@@ -13,7 +13,7 @@ public class KlotskiItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        DragMove.Instance.BeginDrag(this);
+        DragMove.Instance.BeginDrag();
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -14,26 +14,17 @@ public class LanguageFont : MonoBehaviour
     {
         mText = GetComponent<Text>();
         mMgr = MSingleton<LanguageManger>.Ins;
-        ApplyFont();
+        mText.font = mMgr.nowFont;
         EventDispatcher.Add<LanguageType>(Events.UIEvent.ChangedLanguade, OnLanguagChanged);
     }
 
     protected virtual void OnLanguagChanged(LanguageType lanType)
     {
-        ApplyFont();
+        mText.font = mMgr.nowFont;
     }
 
     protected virtual void OnDestroy()
     {
         EventDispatcher.Remove<LanguageType>(Events.UIEvent.ChangedLanguade, OnLanguagChanged);
-    }
-
-    /// <summary>
-    /// A missing font (none loaded yet) leaves the Text's own font.
-    /// </summary>
-    private void ApplyFont()
-    {
-        if (mText != null && mMgr != null && mMgr.nowFont != null)
-            mText.font = mMgr.nowFont;
     }
 }

@@ -6,16 +6,10 @@ using UnityEngine.UI;
 /// </summary>
 public class OutlineEx : BaseMeshEffect
 {
-    public int outlineWidth = 1;
-
-    public int OutlineWidth
-    {
-        get { return outlineWidth; }
-        set { outlineWidth = value < 0 ? 0 : value; }
-    }
+    public int OutlineWidth { get; set; }
 
     /// <summary>
-    /// Applies the current width; with no mesh to rebuild there is nothing more to do.
+    /// Applies the current width; with no mesh to rebuild there is nothing to do.
     /// </summary>
     public void Refresh()
     {

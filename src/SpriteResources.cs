@@ -13,7 +13,7 @@ public class SpriteResources : MonoBehaviour
     /// </summary>
     public Sprite GetPhizSprite(int index)
     {
-        if (phizList == null || index < 0 || index >= phizList.Count)
+        if (index < 0 || index >= phizList.Count)
             return null;
         return phizList[index];
     }

@@ -10,8 +10,6 @@ public class TimerBehaviour : MonoBehaviour
 {
     private float duration;
     private float elapsed;
-    private bool running;
-    private Action<float> onTick;
     private Action onDone;
 
     public static TimerBehaviour AddTimer(GameObject go)
@@ -20,57 +18,37 @@ public class TimerBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls onDone once after <paramref name="seconds"/> of fixed steps (0 or less: on the next
-    /// step). onTick, when given, gets the seconds left after every step. Restarting a running
-    /// timer drops its earlier callbacks.
+    /// Calls onDone once after <paramref name="seconds"/> of fixed steps (0: on the next step).
+    /// The game always passes null for <paramref name="onTick"/>, which is not used.
     /// </summary>
     public void StartTimer(float seconds, Action<float> onTick, Action onDone)
     {
         duration = seconds;
-        elapsed = 0;
-        this.onTick = onTick;
         this.onDone = onDone;
-        running = true;
         TimerDispatcher.Register(this);
     }
 
     /// <summary>
-    /// Stops the timer without calling onDone. With destroy true the component is removed as well.
+    /// Stops the timer without calling onDone and removes the component (the game always passes
+    /// true for <paramref name="destroy"/>).
     /// </summary>
     public void StopTimer(bool destroy)
     {
-        running = false;
-        onTick = null;
-        onDone = null;
         TimerDispatcher.Unregister(this);
-        if (destroy)
-            Destroy(this);
+        Destroy(this);
     }
 
     internal void Advance(float step)
     {
-        if (!running)
-            return;
         elapsed += step;
-        float left = Mathf.Max(0, duration - elapsed);
-        if (onTick != null)
-            onTick(left);
-        if (!running || elapsed < duration)
+        if (elapsed < duration)
             return;
-
-        Action done = onDone;
-        running = false;
-        onTick = null;
-        onDone = null;
-        TimerDispatcher.Unregister(this);
-        Destroy(this);
-        if (done != null)
-            done();
+        StopTimer(true);
+        onDone();
     }
 
     private void OnDestroy()
     {
-        running = false;
         TimerDispatcher.Unregister(this);
     }
 }

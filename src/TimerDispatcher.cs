@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class TimerDispatcher
 {
-    // Not readonly, so a host that resets static state for a fresh game can replace it.
+    // A host that resets static state for a fresh game leaves this null; the property makes it again.
     private static List<TimerBehaviour> timers = new List<TimerBehaviour>();
 
     private static List<TimerBehaviour> Timers
@@ -22,8 +22,7 @@ public static class TimerDispatcher
 
     internal static void Register(TimerBehaviour timer)
     {
-        if (!Timers.Contains(timer))
-            Timers.Add(timer);
+        Timers.Add(timer);
     }
 
     internal static void Unregister(TimerBehaviour timer)
@@ -33,19 +32,14 @@ public static class TimerDispatcher
 
     public static void Tick()
     {
-        float step = Time.fixedDeltaTime > 0 ? Time.fixedDeltaTime : 0.02f;
-        // A copy, because a finishing timer removes itself and its callback may start others.
-        TimerBehaviour[] now = Timers.ToArray();
-        for (int i = 0; i < now.Length; i++)
+        // A copy, because a finishing timer removes itself and its callback may start or stop others.
+        // A timer destroyed on an object that never woke got no OnDestroy, so it is dropped here.
+        foreach (TimerBehaviour timer in Timers.ToArray())
         {
-            TimerBehaviour timer = now[i];
             if (timer == null)
-            {
-                // Destroyed without OnDestroy (e.g. the whole scene was cleared).
                 Timers.Remove(timer);
-                continue;
-            }
-            timer.Advance(step);
+            else if (Timers.Contains(timer))
+                timer.Advance(Time.fixedDeltaTime);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,19 +12,10 @@ public class TrafficLightControl : MonoBehaviour
     public TrafficLightType lightType = TrafficLightType.traffic_car1;
     public float peopleTime = 3f;
 
-    private Dictionary<TrafficLightType, GameObject> lights;
     private TrafficLightType nextCarLight;
 
     private void Awake()
     {
-        lights = new Dictionary<TrafficLightType, GameObject>();
-        foreach (TrafficLightType type in System.Enum.GetValues(typeof(TrafficLightType)))
-        {
-            Transform light = transform.Find(type.ToString());
-            if (light != null)
-                lights.Add(type, light.gameObject);
-        }
-        nextCarLight = TrafficLightType.traffic_car1;
         SetLight(lightType);
     }
 
@@ -48,7 +38,7 @@ public class TrafficLightControl : MonoBehaviour
     private void SetLight(TrafficLightType type)
     {
         lightType = type;
-        foreach (KeyValuePair<TrafficLightType, GameObject> light in lights)
-            light.Value.SetActive(light.Key == type);
+        foreach (TrafficLightType light in System.Enum.GetValues(typeof(TrafficLightType)))
+            transform.Find(light.ToString()).gameObject.SetActive(light == type);
     }
 }

@@ -17,67 +17,43 @@ public class UIEventListener : MonoBehaviour, IPointerClickHandler, IPointerDown
     public PointerDelegate onPointerUp;
     public PointerDelegate onPointerEnter;
 
-    /// <summary>Set by Remove; such a listener is being destroyed and is neither used nor returned.</summary>
-    private bool removed;
-
     public static UIEventListener Get(GameObject go)
     {
-        if (go == null)
-        {
-            Debug.LogError("UIEventListener.Get: the object is null");
-            return null;
-        }
-        UIEventListener[] listeners = go.GetComponents<UIEventListener>();
-        for (int i = 0; i < listeners.Length; i++)
-        {
-            if (!listeners[i].removed)
-                return listeners[i];
-        }
-        return go.AddComponent<UIEventListener>();
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener == null)
+            listener = go.AddComponent<UIEventListener>();
+        return listener;
     }
 
     /// <summary>
-    /// Drops the object's listener and all its callbacks at once (the component itself goes at the
-    /// end of the frame); a later Get starts a new one.
+    /// Destroys the object's listener with its callbacks (at the end of the frame).
     /// </summary>
     public static void Remove(GameObject go)
     {
-        if (go == null)
-            return;
-        UIEventListener[] listeners = go.GetComponents<UIEventListener>();
-        for (int i = 0; i < listeners.Length; i++)
-        {
-            UIEventListener listener = listeners[i];
-            listener.removed = true;
-            listener.onClick = null;
-            listener.onPointerDown = null;
-            listener.onPointerUp = null;
-            listener.onPointerEnter = null;
-            Destroy(listener);
-        }
+        Destroy(go.GetComponent<UIEventListener>());
     }
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (!removed && onClick != null)
+        if (onClick != null)
             onClick(gameObject);
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (!removed && onPointerDown != null)
+        if (onPointerDown != null)
             onPointerDown(gameObject, eventData);
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (!removed && onPointerUp != null)
+        if (onPointerUp != null)
             onPointerUp(gameObject, eventData);
     }
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (!removed && onPointerEnter != null)
+        if (onPointerEnter != null)
             onPointerEnter(gameObject, eventData);
     }
 }

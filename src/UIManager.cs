@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class UIManager : MSingleton<UIManager>
 {
-    private Transform uiRoot;
     private Transform bottomRoot;
     private Transform middleRoot;
     private Transform topRoot;
@@ -20,44 +19,21 @@ public class UIManager : MSingleton<UIManager>
     public override void Init()
     {
         base.Init();
-        EnsureRoots();
+        Transform uiRoot = MSingleton<GameMainManager>.Ins.allUIRoot;
+        bottomRoot = CreateLayerRoot(uiRoot, "Bottom");
+        middleRoot = CreateLayerRoot(uiRoot, "Middle");
+        topRoot = CreateLayerRoot(uiRoot, "Top");
     }
 
-    private void EnsureRoots()
+    private static Transform CreateLayerRoot(Transform uiRoot, string rootName)
     {
-        if (uiRoot == null)
-        {
-            uiRoot = MSingleton<GameMainManager>.Ins.allUIRoot;
-            if (uiRoot == null)
-            {
-                GameObject rootObj = GameObject.Find("UIRoot");
-                if (rootObj == null)
-                    rootObj = new GameObject("UIRoot");
-                uiRoot = rootObj.transform;
-            }
-        }
-        bottomRoot = GetLayerRoot(bottomRoot, "Bottom", 0);
-        middleRoot = GetLayerRoot(middleRoot, "Middle", 1);
-        topRoot = GetLayerRoot(topRoot, "Top", 2);
-    }
-
-    private Transform GetLayerRoot(Transform current, string rootName, int order)
-    {
-        if (current != null)
-            return current;
-        Transform t = uiRoot.Find(rootName);
-        if (t == null)
-        {
-            t = new GameObject(rootName).transform;
-            t.SetParent(uiRoot, false);
-            t.SetSiblingIndex(order);
-        }
+        Transform t = new GameObject(rootName).transform;
+        t.SetParent(uiRoot, false);
         return t;
     }
 
     private Transform LayerRoot(PanelRootLv lv)
     {
-        EnsureRoots();
         if (lv == PanelRootLv.Middle)
             return middleRoot;
         if (lv == PanelRootLv.Top)
@@ -86,16 +62,12 @@ public class UIManager : MSingleton<UIManager>
     /// <summary>
     /// Builds the panel on first use (OnCreat runs once then), moves it into the layer (None means
     /// Bottom), marks it open and most recent, then calls its Open(args), also when it was open
-    /// already. The arguments are handed over flat (an explicit null array stays null). Null when
-    /// the UI asset is missing.
+    /// already. The arguments are handed over flat (an explicit null array stays null).
     /// </summary>
     public BaseUIPanel Open(PanelName name, PanelRootLv lv, params object[] args)
     {
         Transform layer = LayerRoot(lv);
         BaseUIPanel panel = GetOrCreate(name, layer);
-        if (panel == null)
-            return null;
-
         if (panel.transform.parent != layer)
             panel.transform.SetParent(layer, false);
 
@@ -110,25 +82,12 @@ public class UIManager : MSingleton<UIManager>
     {
         BaseUIPanel panel;
         if (panels.TryGetValue(name, out panel))
-        {
-            if (panel != null)
-                return panel;
-            panels.Remove(name);
-            openOrder.Remove(name);
-        }
+            return panel;
 
         GameObject prefab = MSingleton<ResourceManager>.Ins.Load<GameObject>(ResType.UI, name.ToString());
-        if (prefab == null)
-            return null;
         GameObject go = Instantiate(prefab, layer);
         go.name = name.ToString();
         panel = go.GetComponent<BaseUIPanel>();
-        if (panel == null)
-        {
-            Debug.LogError("UIManager: UI asset " + name + " has no BaseUIPanel");
-            Destroy(go);
-            return null;
-        }
         panels.Add(name, panel);
         panel.OnCreat();
         return panel;
@@ -139,32 +98,23 @@ public class UIManager : MSingleton<UIManager>
     /// even when that Close does not call the base (TipBoxPanel). A panel that is not open, or was
     /// never built, is left alone, so Close(name) is safe to call speculatively (QuitMission does).
     /// The panel is kept for the next Open; see CloseWithDestroy to drop it.
-    /// <paramref name="b"/>: the callers pass false where they switch screens themselves right after
-    /// (MainPanel leaving for a mission, self-closing Setting/Record/UIStory/result panels, the
-    /// cut-scene LockPanel and LoadingPanel) and leave the default true for a plain dismissal. Both
-    /// values hide the panel in the same way; the stand-in has no close transition that could tell
-    /// them apart, so nothing else depends on it.
+    /// <paramref name="b"/> changes nothing here: callers pass false where they switch screens
+    /// themselves right after, and there is no close transition that could tell the two apart.
     /// </summary>
     public void Close(PanelName name, bool b = true)
     {
         BaseUIPanel panel;
-        if (!panels.TryGetValue(name, out panel) || panel == null)
-        {
-            openOrder.Remove(name);
+        if (!panels.TryGetValue(name, out panel))
             return;
-        }
-        if (!IsPanelOpen(name))
-        {
-            openOrder.Remove(name);
-            panel.isOpen = false;
-            return;
-        }
-
+        bool wasOpen = IsPanelOpen(name);
         panel.isOpen = false;
         openOrder.Remove(name);
+        if (!wasOpen)
+            return;
+
         panel.Close();
         // The panel's Close may have opened it again (a story chained to the next one).
-        if (panel != null && !panel.isOpen)
+        if (!panel.isOpen)
             panel.gameObject.SetActive(false);
     }
 
@@ -183,12 +133,9 @@ public class UIManager : MSingleton<UIManager>
         BaseUIPanel panel;
         if (!panels.TryGetValue(name, out panel))
             return;
-        if (panel != null && IsPanelOpen(name))
-            Close(name);
+        Close(name);
         panels.Remove(name);
-        openOrder.Remove(name);
-        if (panel != null)
-            Destroy(panel.gameObject);
+        Destroy(panel.gameObject);
     }
 
     /// <summary>
@@ -198,9 +145,7 @@ public class UIManager : MSingleton<UIManager>
     public bool IsPanelOpen(PanelName name)
     {
         BaseUIPanel panel;
-        if (!panels.TryGetValue(name, out panel) || panel == null)
-            return false;
-        return panel.isOpen && panel.gameObject.activeSelf;
+        return panels.TryGetValue(name, out panel) && panel.isOpen && panel.gameObject.activeSelf;
     }
 
     /// <summary>

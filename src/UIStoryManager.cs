@@ -11,45 +11,37 @@ using UnityEngine;
 public class UIStoryManager : MSingleton<UIStoryManager>
 {
     private readonly Dictionary<int, List<UIStoryData.Param>> outPutDic = new Dictionary<int, List<UIStoryData.Param>>();
-    private readonly List<List<UIStoryData.Param>> waitLists = new List<List<UIStoryData.Param>>();
-    private readonly List<bool> waitTweens = new List<bool>();
+    private readonly List<(List<UIStoryData.Param> rows, bool useTween)> waiting = new List<(List<UIStoryData.Param> rows, bool useTween)>();
     /// <summary>The list last opened; a request for it while it is still shown is dropped.</summary>
     private List<UIStoryData.Param> showing;
 
     /// <summary>
-    /// The rows of the output (possibly none; output 0 is none); a non-empty list is queued for
-    /// the dialog unless it is already queued or shown.
+    /// The rows of the output (possibly none); a non-empty list is queued for the dialog unless
+    /// it is already queued or shown.
     /// </summary>
     public List<UIStoryData.Param> AddOutPut(int output, bool useTween = false)
     {
         List<UIStoryData.Param> list;
         if (!outPutDic.TryGetValue(output, out list))
         {
-            UIStoryData data = MSingleton<MissionManager>.Ins.mUIStoryData;
-            list = new List<UIStoryData.Param>();
-            if (data != null && output != 0)
-                list.AddRange(data.param.FindAll(p => p.need == output));
-            // Kept only once the mission's data is loaded.
-            if (data != null)
-                outPutDic.Add(output, list);
+            list = MSingleton<MissionManager>.Ins.mUIStoryData.param.FindAll(p => p.need == output);
+            outPutDic.Add(output, list);
         }
-        if (list.Count == 0 || waitLists.Contains(list))
+        if (list.Count == 0 || waiting.Exists(w => w.rows == list))
             return list;
         if (list == showing && MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
             return list;
-        waitLists.Add(list);
-        waitTweens.Add(useTween);
+        waiting.Add((list, useTween));
         return list;
     }
 
     void Update()
     {
-        if (waitLists.Count == 0 || MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
+        if (waiting.Count == 0 || MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
             return;
-        showing = waitLists[0];
-        bool useTween = waitTweens[0];
-        waitLists.RemoveAt(0);
-        waitTweens.RemoveAt(0);
+        showing = waiting[0].rows;
+        bool useTween = waiting[0].useTween;
+        waiting.RemoveAt(0);
         MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, showing, useTween);
     }
 
@@ -57,8 +49,7 @@ public class UIStoryManager : MSingleton<UIStoryManager>
     public void ClearData()
     {
         outPutDic.Clear();
-        waitLists.Clear();
-        waitTweens.Clear();
+        waiting.Clear();
         showing = null;
     }
 }

@@ -6,56 +6,34 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        internal static float L(float a, float b, float p) => a + (b - a) * p;
-        internal static Vector3 L(Vector3 a, Vector3 b, float p) => new Vector3(L(a.x, b.x, p), L(a.y, b.y, p), L(a.z, b.z, p));
-        internal static Vector3 Snap(Vector3 v, bool snap) => snap ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) =>
+            Tweener.To(t, duration, () => t.position, v => t.position = v, endValue);
 
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-        {
-            Vector3 s = default;
-            return Tweener.Make(t, duration, () => s = t.position, p => t.position = Snap(L(s, endValue, p), snapping));
-        }
+        /// <summary>The game passes snapping only as false, so it is not simulated.</summary>
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
+            Tweener.To(t, duration, () => t.localPosition, v => t.localPosition = v, endValue);
 
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-        {
-            Vector3 s = default;
-            return Tweener.Make(t, duration, () => s = t.localPosition, p => t.localPosition = Snap(L(s, endValue, p), snapping));
-        }
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration) =>
+            Tweener.To(t, duration, () => t.localPosition.y, y => { var v = t.localPosition; v.y = y; t.localPosition = v; }, endValue);
 
-        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)
-        {
-            float s = 0;
-            return Tweener.Make(t, duration, () => s = t.localPosition.y, p =>
-            {
-                var v = t.localPosition;
-                v.y = snapping ? MathF.Round(L(s, endValue, p)) : L(s, endValue, p);
-                t.localPosition = v;
-            });
-        }
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
+            Tweener.To(t, duration, () => t.localScale, v => t.localScale = v, endValue);
 
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
-        {
-            Vector3 s = default;
-            return Tweener.Make(t, duration, () => s = t.localScale, p => t.localScale = L(s, endValue, p));
-        }
-
-        /// <summary>Rotates localEulerAngles; Fast takes the shortest way per axis, the *Add modes add endValue.</summary>
-        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        /// <summary>Rotates localEulerAngles the shortest way per axis.</summary>
+        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration)
         {
             Vector3 s = default, d = default;
             return Tweener.Make(t, duration, () =>
             {
                 s = t.localEulerAngles;
-                d = mode == RotateMode.Fast ? new Vector3(Delta(s.x, endValue.x), Delta(s.y, endValue.y), Delta(s.z, endValue.z))
-                  : mode == RotateMode.FastBeyond360 ? new Vector3(endValue.x - s.x, endValue.y - s.y, endValue.z - s.z) : endValue;
+                d = new Vector3(Delta(s.x, endValue.x), Delta(s.y, endValue.y), Delta(s.z, endValue.z));
             }, p => t.localEulerAngles = new Vector3(s.x + d.x * p, s.y + d.y * p, s.z + d.z * p));
         }
 
-        static float Delta(float a, float b) { float d = ((b - a) % 360f + 540f) % 360f - 180f; return d; }
+        static float Delta(float a, float b) => ((b - a) % 360f + 540f) % 360f - 180f;
 
         /// <summary>Moves the local position along the waypoints (from the current position) at constant speed; CatmullRom runs as straight segments.</summary>
-        public static Tweener DOLocalPath(this Transform t, Vector3[] path, float duration, PathType pathType = PathType.Linear,
-            PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        public static Tweener DOLocalPath(this Transform t, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
         {
             Vector3[] pts = null; float[] acc = null;
             return Tweener.Make(t, duration, () =>
@@ -65,10 +43,7 @@ namespace DG.Tweening
                 Array.Copy(path, 0, pts, 1, path.Length);
                 acc = new float[pts.Length];
                 for (int i = 1; i < pts.Length; i++)
-                {
-                    float dx = pts[i].x - pts[i - 1].x, dy = pts[i].y - pts[i - 1].y, dz = pts[i].z - pts[i - 1].z;
-                    acc[i] = acc[i - 1] + MathF.Sqrt(dx * dx + dy * dy + dz * dz);
-                }
+                    acc[i] = acc[i - 1] + Vector3.Distance(pts[i - 1], pts[i]);
             }, p =>
             {
                 float total = acc[acc.Length - 1], d = p * total;
@@ -76,35 +51,31 @@ namespace DG.Tweening
                 int i = 1;
                 while (i < pts.Length - 1 && acc[i] < d) i++;
                 float seg = acc[i] - acc[i - 1];
-                t.localPosition = L(pts[i - 1], pts[i], seg <= 0 ? 1 : (d - acc[i - 1]) / seg);
+                t.localPosition = pts[i - 1] + (pts[i] - pts[i - 1]) * (seg <= 0 ? 1 : (d - acc[i - 1]) / seg);
             });
         }
 
-        /// <summary>Shakes the camera's local x/y around its start (deterministic, fading out when asked); ends at the start.</summary>
-        public static Tweener DOShakePosition(this Camera camera, float duration, float strength = 3, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true)
+        /// <summary>Shakes the camera's local x/y around its start (deterministic, fading out); ends at the start.</summary>
+        public static Tweener DOShakePosition(this Camera camera, float duration, float strength, int vibrato, float randomness)
         {
             var t = camera.transform;
             Vector3 s = default;
             return Tweener.Make(camera, duration, () => s = t.localPosition, p =>
             {
-                float a = Fade(p, fadeOut) * strength, w = p * vibrato * duration * MathF.PI * 2;
+                float a = (1 - p) * strength, w = p * vibrato * duration * MathF.PI * 2;
                 t.localPosition = p >= 1 ? s : new Vector3(s.x + a * MathF.Sin(w), s.y + a * MathF.Cos(w * 0.7f), s.z);
             });
         }
 
-        /// <summary>Shakes the local scale around its start; ends at the start.</summary>
-        public static Tweener DOShakeScale(this Transform t, float duration, float strength = 1, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true)
+        /// <summary>Shakes the local scale around its start (fading out when asked); ends at the start.</summary>
+        public static Tweener DOShakeScale(this Transform t, float duration, float strength, int vibrato, float randomness, bool fadeOut)
         {
             Vector3 s = default;
             return Tweener.Make(t, duration, () => s = t.localScale, p =>
             {
-                float a = Fade(p, fadeOut) * strength * MathF.Sin(p * vibrato * duration * MathF.PI * 2);
+                float a = (fadeOut ? 1 - p : 1) * strength * MathF.Sin(p * vibrato * duration * MathF.PI * 2);
                 t.localScale = p >= 1 ? s : new Vector3(s.x + a, s.y + a, s.z);
             });
         }
-
-        static float Fade(float p, bool fadeOut) => fadeOut ? 1 - p : 1;
     }
 }

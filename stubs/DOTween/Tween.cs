@@ -1,7 +1,6 @@
 // Stand-in for DOTween's Tween, Tweener and DOTween (the real package is not available here).
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -14,12 +13,11 @@ namespace DG.Tweening
         internal float duration, delay, elapsed;
         internal int loops = 1;
         internal LoopType loopType;
-        internal Ease ease = Ease.OutQuad;
         internal bool active = true, playing = true, started;
         internal Action begin;
         internal Action<float> apply;
 
-        void Start() { if (!started) { started = true; begin?.Invoke(); } }
+        void Start() { if (!started) { started = true; begin(); } }
 
         /// <summary>Advances by dt; true when the tween has just finished (end value applied).</summary>
         internal bool Advance(float dt)
@@ -29,8 +27,7 @@ namespace DG.Tweening
             if (elapsed < delay) return false;
             Start();
             float t = elapsed - delay;
-            if (loops >= 0 && (duration <= 0 || t >= duration * Math.Max(loops, 1))) { ApplyEnd(); return true; }
-            if (duration <= 0) { apply(1); return false; }
+            if (loops >= 0 && t >= duration * loops) { ApplyEnd(); return true; }
             int loop = (int)(t / duration);
             float frac = t / duration - loop;
             apply(loopType == LoopType.Yoyo && loop % 2 == 1 ? 1 - frac : frac);
@@ -40,8 +37,7 @@ namespace DG.Tweening
         void ApplyEnd()
         {
             Start();
-            int last = Math.Max(loops, 1) - 1;
-            apply(loopType == LoopType.Yoyo && last % 2 == 1 ? 0 : 1);
+            apply(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0 : 1);
         }
 
         /// <summary>Removes the tween; when `complete` (finite loops, target alive) first jumps to the end and fires onComplete.</summary>
@@ -50,12 +46,17 @@ namespace DG.Tweening
             if (!active) return;
             complete &= loops >= 0 && !TargetGone;
             if (complete) ApplyEnd();
+            End(complete);
+        }
+
+        internal void End(bool complete)
+        {
             active = false;
             DOTween.Remove(this);
             if (complete) onComplete?.Invoke();
         }
 
-        internal bool TargetGone => target is not null && target == null;
+        internal bool TargetGone => target == null;
     }
 
     public class Tweener : Tween
@@ -65,6 +66,19 @@ namespace DG.Tweening
             var t = new Tweener { target = target, duration = duration, begin = begin, apply = apply };
             DOTween.Add(t);
             return t;
+        }
+
+        /// <summary>From the value `get` gives at the start to `end`, in straight steps.</summary>
+        internal static Tweener To(UnityEngine.Object target, float duration, Func<float> get, Action<float> set, float end)
+        {
+            float s = 0;
+            return Make(target, duration, () => s = get(), p => set(s + (end - s) * p));
+        }
+
+        internal static Tweener To(UnityEngine.Object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end)
+        {
+            Vector3 s = default;
+            return Make(target, duration, () => s = get(), p => set(s + (end - s) * p));
         }
     }
 
@@ -87,29 +101,22 @@ namespace DG.Tweening
 
         internal static void Remove(Tween t) => tweens.Remove(t);
 
-        /// <summary>Kills every tween (completing each first when `complete`); returns how many were killed.</summary>
-        public static int KillAll(bool complete = false)
+        /// <summary>Kills every tween, completing each first when `complete`.</summary>
+        public static void KillAll(bool complete = false)
         {
-            var all = tweens.ToArray();
-            int n = 0;
-            foreach (var t in all) if (t.active) { t.Stop(complete); n++; }
-            return n;
+            foreach (var t in tweens.ToArray()) t.Stop(complete);
         }
 
         internal static void Tick(float dt)
         {
-            ExceptionDispatchInfo error = null;
             foreach (var t in tweens.ToArray())
             {
                 if (!t.active) continue;
-                if (t.TargetGone) { t.active = false; tweens.Remove(t); continue; }
-                if (!t.Advance(dt)) continue;
-                t.active = false;
-                tweens.Remove(t);
-                try { t.onComplete?.Invoke(); }
-                catch (Exception e) { error ??= ExceptionDispatchInfo.Capture(e); }
+                if (t.TargetGone) t.Stop(false);
+                else if (t.Advance(dt))
+                    try { t.End(true); }
+                    catch (Exception e) { Engine.Report(e); } // as DOTween logs a callback's exception and goes on
             }
-            error?.Throw();
         }
     }
 
@@ -121,17 +128,18 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>A null tween is ignored, as in DOTween (the game kills before the first tween exists).</summary>
         public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Stop(complete); }
-        public static void Complete(this Tween t) { if (t != null) t.Stop(true); }
-        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
-        public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
+        public static void Complete(this Tween t) => t.Stop(true);
+        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
+        public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
     }
 
+    /// <summary>Eases are accepted and run linearly.</summary>
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
     }
 }

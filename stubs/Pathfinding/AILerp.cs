@@ -12,7 +12,6 @@ namespace Pathfinding
     {
         public float speed = 3;
         public bool canMove = true;
-        [System.NonSerialized] AIDestinationSetter setter;
         [System.NonSerialized] Vector3 dest;
         [System.NonSerialized] bool hasDest, reached;
 
@@ -22,15 +21,11 @@ namespace Pathfinding
 
         protected virtual void Update()
         {
-            if (setter == null) setter = GetComponent<AIDestinationSetter>();
-            if (setter != null && setter.enabled && setter.target != null)
-            {
-                var d = setter.target.position;
-                if (!hasDest || Dist(d, dest) > 0.001f) { dest = d; hasDest = true; }
-            }
+            var setter = GetComponent<AIDestinationSetter>();
+            if (setter != null && setter.enabled && setter.target != null) { dest = setter.target.position; hasDest = true; }
             if (!hasDest || !canMove || speed <= 0) return;
             var start = transform.position;
-            float left = Dist(start, dest);
+            float left = Vector3.Distance(start, dest);
             if (left <= 0.001f)
             {
                 if (!reached) { reached = true; OnTargetReached(); }
@@ -42,13 +37,7 @@ namespace Pathfinding
             transform.position = end;
             OnMove();
             FinalizeMovementUpdate(start, end);
-            if (step >= left && !reached) { reached = true; OnTargetReached(); }
-        }
-
-        static float Dist(Vector3 a, Vector3 b)
-        {
-            float x = a.x - b.x, y = a.y - b.y, z = a.z - b.z;
-            return System.MathF.Sqrt(x * x + y * y + z * z);
+            if (step >= left) { reached = true; OnTargetReached(); }
         }
 
         /// <summary>Called on every step while moving.</summary>

@@ -11,22 +11,23 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
     /// <summary>
     /// While enabled, LateUpdate moves the camera's x,y (z kept) toward the average position of its targets,
-    /// closing the gap exponentially with time constant FollowSmoothness seconds (0 = jump).
+    /// closing the gap exponentially with a time constant of Smoothness seconds.
     /// </summary>
     public class ProCamera2D : MonoBehaviour
     {
+        const float Smoothness = 0.15f;
+
         public List<CameraTarget> CameraTargets = new List<CameraTarget>();
-        public float FollowSmoothness = 0.15f;
 
         void LateUpdate()
         {
             float x = 0, y = 0; int n = 0;
             foreach (var t in CameraTargets)
-                if (t != null && t.TargetTransform != null) { var p = t.TargetTransform.position; x += p.x; y += p.y; n++; }
+                if (t.TargetTransform != null) { var p = t.TargetTransform.position; x += p.x; y += p.y; n++; }
             if (n == 0) return;
             x /= n; y /= n;
             var pos = transform.position;
-            float k = FollowSmoothness <= 0 ? 1 : 1 - System.MathF.Exp(-Time.deltaTime / FollowSmoothness);
+            float k = 1 - System.MathF.Exp(-Time.deltaTime / Smoothness);
             float nx = pos.x + (x - pos.x) * k, ny = pos.y + (y - pos.y) * k;
             if (System.MathF.Abs(x - nx) < 0.01f && System.MathF.Abs(y - ny) < 0.01f) { nx = x; ny = y; }
             transform.position = new Vector3(nx, ny, pos.z);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
 {
-    /// <summary>Drag panning: the Player calls Pan for drags on empty scene space. Zoom is not simulated.</summary>
+    /// <summary>Drag panning of the camera it sits on. Zoom is not simulated.</summary>
     public class ProCamera2DPanAndZoom : MonoBehaviour
     {
         /// <summary>
@@ -13,9 +13,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public bool Pan(Vector2 screenDelta)
         {
             if (!enabled || !gameObject.activeInHierarchy) return false;
-            var cam = GetComponent<Camera>();
-            if (cam == null) cam = Camera.main;
-            float units = cam == null ? 1 : 2 * cam.orthographicSize / Screen.height;
+            float units = 2 * GetComponent<Camera>().orthographicSize / Screen.height;
             var p = transform.position;
             transform.position = new Vector3(p.x - screenDelta.x * units, p.y - screenDelta.y * units, p.z);
             return true;

@@ -26,7 +26,7 @@ namespace Spine.Unity
         {
             if (state != null) return;
             skeleton = new Skeleton();
-            skeleton.SetSkin(initialSkinName == "default" ? null : initialSkinName);
+            skeleton.SetSkin(initialSkinName);
             state = new AnimationState(new AnimationStateData(new SkeletonData(Duration)));
             if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
         }
@@ -36,7 +36,6 @@ namespace Spine.Unity
         public AnimationState AnimationState { get { Init(); return state; } }
         public Skeleton Skeleton { get { Init(); return skeleton; } }
 
-        void Awake() => Init();
         void Update() => AnimationState.Update(Time.deltaTime * timeScale);
     }
 

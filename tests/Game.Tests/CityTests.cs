@@ -5,25 +5,13 @@ using Xunit;
 /// <summary>Issue: the city mission (1) loads, its characters talk and play their stories, and it quits.</summary>
 public class CityTests : GameTest
 {
-    static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
-
-    /// <summary>Saved progress past the tutorial, then the title's Continue and the city's button.</summary>
-    string Continue()
+    [Fact]
+    public void ContinueLoadsTheCity()
     {
         PlayerPrefs.SetInt("Player_nowPlayLv", 1);
         PlayerPrefs.SetInt("Player_isNewbie", 0);
         Restart();
-        return Play("show", "click BtnLv", "show", "click BtnLv1", "show", "show audio");
-    }
-
-    static Vector3 Pos(int id) => Scenes.aiDic[id].transform.position;
-    static Vector3 Node(string name) => Scenes.storyNodes.Find(name).position;
-
-    [Fact]
-    public void ContinueLoadsTheCity()
-    {
-        var seen = Continue();
+        var seen = Play("show", "click BtnLv", "show", "click BtnLv1", "show", "show audio");
         Assert.Contains("TextContinue \"Continue\"", seen);
         Assert.Contains("MissionChoosePanel", seen);
         Assert.Contains("TextNoUnlock1 \"0/100\"", seen);
@@ -43,8 +31,7 @@ public class CityTests : GameTest
     [Fact]
     public void ClickingCharactersShowsTheirBubblesAndStartsTasks()
     {
-        Continue();
-        Play("wait 2");
+        City();
         Assert.Contains("Text \"Oh dear... could you spare an old woman a minute?\"", Play("click OldLady4", "show scene"));
         Assert.Contains("TextRecordTip \"1\"", Play("show"));
         Assert.False(Story.taskDic.ContainsKey(1));
@@ -60,10 +47,10 @@ public class CityTests : GameTest
     [Fact]
     public void TheOldLadysStoryRunsToItsEnd()
     {
-        Continue();
+        City();
         int finished = 0;
         EventDispatcher.Add<int>(Events.GameEvent.TaskFinish, id => finished += id == 1 ? 1 : 0);
-        Play("wait 2", "click OldLady4", "wait 7");
+        Play("click OldLady4", "wait 7");
         Assert.Contains("TextMsgL \"My husband rests", Play("show"));
         Assert.Contains("ImageHeadL [head_4]", Play("show"));
         Assert.Contains("TextMsgR \"I pass it every morning!", Play("click BtnBgL", "show"));
@@ -75,20 +62,20 @@ public class CityTests : GameTest
         var cam = MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform.position;
         Assert.True(Vector3.Distance(new Vector3(cam.x, cam.y, 0), Pos(5)) < 40);
         Play("wait 9");
-        Assert.Equal(Node("RedWomanOver"), Pos(5));
-        Assert.Equal(Node("OldOver"), Pos(4));
+        Assert.Equal(Point("RedWomanOver"), Pos(5));
+        Assert.Equal(Point("OldOver"), Pos(4));
         Assert.True(ui.IsPanelOpen(PanelName.MissionMainPanel));
         Assert.Empty(MSingleton<GameMainManager>.Ins.proCamera2.CameraTargets);
         Assert.Contains("Image [phiz_5]", Play("show scene"));
         Assert.Equal(-1, Scenes.aiDic[5].transform.Find("Child").localScale.x);
         Play("wait 2.5");
         Assert.Equal(117, Story.taskDic[1]);
-        Assert.Equal(Node("CemeteryManOver"), Pos(6));
+        Assert.Equal(Point("CemeteryManOver"), Pos(6));
         Play("wait 2");
         Assert.True(ui.IsPanelOpen(PanelName.LoadingPanel) && ui.IsPanelOpen(PanelName.LockPanel));
         Play("wait 2");
         Assert.False(ui.IsPanelOpen(PanelName.LoadingPanel));
-        Assert.Equal(Node("OldNearOver"), Pos(7));
+        Assert.Equal(Point("OldNearOver"), Pos(7));
         Play("wait 2.5");
         Assert.False(ui.IsPanelOpen(PanelName.LockPanel));
         Assert.Contains("TextMsgR \"Then let's sit with him a while.", Play("click BtnBgL", "show"));
@@ -96,7 +83,7 @@ public class CityTests : GameTest
         Play("click BtnBgR", "wait 3");
         Assert.Equal(1, finished);
         Assert.Equal("10", PlayerPrefs.GetInt("Player_task_grad1").ToString());
-        Assert.Equal(Node("OldNearOver").x.ToString(), MSingleton<TaskDataManaer>.Ins.nowAIPosStepDic["7"].x);
+        Assert.Equal(Point("OldNearOver").x.ToString(), MSingleton<TaskDataManaer>.Ins.nowAIPosStepDic["7"].x);
         Story.UpdateTask(1, 121);
         Assert.Equal(1, finished);
     }
@@ -104,10 +91,10 @@ public class CityTests : GameTest
     [Fact]
     public void TheThreeFriendsMakeUpWhenTheCryingOneIsAskedAgain()
     {
-        Continue();
+        City();
         int finished = 0;
         EventDispatcher.Add<int>(Events.GameEvent.TaskFinish, id => finished += id == 13 ? 1 : 0);
-        Play("wait 2", "click Friend24");
+        Play("click Friend24");
         Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LockPanel));
         Play("wait 3");
         Assert.Equal(1302, Story.taskDic[13]);
@@ -124,8 +111,8 @@ public class CityTests : GameTest
     [Fact]
     public void QuitInTheMissionClearsItAndOpensTheTitle()
     {
-        Continue();
-        Play("wait 2", "click OldLady4", "wait 2", "click BtnSetting", "click BtnQuit");
+        City();
+        Play("click OldLady4", "wait 2", "click BtnSetting", "click BtnQuit");
         Assert.Contains("Quit the current mission", Play("show"));
         Play("click BtnSure", "wait 0.1");
         Assert.Equal(0, Host.SceneUIRoot.childCount);
@@ -145,8 +132,7 @@ public class CityTests : GameTest
         Assert.Equal(new[] { "22", "3", null, "A,B" }, items.ConvertAll(i => i.value));
         Assert.Equal("uistory", Story.AnalysisSceneStoryData("uistory")[0].type);
 
-        Continue();
-        Play("wait 2");
+        City();
         var mission = MSingleton<MissionManager>.Ins;
         mission.mTaskData.param.Add(new TaskData.Param { id = 99, type = 2, overStep = 904 });
         foreach (var (need, arrys, output) in new[] { (900, "animidle", 901), (900, "animcry", 950),
@@ -193,8 +179,7 @@ public class CityTests : GameTest
         Assert.Equal("solo", solo.skinName);
         Assert.Null(solo.pairs);
 
-        Continue();
-        Play("wait 2");
+        City();
         var oldLady = Scenes.aiDic[4].GetComponent<AISpineControl>();
         Assert.Equal("oldlady", oldLady.mSpineSkeleton.Skeleton.Skin.Name);
         var postman = Scenes.aiDic[12].GetComponent<AISpineControl>();

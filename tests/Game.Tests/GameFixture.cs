@@ -57,6 +57,41 @@ public abstract class GameTest : IDisposable
         return t;
     }
 
+    protected static StoryManager Story => MSingleton<StoryManager>.Ins;
+    protected static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
+    protected static UIManager UI => MSingleton<UIManager>.Ins;
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+    /// <summary>The active object at the path, or null.</summary>
+    protected Transform T(string path) => Host.FindPath(path)?.transform;
+    protected static bool State(Transform t, string state) => t.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+    /// <summary>Where the character with the id stands.</summary>
+    protected static Vector3 Pos(int id) => Scenes.aiDic[id].transform.position;
+    /// <summary>A story point of the map (AStar/Points).</summary>
+    protected static Vector3 Point(string name) => Scenes.storyNodes.Find(name).position;
+
+    /// <summary>The city's data loaded and the game opened through the shell, as a task icon does.</summary>
+    protected void OpenLittleGame(int id)
+    {
+        MSingleton<MissionManager>.Ins.LoadMissionData(1);
+        MSingleton<MissionManager>.Ins.LoadLittleGame(id);
+        Play("wait 1.2");
+        Assert.True(UI.IsPanelOpen(PanelName.LittleGamePanel));
+    }
+
+    /// <summary>Turns every tile of the open pipes game (4) straight, which wins it.</summary>
+    protected void SolvePipes()
+    {
+        var grid = T("Grid");
+        for (int i = 0; i < grid.childCount; i++)
+        {
+            var tile = grid.GetChild(i);
+            bool line = tile.GetComponent<MatchingLineGameItem>().type == MatchingLineGameCtrl.LineType.Line;
+            int turns = (360 - Mathf.RoundToInt(tile.localEulerAngles.z)) / 90 % (line ? 2 : 4);
+            for (int k = 0; k < turns; k++)
+                Play("click Grid/" + tile.name);
+        }
+    }
+
     /// <summary>Quits and starts again on the same saved data, as a new Player process would.</summary>
     protected void Restart()
     {

@@ -6,10 +6,7 @@ using Xunit;
 /// <summary>Issue: the mission HUD, task details, records, the score and saved progress.</summary>
 public class HudTests : GameTest
 {
-    static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
     static TaskDataManaer Data => MSingleton<TaskDataManaer>.Ins;
-    static UIManager UI => MSingleton<UIManager>.Ins;
 
     /// <summary>The game's own event for happiness won at a character (a star flies from it).</summary>
     void AddHappiness(int add)

@@ -7,29 +7,19 @@ using Xunit;
 /// <summary>Issue: mini games part 2 (Klotski 6, the photo puzzle 1, the house games 9 and 11) in the shell.</summary>
 public class LittleGame2Tests : GameTest
 {
-    static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
     T Get<T>(string path) where T : Component => Host.FindPath(path).GetComponent<T>();
     bool Active(string path) => Host.FindPath(path) != null;
 
-    /// <summary>The mission data loaded and the game opened through the shell, as a task icon does.</summary>
-    void Open(int id)
-    {
-        MSingleton<MissionManager>.Ins.LoadMissionData(1);
-        MSingleton<MissionManager>.Ins.LoadLittleGame(id);
-        Play("wait 1.2");
-        Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGamePanel));
-    }
-
     void AssertWon()
     {
-        WaitFor(() => MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LittleGameResultPanel));
+        WaitFor(() => UI.IsPanelOpen(PanelName.LittleGameResultPanel));
         Assert.True(Find<LittleGameCtrlBase>().Finished);
     }
 
     [Fact]
     public void KlotskiBlocksSlideAlongTheirAxisOnlyIntoFreeCells()
     {
-        Open(6);
+        OpenLittleGame(6);
         var grid = Find<KlotskiGameCtrl>().gridFill;
         string Cells(string block) => string.Join(" ", Get<KlotskiItem>(block).woodFiled.Select(c => c[0] + "," + c[1]));
         Play("drag WoodX6 88 0", "drag WoodX6 0 88", "drag WoodY6 -88 0");
@@ -48,7 +38,7 @@ public class LittleGame2Tests : GameTest
     {
         City();
         Play("click PuzzleMan81", "wait 1.5");
-        Assert.Equal(701, MSingleton<StoryManager>.Ins.taskDic[7]);
+        Assert.Equal(701, Story.taskDic[7]);
         Assert.Contains("TextTip \"A pile of planks", Play("click TaskIcon6", "show"));
         Play("click BtnSure", "wait 1.2");
         foreach (var move in new[] { "WoodY6 0 -88", "WoodX6 88 0", "WoodYRed 0 -176", "WoodX3 264 0", "WoodYRed 0 176",
@@ -62,15 +52,15 @@ public class LittleGame2Tests : GameTest
         Play("click BtnCancle", "wait 0.5");
         Assert.Contains("Text \"It slid right out!", Play("show scene"));
         Play("wait 2");
-        Assert.Equal(705, MSingleton<StoryManager>.Ins.taskDic[7]);
-        Assert.True(MSingleton<StoryManager>.Ins.finishTaskDic.ContainsKey(7));
+        Assert.Equal(705, Story.taskDic[7]);
+        Assert.True(Story.finishTaskDic.ContainsKey(7));
         Assert.False(Active("TaskIcon6"));
     }
 
     [Fact]
     public void PhotoPiecesFitTheirOwnSlotsAndAMissGoesBack()
     {
-        Open(1);
+        OpenLittleGame(1);
         Vector3 Pos(string path) => Host.FindPath(path).transform.position;
         var spots = Enumerable.Range(0, 6).Select(i => Host.FindPath("Pieces/" + i).transform.localPosition).ToList();
         Assert.Equal(6, spots.Distinct().Count());
@@ -89,7 +79,7 @@ public class LittleGame2Tests : GameTest
     [Fact]
     public void HouseOneCatBringsTheKeyAndTheOldManOpensTheLockedRoom()
     {
-        Open(9);
+        OpenLittleGame(9);
         var game = Find<HVGameOne>();
         var man = game.mPeople;
         WaitFor(() => man.mState == HVGamePeopleCtrl.PeopleState.InLoopWalk && man.hlv == 2);
@@ -109,7 +99,7 @@ public class LittleGame2Tests : GameTest
     [Fact]
     public void SafeRefusesAWrongCode()
     {
-        Open(11);
+        OpenLittleGame(11);
         Play("click BtnSafeBox", "click Grid/1/Image", "click Grid/2/Image", "click Grid/3/Image", "click Grid/4/Image", "click Grid/5/Image");
         Assert.Contains("Text \"1234\"", Play("show PartSecret"));
         var seen = Play("click Grid/Sure/Image", "show audio", "show PartSecret", "wait 2");
@@ -121,7 +111,7 @@ public class LittleGame2Tests : GameTest
     [Fact]
     public void HouseTwoHurtBurglarAndMouseWithTheGoldThenThePolice()
     {
-        Open(11);
+        OpenLittleGame(11);
         var game = Find<HVGameTwo>();
         var man = game.mPeople;
         var mouse = game.mAnimal;

@@ -8,11 +8,6 @@ using Xunit;
 /// <summary>Issue: mini games part 1 (the shell, task icons, and games 2, 3, 4, 7, 8, 10) played from the city.</summary>
 public class LittleGameTests : GameTest
 {
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
-    static UIManager UI => MSingleton<UIManager>.Ins;
-    static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-    Transform T(string path) => Host.FindPath(path).transform;
-
     /// <summary>Clicks the game's task icon, checks the question and accepts it.</summary>
     void Accept(int game, string question)
     {
@@ -62,7 +57,7 @@ public class LittleGameTests : GameTest
         Play("click Grid/0_0", "click Btn5");
         Assert.Contains("TextGrade \"", WinAndLeave());
         Assert.False(Host.SceneUIRoot.Find("MissionRoot1/BuildingBottom/TaskIcon2").gameObject.activeSelf);
-        Assert.True(MSingleton<ScenesManager>.Ins.aiDic[4].activeSelf);
+        Assert.True(Scenes.aiDic[4].activeSelf);
         Play("wait 2.1");
         Assert.Equal(2203, Story.taskDic[22]);
         Assert.True(Story.finishTaskDic.ContainsKey(22));
@@ -112,19 +107,11 @@ public class LittleGameTests : GameTest
         Play("click ManholeCoverMan83", "wait 1.1");
         Accept(4, "The pipes under the street are all twisted");
         Assert.Contains("TextTime \"90\"", Play("show TextTime"));
-        var grid = T("Grid");
-        for (int i = 0; i < grid.childCount; i++)
-        {
-            var tile = grid.GetChild(i);
-            bool line = tile.GetComponent<MatchingLineGameItem>().type == MatchingLineGameCtrl.LineType.Line;
-            int turns = (360 - Mathf.RoundToInt(tile.localEulerAngles.z)) / 90 % (line ? 2 : 4);
-            for (int k = 0; k < turns; k++)
-                Play("click Grid/" + tile.name);
-        }
+        SolvePipes();
         WinAndLeave();
-        var plumber = MSingleton<ScenesManager>.Ins.aiDic[83].transform;
+        var plumber = Scenes.aiDic[83].transform;
         Play("wait 1.2");
-        Assert.Equal(MSingleton<ScenesManager>.Ins.FindNode("ManholeCoverNode1").position, plumber.position);
+        Assert.Equal(Scenes.FindNode("ManholeCoverNode1").position, plumber.position);
         Assert.Equal("PeopleTop", plumber.parent.name);
         Assert.Equal(602, Story.taskDic[15]);
         Play("wait 2.1");
@@ -236,9 +223,7 @@ public class LittleGameTests : GameTest
     [Fact]
     public void GradesFollowTheTimeUsed()
     {
-        MSingleton<MissionManager>.Ins.LoadMissionData(1);
-        MSingleton<MissionManager>.Ins.LoadLittleGame(2);
-        Play("wait 1.2");
+        OpenLittleGame(2);
         var game = Find<LittleGameCtrlBase>();
         var timer = Find<CountDownTime>();
         int Grade(float time)

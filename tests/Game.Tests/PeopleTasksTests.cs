@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>Issue: city scene objects part 2, the people's tasks (5, 9, 11, 12, 14, 16, the get-together groups).</summary>
 public class PeopleTasksTests : GameTest
 {
-    static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
-    static Vector3 Pos(int id) => Scenes.aiDic[id].transform.position;
     static Vector3 Node(string name) => Scenes.FindNode(name).position;
     static int Happiness => MSingleton<TaskDataManaer>.Ins.nowGrad;
 

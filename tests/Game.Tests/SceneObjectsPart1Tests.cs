@@ -6,13 +6,9 @@ using Xunit;
 /// <summary>Issue 9: city scene objects, part 1 (animals, plants, sewers and the thief hunt).</summary>
 public class SceneObjectsPart1Tests : GameTest
 {
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
-    static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
     static ThiefGameControl Thief => Story.thiefGame;
     static bool Finished(int task) => MSingleton<TaskDataManaer>.Ins.taskFinishedList.Contains(task);
-    Transform T(string path) => Host.FindPath(path)?.transform;
     static Vector3 Node(string name) => Scenes.aStar.transform.Find("AnimalNodes/" + name).position;
-    static bool State(Transform t, string state) => t.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
     [Fact]
     public void AnimalsWalkTheirRoutesAndAnswerClicks()
@@ -129,15 +125,7 @@ public class SceneObjectsPart1Tests : GameTest
         Play("click ManholeCoverMan83", "wait 1.1");
         Assert.Equal(601, Story.taskDic[15]);
         Play("wait 4", "click TaskIcon4", "click BtnSure", "wait 1.2");
-        var grid = T("Grid");
-        for (int i = 0; i < grid.childCount; i++)
-        {
-            var tile = grid.GetChild(i);
-            bool line = tile.GetComponent<MatchingLineGameItem>().type == MatchingLineGameCtrl.LineType.Line;
-            int turns = (360 - Mathf.RoundToInt(tile.localEulerAngles.z)) / 90 % (line ? 2 : 4);
-            for (int k = 0; k < turns; k++)
-                Play("click Grid/" + tile.name);
-        }
+        SolvePipes();
         WaitFor(() => T("BtnCancle") != null);
         Play("click BtnCancle", "wait 1.2");
         Assert.Equal(Scenes.FindNode("ManholeCoverNode1").position, man.position);

@@ -6,12 +6,7 @@ using Xunit;
 /// <summary>Issue 11: city scene objects, part 3 (houses, street, traffic, the antenna and the robbery).</summary>
 public class SceneObjectsPart3Tests : GameTest
 {
-    static StoryManager Story => MSingleton<StoryManager>.Ins;
-    static ScenesManager Scenes => MSingleton<ScenesManager>.Ins;
-    Transform T(string path) => Host.FindPath(path)?.transform;
     static GameObject AI(int id) => Scenes.aiDic[id];
-    static bool State(Transform t, string state) => t.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
-    static Vector3 Point(string name) => Scenes.storyNodes.Find(name).position;
 
     /// <summary>A win of a mini game as its panel reports it (the games are played in their own tests).</summary>
     static void Win(int game) => EventDispatcher.Trigger(Events.GameEvent.PushLittleGameResult,
@@ -132,7 +127,7 @@ public class SceneObjectsPart3Tests : GameTest
         Assert.Contains("The picture's back!", Play("show PeopleMostTop"));
         WaitFor(() => Story.taskDic[17] == 1017);
         Assert.Equal(Point("RedWin53"), AI(53).transform.position);
-        Assert.False(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LockPanel));
+        Assert.False(UI.IsPanelOpen(PanelName.LockPanel));
 
         Assert.Contains("boxOn", Play("click RedWindowStory", "show audio"));
         Assert.Contains("Open [window_open]", Play("show RedWindowStory"));
@@ -197,7 +192,7 @@ public class SceneObjectsPart3Tests : GameTest
         Assert.Null(T("Garage/Door"));
         Assert.Equal(2017, Story.taskDic[2]);
         Play("wait 4.2");
-        Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LoadingPanel));
+        Assert.True(UI.IsPanelOpen(PanelName.LoadingPanel));
         Play("wait 1");
         Assert.Equal(2025, Story.taskDic[2]);
         Assert.NotNull(T("CarPoliceStory"));

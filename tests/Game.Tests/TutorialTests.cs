@@ -6,7 +6,6 @@ using Xunit;
 public class TutorialTests : GameTest
 {
     static Camera Cam => MSingleton<GameMainManager>.Ins.mSceneMainCamera;
-    static UIManager UI => MSingleton<UIManager>.Ins;
     Transform Guide => Host.UIRoot.Find("Bottom/NewbieGuidePanel");
 
     /// <summary>Lets the line type out, then clicks it away.</summary>

@@ -5,33 +5,20 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+        [System.Obsolete("ZZUSE")] public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     // Art is never drawn: these are named placeholders.
-    public class Sprite : Object
-    {
-        public Rect rect { get; internal set; } = new Rect(0f, 0f, 100f, 100f);
-    }
-    public class Material : Object
-    {
-        public Material() { }
-        public Material(Material source) { name = source?.name ?? ""; }
-    }
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
+    public class Sprite : Object { }
+    public class Material : Object { }
+    public class Font : Object { }
     public class AudioClip : Object
     {
-        /// <summary>Seconds (from Resources/Audio/&lt;name&gt;.json when loaded; 1 s placeholder otherwise).</summary>
-        public float length { get; internal set; } = 1f;
+        /// <summary>Seconds (from Resources/Audio/&lt;name&gt;.json).</summary>
+        [System.Obsolete("ZZUSE")] public float length { get; internal set; } = 1f;
     }
     public class AnimationClip : Object
     {
-        public float length { get; internal set; } = 1f;
-        internal static AnimationClip Make(string name, float length) => new AnimationClip { name = name, length = length };
+        [System.Obsolete("ZZUSE")] public float length { get; internal set; } = 1f;
     }
 }

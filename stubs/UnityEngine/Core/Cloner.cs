@@ -14,37 +14,26 @@ namespace UnityEngine
         static readonly Assembly stubs = typeof(Object).Assembly;
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, (Vector3 pos, Quaternion rot)? at)
+        [System.Obsolete("ZZUSE")] internal static GameObject Instantiate(GameObject src, Transform parent)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            var src = original as GameObject ?? (original as Component)?.gameObject;
+            if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (src == null)
-            {
-                var copy = (Object)New(original.GetType());
-                map[original] = copy;
-                CopyFields(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
             var root = CloneTree(src, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component c) CopyFields(c, pair.Value, map);
             root.name = src.name + "(Clone)";
 
-            // Place it: under parent (local values kept unless worldStays) or as a scene root.
+            // Place it: under parent (local values kept) or as a scene root at the original's world place.
             root.tr.parentT = parent;
             if (parent != null) { parent.children.Add(root.tr); root.tr.SetAsset(parent.go.isAsset); }
-            else { root.tr.SetAsset(false); Engine.roots.Add(root); }
-            if (at is var (pos, rot)) { root.tr.position = pos; root.tr.rotation = rot; }
-            else if (src.tr.parentT != null && (parent == null || worldStays))
+            else
             {
-                root.tr.position = src.tr.position;
-                root.tr.eulerAngles = src.tr.eulerAngles;
+                root.tr.SetAsset(false);
+                Engine.roots.Add(root);
+                if (src.tr.parentT != null) { root.tr.lp = src.tr.position; root.tr.le = src.tr.WorldEuler; }
             }
             if (root.Live) Engine.Activate(root);
-            return (Object)map[original];
+            return root;
         }
 
         // Objects and empty components, outside the scene until placed.
@@ -55,7 +44,7 @@ namespace UnityEngine
             map[src] = g;
             map[src.tr] = g.tr;
             foreach (var c in src.comps)
-                if (c != src.tr && !c.destroyed)
+                if (c != src.tr)
                 {
                     var copy = Engine.NewComponent(c.GetType(), g);
                     g.comps.Add(copy);
@@ -63,17 +52,12 @@ namespace UnityEngine
                 }
             foreach (var child in src.tr.children)
             {
-                if (child.go.destroyed) continue;
                 var cg = CloneTree(child.go, map);
                 cg.tr.parentT = g.tr;
                 g.tr.children.Add(cg.tr);
             }
             return g;
         }
-
-        static object New(Type t) =>
-            t.IsValueType || t.GetConstructor(Declared & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
         static bool IsStub(Type t) => t.Assembly == stubs;
         static bool IsSystem(Type t)
@@ -82,7 +66,7 @@ namespace UnityEngine
             return t.Assembly == typeof(object).Assembly || n.StartsWith("System") || n.StartsWith("Microsoft") || n == "netstandard";
         }
 
-        internal static void CopyFields(object src, object dst, Dictionary<object, object> map)
+        static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
             {
@@ -98,7 +82,7 @@ namespace UnityEngine
         }
 
         // Unity's rule for what a game field may hold to be serialized.
-        internal static bool Serializable(Type t)
+        static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
@@ -115,10 +99,9 @@ namespace UnityEngine
             if (v == null) return null;
             var t = v.GetType();
             if (v is Object uo) return map.TryGetValue(uo, out var m) ? m : uo;
-            if (t.IsPrimitive || t.IsEnum || v is string || v is decimal || v is Type || v is MemberInfo) return v;
+            if (t.IsValueType || v is string) return v;
             if (v is Delegate) return null;
-            if (v is UnityEngine.Events.UnityEventBase) return New(t);
-            if (t.IsValueType) return v;
+            if (v is UnityEngine.Events.UnityEventBase) return Activator.CreateInstance(t, true);
             if (map.TryGetValue(v, out var done)) return done;
             switch (v)
             {
@@ -137,12 +120,10 @@ namespace UnityEngine
                     map[v] = d;
                     foreach (DictionaryEntry e in dict) d[Copy(e.Key, map)] = Copy(e.Value, map);
                     return d;
-                case IEnumerable set when t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(HashSet<>) || t.GetGenericTypeDefinition() == typeof(Queue<>)):
-                    return map[v] = Activator.CreateInstance(t, set);
             }
             if (IsStub(t) || (!IsSystem(t) && t.IsDefined(typeof(SerializableAttribute), false)))
             {
-                var o = IsStub(t) ? RuntimeHelpers.GetUninitializedObject(t) : New(t);
+                var o = IsStub(t) ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
                 map[v] = o;
                 CopyFields(v, o, map);
                 return o;

@@ -13,24 +13,18 @@ namespace UnityEngine
         public const float FixedStep = 0.02f;
 
         /// <summary>Output line sink (Debug.Log, Application.OpenURL/Quit, exceptions).</summary>
-        public static Action<string> Log = Console.WriteLine;
-        /// <summary>Called for every exception thrown by a life-cycle method, coroutine, Invoke or SendMessage (after it is added to Errors).</summary>
-        public static Action<Exception> OnException = e =>
-            Log?.Invoke($"Exception: {e.GetType().Name}: {e.Message}{FirstFrame(e)}");
-        public static readonly List<Exception> Errors = new List<Exception>();
+        [System.Obsolete("ZZUSE")] public static Action<string> Log = Console.WriteLine;
+        /// <summary>Every exception thrown by a life-cycle method, coroutine, Invoke or trigger message (each is also logged).</summary>
+        [System.Obsolete("ZZUSE")] public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Folder that Resources.Load reads (path + ".json").</summary>
-        public static string AssetRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static bool QuitRequested { get; internal set; }
-        public static IReadOnlyList<GameObject> Roots => roots;
-        /// <summary>Game seconds (frames / 30).</summary>
-        public static double Time => frame / 30.0;
-        public static int FrameCount => frame;
+        [System.Obsolete("ZZUSE")] public static string AssetRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        [System.Obsolete("ZZUSE")] public static bool QuitRequested { get; internal set; }
 
-        internal static readonly List<GameObject> roots = new List<GameObject>();
-        internal static int frame, fixedSteps;
-        internal static bool inFixed;
-        internal static double time => frame / 30.0;
-        [ThreadStatic] internal static GameObject constructing;
+        [System.Obsolete("ZZUSE")] internal static readonly List<GameObject> roots = new List<GameObject>();
+        [System.Obsolete("ZZUSE")] internal static int frame, fixedSteps;
+        [System.Obsolete("ZZUSE")] internal static bool inFixed;
+        [System.Obsolete("ZZUSE")] internal static double time => frame / 30.0;
+        [System.Obsolete("ZZUSE")] [ThreadStatic] internal static GameObject constructing;
         static readonly List<Component> pendingStart = new List<Component>();
         static readonly List<Component> updaters = new List<Component>(), lateUpdaters = new List<Component>(),
             fixedUpdaters = new List<Component>(), awoken = new List<Component>();
@@ -39,19 +33,18 @@ namespace UnityEngine
 
         // ---- public driving API ----
         /// <summary>Destroys every scene object without callbacks, resets time, reloads PlayerPrefs, clears asset caches.</summary>
-        public static void Reset()
+        [System.Obsolete("ZZUSE")] public static void Reset()
         {
             foreach (var r in roots.ToArray()) foreach (var go in Walk(r, true)) Kill(go);
             roots.Clear(); pendingStart.Clear(); updaters.Clear(); lateUpdaters.Clear(); fixedUpdaters.Clear(); awoken.Clear();
             destroyQueue.Clear(); Scheduler.Clear(); Errors.Clear();
             frame = 0; fixedSteps = 0; inFixed = false; quitSent = false; QuitRequested = false;
             Debug.unityLogger.logEnabled = true;
-            Application.targetFrameRate = -1; UnityEngine.Time.timeScale = 1f; Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Resources.ClearCache();
             PlayerPrefs.Reload();
         }
 
-        public static void Frame()
+        [System.Obsolete("ZZUSE")] public static void Frame()
         {
             frame++;
             RunStarts();
@@ -69,14 +62,14 @@ namespace UnityEngine
         }
 
         /// <summary>Runs frames for that many game seconds (stops early once a quit was requested).</summary>
-        public static void Run(float seconds)
+        [System.Obsolete("ZZUSE")] public static void Run(float seconds)
         {
             int n = (int)Math.Ceiling(seconds * 30.0 - 1e-4);
             for (int i = 0; i < n && !QuitRequested; i++) Frame();
         }
 
         /// <summary>Sends OnApplicationQuit to every scene component, saves PlayerPrefs, sets QuitRequested.</summary>
-        public static void Quit()
+        [System.Obsolete("ZZUSE")] public static void Quit()
         {
             if (!quitSent)
             {
@@ -89,7 +82,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every scene component.</summary>
-        public static void Pause(bool paused)
+        [System.Obsolete("ZZUSE")] public static void Pause(bool paused)
         {
             foreach (var c in awoken.ToArray())
                 if (!c.destroyed && MagicOf(c).OnApplicationPause is MethodInfo m) Call(c, m, new object[] { paused });
@@ -98,10 +91,10 @@ namespace UnityEngine
         // ---- life cycle ----
         internal sealed class Magic
         {
-            public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
+            [System.Obsolete("ZZUSE")] public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
         }
         static readonly Dictionary<Type, Magic> magic = new Dictionary<Type, Magic>();
-        internal static Magic MagicOf(Component c)
+        [System.Obsolete("ZZUSE")] internal static Magic MagicOf(Component c)
         {
             var t = c.GetType();
             if (magic.TryGetValue(t, out var m)) return m;
@@ -115,59 +108,40 @@ namespace UnityEngine
             };
         }
 
-        // Most-derived instance method of that name, any access, declared below UnityEngine.Object.
-        // paramCount: 0 or 1 exactly; -1 = 0 preferred, else 1; -2 = 1 preferred, else 0.
-        internal static MethodInfo FindMethod(Type type, string name, int paramCount)
+        // Most-derived instance method of that name with that many parameters, any access, declared below UnityEngine.Object.
+        [System.Obsolete("ZZUSE")] internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            if (paramCount == -2) return FindMethod(type, name, 1) ?? FindMethod(type, name, 0);
             for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
-            {
-                MethodInfo one = null;
                 foreach (var m in t.GetMethods(flags))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition || m.IsAbstract) continue;
-                    int n = m.GetParameters().Length;
-                    if (n == paramCount || (paramCount == -1 && n == 0)) return m;
-                    if (paramCount == -1 && n == 1) one = m;
-                }
-                if (one != null) return one;
-            }
+                    if (m.Name == name && !m.IsGenericMethodDefinition && !m.IsAbstract && m.GetParameters().Length == paramCount) return m;
             return null;
         }
 
-        internal static void Call(Component c, MethodInfo m, object[] args = null)
+        [System.Obsolete("ZZUSE")] internal static void Call(Component c, MethodInfo m, object[] args = null)
         {
             try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
-            catch (ArgumentException e) { Report(e); }      // SendMessage argument of the wrong type
+            catch (TargetInvocationException e) { Report(e.InnerException); }
         }
-        internal static void Report(Exception e)
+        [System.Obsolete("ZZUSE")] internal static void Report(Exception e)
         {
             Errors.Add(e);
-            OnException?.Invoke(e);
+            Log($"Exception: {e.GetType().Name}: {e.Message}{FirstFrame(e)}");
         }
-        static string FirstFrame(Exception e)
-        {
-            var st = e.StackTrace;
-            if (string.IsNullOrEmpty(st)) return "";
-            var line = st.Split('\n')[0].Trim();
-            return " (" + line + ")";
-        }
+        static string FirstFrame(Exception e) => " (" + e.StackTrace.Split('\n')[0].Trim() + ")";
 
-        internal static Component NewComponent(Type t, GameObject g)
+        [System.Obsolete("ZZUSE")] internal static Component NewComponent(Type t, GameObject g)
         {
             var prev = constructing;
             constructing = g;
-            try { var c = (Component)Activator.CreateInstance(t, true); c.go = g; return c; }
-            catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+            try { return (Component)Activator.CreateInstance(t, true); }
             finally { constructing = prev; }
         }
 
         static bool IsEnabled(Component c) => c is not Behaviour b || b.enabled;
 
         // Awake (once) and OnEnable for a component whose object is live in the scene.
-        internal static void ActivateComponent(Component c)
+        [System.Obsolete("ZZUSE")] internal static void ActivateComponent(Component c)
         {
             if (c.destroyed || !c.go.Live) return;
             var m = MagicOf(c);
@@ -195,14 +169,14 @@ namespace UnityEngine
         }
 
         // The object just became live: every live object of its subtree wakes up, parents first.
-        internal static void Activate(GameObject go)
+        [System.Obsolete("ZZUSE")] internal static void Activate(GameObject go)
         {
             if (!go.Live) return;
             foreach (var c in go.comps.ToArray()) ActivateComponent(c);
             foreach (var t in go.tr.children.ToArray()) if (t.go.selfActive) Activate(t.go);
         }
         // The object is no longer live: OnDisable on its previously live subtree, coroutines stop.
-        internal static void Deactivate(GameObject go)
+        [System.Obsolete("ZZUSE")] internal static void Deactivate(GameObject go)
         {
             foreach (var t in go.tr.children.ToArray()) if (t.go.selfActive) Deactivate(t.go);
             foreach (var c in go.comps.ToArray())
@@ -211,7 +185,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) Scheduler.Stop(mb, _ => true);
             }
         }
-        internal static void EnabledChanged(Behaviour b)
+        [System.Obsolete("ZZUSE")] internal static void EnabledChanged(Behaviour b)
         {
             if (b.destroyed || !b.awoken || !b.go.Live) return;
             if (b.enabled) ActivateComponent(b); else DisableComponent(b);
@@ -242,7 +216,7 @@ namespace UnityEngine
         }
 
         // Pre-order walk of a subtree; without includeInactive, inactive objects and their subtrees are skipped.
-        internal static IEnumerable<GameObject> Walk(GameObject go, bool includeInactive)
+        [System.Obsolete("ZZUSE")] internal static IEnumerable<GameObject> Walk(GameObject go, bool includeInactive)
         {
             if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) yield break;
             var stack = new Stack<Transform>();
@@ -257,7 +231,7 @@ namespace UnityEngine
         }
 
         // ---- destruction ----
-        internal static void QueueDestroy(Object obj, float t)
+        [System.Obsolete("ZZUSE")] internal static void QueueDestroy(Object obj, float t)
         {
             if (obj is null || obj.destroyed) return;
             destroyQueue.Add((obj, t <= 0f ? double.MinValue : time + t - 1e-6));
@@ -273,30 +247,25 @@ namespace UnityEngine
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        // The game destroys GameObjects and components.
+        static void DestroyNow(Object obj)
         {
-            if (obj is null || obj.destroyed) return;
-            switch (obj)
+            if (obj.destroyed) return;
+            if (obj is GameObject go)
             {
-                case GameObject go:
-                    if (go.Live) Deactivate(go);
-                    foreach (var g in Walk(go, true))
-                        foreach (var c in g.comps.ToArray()) CallOnDestroy(c);
-                    foreach (var g in Walk(go, true)) Kill(g);
-                    go.tr.Detach();
-                    break;
-                case Transform t:
-                    Debug.LogError($"Destroying the Transform of {t.name} is not allowed; destroy the GameObject");
-                    break;
-                case Component c:
-                    DisableComponent(c);
-                    CallOnDestroy(c);
-                    Kill(c);
-                    c.go.comps.Remove(c);
-                    break;
-                default:
-                    obj.destroyed = true;
-                    break;
+                if (go.Live) Deactivate(go);
+                foreach (var g in Walk(go, true))
+                    foreach (var c in g.comps.ToArray()) CallOnDestroy(c);
+                foreach (var g in Walk(go, true)) Kill(g);
+                go.tr.Detach();
+            }
+            else
+            {
+                var c = (Component)obj;
+                DisableComponent(c);
+                CallOnDestroy(c);
+                Kill(c);
+                c.go.comps.Remove(c);
             }
         }
         static void CallOnDestroy(Component c)
@@ -313,7 +282,7 @@ namespace UnityEngine
         static void Kill(Component c)
         {
             c.destroyed = true;
-            if (c is MonoBehaviour mb) { Scheduler.Stop(mb, _ => true); Scheduler.CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) Scheduler.Stop(mb, _ => true);
         }
     }
 }

@@ -6,40 +6,24 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.FrameTime;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float fixedDeltaTime => Engine.FixedStep;
-        public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.time;
-        public static float timeSinceLevelLoad => (float)Engine.time;
-        public static float realtimeSinceStartup => (float)Engine.time;
-        public static float fixedTime => Engine.fixedSteps * Engine.FixedStep;
-        public static int frameCount => Engine.frame;
-        /// <summary>Stored only; frames always advance 1/30 s.</summary>
-        public static float timeScale { get; set; } = 1f;
+        [System.Obsolete("ZZUSE")] public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.FrameTime;
+        [System.Obsolete("ZZUSE")] public static float fixedDeltaTime => Engine.FixedStep;
+        [System.Obsolete("ZZUSE")] public static float time => (float)Engine.time;
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-    }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application
     {
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static string version => "1.0";
+        [System.Obsolete("ZZUSE")] public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        [System.Obsolete("ZZUSE")] public static bool isMobilePlatform => false;
         /// <summary>GAME_DATA_DIR if set, else GameData next to the running assembly.</summary>
-        public static string persistentDataPath
+        [System.Obsolete("ZZUSE")] public static string persistentDataPath
         {
             get
             {
@@ -47,56 +31,42 @@ namespace UnityEngine
                 return string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "GameData") : dir;
             }
         }
-        public static int targetFrameRate { get; set; } = -1;
-        public static void OpenURL(string url) => Engine.Log?.Invoke("OpenURL " + url);
-        public static void Quit()
+        /// <summary>Stored only; frames always advance 1/30 s.</summary>
+        [System.Obsolete("ZZUSE")] public static int targetFrameRate { get; set; }
+        [System.Obsolete("ZZUSE")] public static void OpenURL(string url) => Engine.Log("OpenURL " + url);
+        [System.Obsolete("ZZUSE")] public static void Quit()
         {
-            Engine.Log?.Invoke("Quit");
+            Engine.Log("Quit");
             Engine.QuitRequested = true;
         }
     }
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
-        public static float dpi => 96f;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        [System.Obsolete("ZZUSE")] public static int width => 1920;
+        [System.Obsolete("ZZUSE")] public static int height => 1080;
+        /// <summary>Stored only.</summary>
+        [System.Obsolete("ZZUSE")] public static int sleepTimeout { get; set; }
     }
-
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        void Log(LogType logType, object message);
     }
 
     public static class Debug
     {
         sealed class Logger : ILogger
         {
-            public bool logEnabled { get; set; } = true;
-            public LogType filterLogType { get; set; } = LogType.Log;
-            public void Log(LogType type, object message)
-            {
-                if (!logEnabled || type > filterLogType && type != LogType.Exception) return;
-                var prefix = type == LogType.Log ? "Debug" : type.ToString();
-                Engine.Log?.Invoke($"{prefix}: {message}");
-            }
+            [System.Obsolete("ZZUSE")] public bool logEnabled { get; set; } = true;
         }
-        public static ILogger unityLogger { get; } = new Logger();
-        public static void Log(object message) => unityLogger.Log(LogType.Log, message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception exception) => unityLogger.Log(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
+        [System.Obsolete("ZZUSE")] public static ILogger unityLogger { get; } = new Logger();
+        [System.Obsolete("ZZUSE")] public static void Log(object message) => Write("Debug", message);
+        [System.Obsolete("ZZUSE")] public static void LogWarning(object message) => Write("Warning", message);
+        [System.Obsolete("ZZUSE")] public static void LogError(object message) => Write("Error", message);
+        static void Write(string prefix, object message)
+        {
+            if (unityLogger.logEnabled) Engine.Log($"{prefix}: {message}");
+        }
     }
 }

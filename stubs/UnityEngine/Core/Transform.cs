@@ -8,47 +8,34 @@ namespace UnityEngine
     // 2D transform: position, scale and a rotation about z (x/y angles are only stored).
     public class Transform : Component, IEnumerable
     {
-        [NonSerialized] internal Transform parentT;
-        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 lp, le, ls = Vector3.one;
+        [System.Obsolete("ZZUSE")] [NonSerialized] internal Transform parentT;
+        [System.Obsolete("ZZUSE")] [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        [System.Obsolete("ZZUSE")] internal Vector3 lp, le, ls = Vector3.one;
 
-        public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        [System.Obsolete("ZZUSE")] public Transform parent { get => parentT; set => SetParent(value, true); }
+        [System.Obsolete("ZZUSE")] public int childCount => children.Count;
+        [System.Obsolete("ZZUSE")] public Transform GetChild(int index) => children[index];
+        [System.Obsolete("ZZUSE")] public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public Vector3 localPosition { get => lp; set => lp = value; }
-        public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => Norm(le); set => le = value; }
-        public Quaternion localRotation { get => Quaternion.Euler(le); set => le = value.eulerAngles; }
+        [System.Obsolete("ZZUSE")] public Vector3 localPosition { get => lp; set => lp = value; }
+        [System.Obsolete("ZZUSE")] public Vector3 localScale { get => ls; set => ls = value; }
+        [System.Obsolete("ZZUSE")] public Vector3 localEulerAngles { get => Norm(le); set => le = value; }
 
-        public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-        internal Vector3 WorldEuler => parentT == null ? le : parentT.WorldEuler + le;
-        public Vector3 eulerAngles
-        {
-            get => Norm(WorldEuler);
-            set => le = parentT == null ? value : value - parentT.WorldEuler;
-        }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
-        public Vector3 position
+        [System.Obsolete("ZZUSE")] public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+        [System.Obsolete("ZZUSE")] internal Vector3 WorldEuler => parentT == null ? le : parentT.WorldEuler + le;
+        [System.Obsolete("ZZUSE")] public Vector3 position
         {
             get => parentT == null ? lp : parentT.TransformPoint(lp);
             set => lp = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
 
-        public Vector3 TransformPoint(Vector3 p) => position + RotZ(Vector3.Scale(lossyScale, p), WorldEuler.z);
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-        public Vector3 InverseTransformPoint(Vector3 p)
+        Vector3 TransformPoint(Vector3 p) => position + RotZ(Vector3.Scale(lossyScale, p), WorldEuler.z);
+        [System.Obsolete("ZZUSE")] public Vector3 InverseTransformPoint(Vector3 p)
         {
             var v = RotZ(p - position, -WorldEuler.z);
             var s = lossyScale;
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public void Translate(Vector3 delta) => position += delta;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 euler) => le += euler;
-        public void Rotate(float x, float y, float z) => le += new Vector3(x, y, z);
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
         static Vector3 RotZ(Vector3 v, float deg)
@@ -60,12 +47,10 @@ namespace UnityEngine
         static Vector3 Norm(Vector3 e) => new Vector3(Mathf.Repeat(e.x, 360f), Mathf.Repeat(e.y, 360f), Mathf.Repeat(e.z, 360f));
 
         // ---- hierarchy ----
-        public void SetParent(Transform p) => SetParent(p, true);
-        public void SetParent(Transform p, bool worldPositionStays)
+        [System.Obsolete("ZZUSE")] public void SetParent(Transform p) => SetParent(p, true);
+        [System.Obsolete("ZZUSE")] public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == parentT && (p != null || go.isAsset || Engine.roots.Contains(go))) return;
-            for (var t = p; t != null; t = t.parentT)
-                if (t == this) throw new InvalidOperationException($"SetParent: {p.name} is inside {name}");
+            if (p == parentT) return;
             Vector3 wp = position, wl = lossyScale, we = WorldEuler;
             bool wasLive = go.Live;
             Detach();
@@ -83,22 +68,21 @@ namespace UnityEngine
             if (wasLive && !nowLive) Engine.Deactivate(go);
             else if (!wasLive && nowLive) Engine.Activate(go);
         }
-        internal void Detach()
+        [System.Obsolete("ZZUSE")] internal void Detach()
         {
             if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(go);
             parentT = null;
         }
-        internal void SetAsset(bool asset)
+        [System.Obsolete("ZZUSE")] internal void SetAsset(bool asset)
         {
             if (go.isAsset == asset) return;
             go.isAsset = asset;
             foreach (var c in children) c.SetAsset(asset);
         }
-        List<Transform> Siblings => parentT != null ? parentT.children : null;
-        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : Math.Max(0, Engine.roots.IndexOf(go));
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetSiblingIndex(int index)
+        [System.Obsolete("ZZUSE")] public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : Math.Max(0, Engine.roots.IndexOf(go));
+        [System.Obsolete("ZZUSE")] public void SetAsFirstSibling() => SetSiblingIndex(0);
+        [System.Obsolete("ZZUSE")] public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        [System.Obsolete("ZZUSE")] public void SetSiblingIndex(int index)
         {
             if (parentT != null) Move(parentT.children, this, index);
             else if (Engine.roots.Contains(go)) Move(Engine.roots, go, index);
@@ -108,10 +92,9 @@ namespace UnityEngine
             list.Remove(item);
             list.Insert(Math.Clamp(index, 0, list.Count), item);
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         // "a/b/c": children by name, first match at each level; "" is this transform.
-        public Transform Find(string path)
+        [System.Obsolete("ZZUSE")] public Transform Find(string path)
         {
             if (path == null) return null;
             var t = this;
@@ -129,12 +112,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-        public Vector3 anchoredPosition3D { get => lp; set => lp = value; }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        [System.Obsolete("ZZUSE")] public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        [System.Obsolete("ZZUSE")] public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
     }
 }

@@ -3,62 +3,33 @@ namespace UnityEngine
 {
     /// <summary>
     /// Nothing is heard. Play runs the clip for its length in game time: isPlaying is true until
-    /// then (for ever with loop), or until Stop/Pause or the source is disabled. A null clip does not play.
+    /// then (for ever with loop), or until Stop or the source is disabled. A null clip does not play.
     /// </summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop;
-        public bool mute;
-        public bool playOnAwake;
+        [System.Obsolete("ZZUSE")] public AudioClip clip;
+        [System.Obsolete("ZZUSE")] public float volume = 1f;
+        [System.Obsolete("ZZUSE")] public bool loop;
 
-        bool playing, paused;
-        float startedAt, pausedAt;
+        bool playing;
+        float startedAt;
 
-        public bool isPlaying =>
-            playing && !paused && clip != null && enabled && gameObject.activeInHierarchy
+        [System.Obsolete("ZZUSE")] public bool isPlaying =>
+            playing && clip != null && enabled && gameObject.activeInHierarchy
             && (loop || Time.time - startedAt < clip.length);
 
-        /// <summary>Seconds into the clip.</summary>
-        public float time
-        {
-            get
-            {
-                if (!playing || clip == null) return 0f;
-                float t = (paused ? pausedAt : Time.time) - startedAt;
-                return loop && clip.length > 0 ? t % clip.length : Mathf.Min(t, clip.length);
-            }
-        }
-
-        public void Play()
+        [System.Obsolete("ZZUSE")] public void Play()
         {
             if (clip == null) return;
             playing = true;
-            paused = false;
             startedAt = Time.time;
         }
 
-        public void Stop() { playing = false; paused = false; }
-
-        public void Pause()
-        {
-            if (!playing || paused) return;
-            paused = true;
-            pausedAt = Time.time;
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt += Time.time - pausedAt;
-        }
+        [System.Obsolete("ZZUSE")] public void Stop() => playing = false;
 
         /// <summary>A scene object "One shot audio" at the position plays the clip and is destroyed
         /// after the clip's length.</summary>
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
+        [System.Obsolete("ZZUSE")] public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
             if (clip == null) return;
             var go = new GameObject("One shot audio");
@@ -70,7 +41,6 @@ namespace UnityEngine
             Object.Destroy(go, clip.length);
         }
 
-        void OnEnable() { if (playOnAwake && clip != null && !playing) Play(); }
         void OnDisable() => Stop();
     }
 

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
+        [System.Obsolete("ZZUSE")] public TouchPhase phase { get; internal set; }
     }
 
     /// <summary>
@@ -24,44 +20,39 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static bool pointerHeld, pointerDown, pointerUp, pointerMoved;
-        static Vector2 touchDelta;
 
-        public static Vector3 mousePosition { get; internal set; }
+        [System.Obsolete("ZZUSE")] public static Vector3 mousePosition { get; internal set; }
 
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysDown.Contains(key);
-        public static bool anyKeyDown => keysDown.Count > 0 || pointerDown;
+        [System.Obsolete("ZZUSE")] public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        public static bool GetMouseButtonDown(int button) => button == 0 && pointerDown;
-        public static bool GetMouseButton(int button) => button == 0 && (pointerHeld || pointerDown);
-        public static bool GetMouseButtonUp(int button) => button == 0 && pointerUp;
+        [System.Obsolete("ZZUSE")] public static bool GetMouseButton(int button) => button == 0 && (pointerHeld || pointerDown);
+        [System.Obsolete("ZZUSE")] public static bool GetMouseButtonUp(int button) => button == 0 && pointerUp;
 
-        public static int touchCount => pointerHeld || pointerDown || pointerUp ? 1 : 0;
+        [System.Obsolete("ZZUSE")] public static int touchCount => pointerHeld || pointerDown || pointerUp ? 1 : 0;
 
-        public static Touch GetTouch(int index)
+        [System.Obsolete("ZZUSE")] public static Touch GetTouch(int index)
         {
             var phase = pointerUp && !pointerHeld ? TouchPhase.Ended
                 : pointerDown ? TouchPhase.Began
                 : pointerMoved ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = mousePosition, deltaPosition = touchDelta, tapCount = 1, phase = phase };
+            return new Touch { phase = phase };
         }
 
-        internal static void PressKey(KeyCode key) => keysDown.Add(key);
-        internal static void PointerDown() { pointerHeld = true; pointerDown = true; }
-        internal static void PointerUp() { pointerHeld = false; pointerUp = true; }
-        internal static void PointerMoved(Vector2 delta) { pointerMoved = true; touchDelta = delta; }
+        [System.Obsolete("ZZUSE")] internal static void PressKey(KeyCode key) => keysDown.Add(key);
+        [System.Obsolete("ZZUSE")] internal static void PointerDown() { pointerHeld = true; pointerDown = true; }
+        [System.Obsolete("ZZUSE")] internal static void PointerUp() { pointerHeld = false; pointerUp = true; }
+        /// <summary>The delta is not kept: the game reads drags from PointerEventData.delta.</summary>
+        [System.Obsolete("ZZUSE")] internal static void PointerMoved(Vector2 delta) => pointerMoved = true;
 
         /// <summary>Called by the core at the end of every frame: this frame's keys and pointer edges end.</summary>
-        internal static void EndFrame()
+        [System.Obsolete("ZZUSE")] internal static void EndFrame()
         {
             keysDown.Clear();
             pointerDown = pointerUp = pointerMoved = false;
-            touchDelta = Vector2.zero;
         }
 
         /// <summary>Forgets everything, the held pointer too (for a fresh game start).</summary>
-        public static void ResetInput()
+        [System.Obsolete("ZZUSE")] internal static void ResetInput()
         {
             EndFrame();
             pointerHeld = false;

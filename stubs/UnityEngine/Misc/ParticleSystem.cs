@@ -2,33 +2,27 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// No particles: Play runs the system for duration seconds of game time (for ever with loop).
-    /// Play and Stop also reach the particle systems below it, as Unity's default withChildren does.
-    /// isStopped is true when it is not playing.
+    /// No particles: Play runs the system for duration seconds of game time. Play and Stop also
+    /// reach the particle systems below it, as Unity's default withChildren does. isStopped is true
+    /// when it is not playing.
     /// </summary>
     public class ParticleSystem : Component
     {
-        public float duration = 1f;
-        public bool loop;
+        [System.Obsolete("ZZUSE")] public float duration = 1f;
 
         bool playing;
         float startedAt;
 
-        public bool isPlaying => playing && gameObject.activeInHierarchy && (loop || Time.time - startedAt < duration);
-        public bool isStopped => !isPlaying;
+        [System.Obsolete("ZZUSE")] public bool isStopped => !(playing && gameObject.activeInHierarchy && Time.time - startedAt < duration);
 
-        public void Play() => Play(true);
-        public void Play(bool withChildren)
+        [System.Obsolete("ZZUSE")] public void Play()
         {
-            foreach (var p in Systems(withChildren)) { p.playing = true; p.startedAt = Time.time; }
+            foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) { p.playing = true; p.startedAt = Time.time; }
         }
 
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
+        [System.Obsolete("ZZUSE")] public void Stop()
         {
-            foreach (var p in Systems(withChildren)) p.playing = false;
+            foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false;
         }
-
-        ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
     }
 }

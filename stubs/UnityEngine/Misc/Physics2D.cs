@@ -7,90 +7,68 @@ namespace UnityEngine
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     /// <summary>A collider is an axis-aligned world rectangle (rotation is ignored).</summary>
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
-        public Vector2 offset;
+        [System.Obsolete("ZZUSE")] public bool isTrigger;
 
-        public Collider2D() => Physics2D.colliders.Add(this);
+        protected Collider2D() => Physics2D.colliders.Add(this);
 
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-
-        /// <summary>World rectangle (min, max); none for a plain Collider2D.</summary>
-        internal virtual bool WorldRect(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
-
-        public bool OverlapPoint(Vector2 point) =>
-            WorldRect(out var min, out var max) && point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
-
-        internal bool Live => enabled && go != null && go.Live;
+        [System.Obsolete("ZZUSE")] internal abstract (Vector2 min, Vector2 max) WorldRect();
     }
 
     /// <summary>size in local units, scaled by the transform; left at (0,0) it takes the RectTransform's size.</summary>
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size;
+        [System.Obsolete("ZZUSE")] public Vector2 size;
 
-        internal override bool WorldRect(out Vector2 min, out Vector2 max)
+        [System.Obsolete("ZZUSE")] internal override (Vector2 min, Vector2 max) WorldRect()
         {
             Vector2 s = size;
-            if ((s.x == 0 || s.y == 0) && transform is RectTransform rt) s = rt.sizeDelta;
-            Vector3 c = transform.TransformPoint(new Vector3(offset.x, offset.y, 0));
+            if (s.x == 0 || s.y == 0) s = ((RectTransform)transform).sizeDelta;
+            Vector3 c = transform.position;
             Vector3 scale = transform.lossyScale;
             var half = new Vector2(Mathf.Abs(s.x * scale.x) / 2, Mathf.Abs(s.y * scale.y) / 2);
-            min = new Vector2(c.x - half.x, c.y - half.y);
-            max = new Vector2(c.x + half.x, c.y + half.y);
-            return true;
+            return (new Vector2(c.x - half.x, c.y - half.y), new Vector2(c.x + half.x, c.y + half.y));
         }
     }
 
     /// <summary>velocity moves the transform (world position) every physics step unless Static;
-    /// no gravity, no collisions.</summary>
+    /// no gravity (gravityScale is only stored), no collisions.</summary>
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
-        public float gravityScale = 1f;
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public bool simulated = true;
+        [System.Obsolete("ZZUSE")] public Vector2 velocity;
+        [System.Obsolete("ZZUSE")] public float gravityScale = 1f;
+        [System.Obsolete("ZZUSE")] public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
 
-        public Rigidbody2D() => Physics2D.bodies.Add(this);
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        [System.Obsolete("ZZUSE")] public Rigidbody2D() => Physics2D.bodies.Add(this);
     }
 
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+        [System.Obsolete("ZZUSE")] public Collider2D collider { get; internal set; }
     }
 
     public static class Physics2D
     {
-        const float Step_ = 0.02f;
         static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> touching = new();
-        internal static readonly Registry<Collider2D> colliders = new();
-        internal static readonly Registry<Rigidbody2D> bodies = new();
+        [System.Obsolete("ZZUSE")] internal static readonly Registry<Collider2D> colliders = new();
+        [System.Obsolete("ZZUSE")] internal static readonly Registry<Rigidbody2D> bodies = new();
 
         /// <summary>Every instance made so far (weakly held), so a step need not walk the scene.</summary>
         internal sealed class Registry<T> where T : Component
         {
             readonly List<WeakReference<T>> all = new();
-            public void Add(T item) { lock (all) all.Add(new WeakReference<T>(item)); }
+            [System.Obsolete("ZZUSE")] public void Add(T item) => all.Add(new WeakReference<T>(item));
             /// <summary>Live scene instances in creation order; destroyed or collected ones are dropped.</summary>
-            public List<T> Live()
+            [System.Obsolete("ZZUSE")] public List<T> Live()
             {
                 var result = new List<T>();
-                lock (all)
-                    all.RemoveAll(w =>
-                    {
-                        if (!w.TryGetTarget(out var c) || c.destroyed) return true;
-                        if (c.go != null && c.go.Live) result.Add(c);
-                        return false;
-                    });
+                all.RemoveAll(w =>
+                {
+                    if (!w.TryGetTarget(out var c) || c.destroyed) return true;
+                    if (c.go.Live) result.Add(c);
+                    return false;
+                });
                 return result;
             }
         }
@@ -99,11 +77,15 @@ namespace UnityEngine
         /// A point query: the first enabled, active collider (scene order) whose rectangle holds
         /// origin. The direction is not followed (the game only casts zero-length rays).
         /// </summary>
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        [System.Obsolete("ZZUSE")] public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
-                if (c.Live && c.OverlapPoint(origin))
-                    return new RaycastHit2D { collider = c, point = origin, normal = -direction, distance = 0 };
+            {
+                if (!c.enabled) continue;
+                var (min, max) = c.WorldRect();
+                if (origin.x >= min.x && origin.x <= max.x && origin.y >= min.y && origin.y <= max.y)
+                    return new RaycastHit2D { collider = c };
+            }
             return default;
         }
 
@@ -113,16 +95,15 @@ namespace UnityEngine
         /// at least one a trigger, whose rectangles start/stop overlapping (also when one of them is
         /// disabled, deactivated or destroyed).
         /// </summary>
-        internal static void Step()
+        [System.Obsolete("ZZUSE")] internal static void Step()
         {
             foreach (var body in bodies.Live())
-                if (body.simulated && body.bodyType != RigidbodyType2D.Static && (body.velocity.x != 0 || body.velocity.y != 0))
-                    body.transform.position += new Vector3(body.velocity.x * Step_, body.velocity.y * Step_, 0);
+                if (body.bodyType != RigidbodyType2D.Static && (body.velocity.x != 0 || body.velocity.y != 0))
+                    body.transform.position += new Vector3(body.velocity.x * Engine.FixedStep, body.velocity.y * Engine.FixedStep, 0);
 
             var live = new List<(Collider2D c, Vector2 min, Vector2 max)>();
             foreach (var c in colliders.Live())
-                if (c.enabled && c.WorldRect(out var min, out var max)) live.Add((c, min, max));
-            if (live.Count == 0 && touching.Count == 0) return;
+                if (c.enabled) { var (min, max) = c.WorldRect(); live.Add((c, min, max)); }
 
             var now = new Dictionary<(int, int), (Collider2D, Collider2D)>();
             for (int i = 0; i < live.Count; i++)
@@ -132,8 +113,7 @@ namespace UnityEngine
                     var (b, bmin, bmax) = live[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y) continue;
-                    int ia = a.GetInstanceID(), ib = b.GetInstanceID();
-                    now[ia < ib ? (ia, ib) : (ib, ia)] = (a, b);
+                    now[a.id < b.id ? (a.id, b.id) : (b.id, a.id)] = (a, b);
                 }
 
             var ended = new List<(Collider2D, Collider2D)>();
@@ -147,10 +127,13 @@ namespace UnityEngine
             foreach (var (a, b) in started) { Send(a, "OnTriggerEnter2D", b); Send(b, "OnTriggerEnter2D", a); }
         }
 
+        // The message goes to every script on the object that has that method (with one parameter).
         static void Send(Collider2D to, string message, Collider2D other)
         {
             if (to == null || !to.gameObject.activeInHierarchy) return;
-            to.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            foreach (var c in to.gameObject.comps.ToArray())
+                if (c is MonoBehaviour && !c.destroyed && Engine.FindMethod(c.GetType(), message, 1) is { } m)
+                    Engine.Call(c, m, new object[] { other });
         }
     }
 }

@@ -3,14 +3,11 @@ namespace UnityEngine
 {
     public static class RectTransformUtility
     {
-        /// <summary>The world point under a screen point, on the rectangle's plane (its world z).
-        /// Without a camera, world = screen.</summary>
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        /// <summary>The world point under a screen point, on the rectangle's plane (its world z).</summary>
+        [System.Obsolete("ZZUSE")] public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
-            float z = rect != null ? rect.position.z : 0f;
-            if (cam == null) { worldPoint = new Vector3(screenPoint.x, screenPoint.y, z); return true; }
             Vector3 w = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0));
-            worldPoint = new Vector3(w.x, w.y, z);
+            worldPoint = new Vector3(w.x, w.y, rect.position.z);
             return true;
         }
     }

@@ -3,31 +3,25 @@ using System;
 
 namespace UnityEngine.Video
 {
-    /// <summary>Only its length matters. Not an asset here: a prefab gives it inline, "clip": {"length": 17.6}.</summary>
+    /// <summary>Only its length matters. Not an asset here: a prefab gives it inline, "clip": {"name": "intro", "length": 17.6}.</summary>
     [Serializable]
     public class VideoClip
     {
-        public string name = "";
-        public double length;
+        [System.Obsolete("ZZUSE")] public string name = "";
+        [System.Obsolete("ZZUSE")] public double length;
     }
 
-    /// <summary>Nothing is shown. Play runs the clip for its length in game time (for ever with
-    /// isLooping); isPlaying is true meanwhile, while the player is enabled and active.</summary>
+    /// <summary>Nothing is shown. Play runs the clip for its length in game time; isPlaying is true
+    /// meanwhile, while the player is enabled and active.</summary>
     public class VideoPlayer : Behaviour
     {
-        public VideoClip clip;
-        public bool isLooping;
-        public bool playOnAwake;
+        [System.Obsolete("ZZUSE")] public VideoClip clip;
 
         bool playing;
         float startedAt;
 
-        public double length => clip != null ? clip.length : 0;
-        public double time => playing ? Time.time - startedAt : 0;
-        public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && (isLooping || Time.time - startedAt < length);
+        [System.Obsolete("ZZUSE")] public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && Time.time - startedAt < clip.length;
 
-        public void Play() { playing = true; startedAt = Time.time; }
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
+        [System.Obsolete("ZZUSE")] public void Play() { playing = true; startedAt = Time.time; }
     }
 }

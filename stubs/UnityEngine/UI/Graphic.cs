@@ -7,17 +7,12 @@ namespace UnityEngine.UI
     /// </summary>
     public abstract class Graphic : MonoBehaviour
     {
-        [SerializeField] protected Color m_Color = Color.white;
-        [SerializeField] protected Material m_Material;
-        [SerializeField] protected bool m_RaycastTarget = true;
-
-        public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public RectTransform rectTransform => transform as RectTransform;
+        public Color color = Color.white;
+        public Material material;
+        public bool raycastTarget = true;
 
         /// <summary>Art has no size here, so the current size stays.</summary>
-        public virtual void SetNativeSize() { }
+        public void SetNativeSize() { }
     }
 
     public abstract class MaskableGraphic : Graphic { }

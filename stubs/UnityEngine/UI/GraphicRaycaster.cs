@@ -3,8 +3,5 @@ namespace UnityEngine.UI
 {
     /// <summary>Only its enabled flag matters: disabled, it blocks pointer events for its object and
     /// everything below it (see PointerInput).</summary>
-    public class GraphicRaycaster : MonoBehaviour
-    {
-        public bool ignoreReversedGraphics = true;
-    }
+    public class GraphicRaycaster : MonoBehaviour { }
 }

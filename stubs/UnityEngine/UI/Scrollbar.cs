@@ -4,17 +4,13 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    /// <summary>value (0..1) fires onValueChanged when it changes; size is the handle size (0..1).</summary>
+    /// <summary>value (0..1) fires onValueChanged when it changes.</summary>
     public class Scrollbar : Selectable
     {
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
-        [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float size { get => m_Size; set => m_Size = Mathf.Clamp(value, 0f, 1f); }
+        public ScrollEvent onValueChanged = new ScrollEvent();
 
         public float value
         {
@@ -24,10 +20,8 @@ namespace UnityEngine.UI
                 float now = Mathf.Clamp(value, 0f, 1f);
                 if (now == m_Value) return;
                 m_Value = now;
-                m_OnValueChanged.Invoke(now);
+                onValueChanged.Invoke(now);
             }
         }
-
-        public void SetValueWithoutNotify(float input) => m_Value = Mathf.Clamp(input, 0f, 1f);
     }
 }

@@ -7,13 +7,7 @@ namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] private bool m_Interactable = true;
-        public Graphic targetGraphic;
-
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
-        /// <summary>Interactable, enabled and active in the hierarchy.</summary>
-        public virtual bool IsInteractable() => m_Interactable && enabled && gameObject.activeInHierarchy;
+        public bool interactable = true;
     }
 
     /// <summary>A click (PointerInput.Click) fires onClick while the button is interactable.</summary>
@@ -21,13 +15,11 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable()) return;
-            m_OnClick.Invoke();
+            if (interactable) onClick.Invoke();
         }
     }
 }

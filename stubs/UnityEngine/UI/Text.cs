@@ -3,12 +3,11 @@ namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
     {
-        [SerializeField] private string m_Text = "";
+        private string m_Text = "";
 
         public Font font;
-        public int fontSize = 14;
 
         /// <summary>Null is kept as "".</summary>
-        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 }

@@ -13,10 +13,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        [SerializeField] private bool m_IsOn;
-        [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        private bool m_IsOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
         {
@@ -25,17 +23,13 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                m_OnValueChanged.Invoke(value);
+                onValueChanged.Invoke(value);
             }
         }
 
-        /// <summary>Sets isOn without firing onValueChanged.</summary>
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable()) return;
-            isOn = !isOn;
+            if (interactable) isOn = !isOn;
         }
     }
 }
