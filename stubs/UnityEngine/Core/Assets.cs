@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        [System.Obsolete("ZZUSE")] public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     // Art is never drawn: these are named placeholders.
@@ -15,10 +15,10 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         /// <summary>Seconds (from Resources/Audio/&lt;name&gt;.json).</summary>
-        [System.Obsolete("ZZUSE")] public float length { get; internal set; } = 1f;
+        public float length { get; internal set; } = 1f;
     }
     public class AnimationClip : Object
     {
-        [System.Obsolete("ZZUSE")] public float length { get; internal set; } = 1f;
+        public float length { get; internal set; } = 1f;
     }
 }

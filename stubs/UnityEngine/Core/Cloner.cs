@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly Assembly stubs = typeof(Object).Assembly;
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        [System.Obsolete("ZZUSE")] internal static GameObject Instantiate(GameObject src, Transform parent)
+        internal static GameObject Instantiate(GameObject src, Transform parent)
         {
             if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -9,27 +9,27 @@ namespace UnityEngine
 
     public sealed class WaitForSeconds : YieldInstruction
     {
-        [System.Obsolete("ZZUSE")] internal readonly float seconds;
-        [System.Obsolete("ZZUSE")] public WaitForSeconds(float seconds) { this.seconds = seconds; }
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
-        [System.Obsolete("ZZUSE")] internal MonoBehaviour owner;
-        [System.Obsolete("ZZUSE")] internal string method;               // set when started by name
-        [System.Obsolete("ZZUSE")] internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        [System.Obsolete("ZZUSE")] internal object wait;
-        [System.Obsolete("ZZUSE")] internal double until;
-        [System.Obsolete("ZZUSE")] internal bool done;
-        [System.Obsolete("ZZUSE")] internal List<Coroutine> waiters;
-        [System.Obsolete("ZZUSE")] internal Coroutine() { }
+        internal MonoBehaviour owner;
+        internal string method;               // set when started by name
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal double until;
+        internal bool done;
+        internal List<Coroutine> waiters;
+        internal Coroutine() { }
     }
 
     // SceneManager loads at once: an operation is done when it is made.
     public class AsyncOperation : YieldInstruction
     {
-        [System.Obsolete("ZZUSE")] public bool isDone => true;
+        public bool isDone => true;
     }
 
     internal static class Scheduler
@@ -38,9 +38,9 @@ namespace UnityEngine
         sealed class Timer { public MonoBehaviour owner; public string method; public double due; }
         static readonly List<Timer> timers = new List<Timer>();
 
-        [System.Obsolete("ZZUSE")] internal static void Clear() { foreach (var c in running) c.done = true; running.Clear(); timers.Clear(); }
+        internal static void Clear() { foreach (var c in running) c.done = true; running.Clear(); timers.Clear(); }
 
-        [System.Obsolete("ZZUSE")] internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
         {
             if (owner.destroyed || !owner.gameObject.Live)
             {
@@ -54,7 +54,7 @@ namespace UnityEngine
             return co;
         }
 
-        [System.Obsolete("ZZUSE")] internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> which)
+        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> which)
         {
             foreach (var c in running) if (c.owner == (object)owner && !c.done && which(c)) c.done = true;
         }
@@ -104,7 +104,7 @@ namespace UnityEngine
         };
 
         // Called once per frame after Update: resumes due coroutines, then fires due Invokes.
-        [System.Obsolete("ZZUSE")] internal static void Tick()
+        internal static void Tick()
         {
             foreach (var co in running.ToArray())
                 if (!co.done && Ready(co)) Step(co);
@@ -121,7 +121,7 @@ namespace UnityEngine
             }
         }
 
-        [System.Obsolete("ZZUSE")] internal static void Invoke(MonoBehaviour owner, string method, float delay)
+        internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
             timers.Add(new Timer { owner = owner, method = method, due = Engine.time + Math.Max(0f, delay) - 1e-6 });
         }

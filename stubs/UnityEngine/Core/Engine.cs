@@ -13,18 +13,18 @@ namespace UnityEngine
         public const float FixedStep = 0.02f;
 
         /// <summary>Output line sink (Debug.Log, Application.OpenURL/Quit, exceptions).</summary>
-        [System.Obsolete("ZZUSE")] public static Action<string> Log = Console.WriteLine;
+        public static Action<string> Log = Console.WriteLine;
         /// <summary>Every exception thrown by a life-cycle method, coroutine, Invoke or trigger message (each is also logged).</summary>
-        [System.Obsolete("ZZUSE")] public static readonly List<Exception> Errors = new List<Exception>();
+        public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Folder that Resources.Load reads (path + ".json").</summary>
-        [System.Obsolete("ZZUSE")] public static string AssetRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-        [System.Obsolete("ZZUSE")] public static bool QuitRequested { get; internal set; }
+        public static string AssetRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static bool QuitRequested { get; internal set; }
 
-        [System.Obsolete("ZZUSE")] internal static readonly List<GameObject> roots = new List<GameObject>();
-        [System.Obsolete("ZZUSE")] internal static int frame, fixedSteps;
-        [System.Obsolete("ZZUSE")] internal static bool inFixed;
-        [System.Obsolete("ZZUSE")] internal static double time => frame / 30.0;
-        [System.Obsolete("ZZUSE")] [ThreadStatic] internal static GameObject constructing;
+        internal static readonly List<GameObject> roots = new List<GameObject>();
+        internal static int frame, fixedSteps;
+        internal static bool inFixed;
+        internal static double time => frame / 30.0;
+        [ThreadStatic] internal static GameObject constructing;
         static readonly List<Component> pendingStart = new List<Component>();
         static readonly List<Component> updaters = new List<Component>(), lateUpdaters = new List<Component>(),
             fixedUpdaters = new List<Component>(), awoken = new List<Component>();
@@ -33,7 +33,7 @@ namespace UnityEngine
 
         // ---- public driving API ----
         /// <summary>Destroys every scene object without callbacks, resets time, reloads PlayerPrefs, clears asset caches.</summary>
-        [System.Obsolete("ZZUSE")] public static void Reset()
+        public static void Reset()
         {
             foreach (var r in roots.ToArray()) foreach (var go in Walk(r, true)) Kill(go);
             roots.Clear(); pendingStart.Clear(); updaters.Clear(); lateUpdaters.Clear(); fixedUpdaters.Clear(); awoken.Clear();
@@ -44,7 +44,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        [System.Obsolete("ZZUSE")] public static void Frame()
+        public static void Frame()
         {
             frame++;
             RunStarts();
@@ -62,14 +62,14 @@ namespace UnityEngine
         }
 
         /// <summary>Runs frames for that many game seconds (stops early once a quit was requested).</summary>
-        [System.Obsolete("ZZUSE")] public static void Run(float seconds)
+        public static void Run(float seconds)
         {
             int n = (int)Math.Ceiling(seconds * 30.0 - 1e-4);
             for (int i = 0; i < n && !QuitRequested; i++) Frame();
         }
 
         /// <summary>Sends OnApplicationQuit to every scene component, saves PlayerPrefs, sets QuitRequested.</summary>
-        [System.Obsolete("ZZUSE")] public static void Quit()
+        public static void Quit()
         {
             if (!quitSent)
             {
@@ -82,7 +82,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every scene component.</summary>
-        [System.Obsolete("ZZUSE")] public static void Pause(bool paused)
+        public static void Pause(bool paused)
         {
             foreach (var c in awoken.ToArray())
                 if (!c.destroyed && MagicOf(c).OnApplicationPause is MethodInfo m) Call(c, m, new object[] { paused });
@@ -91,10 +91,10 @@ namespace UnityEngine
         // ---- life cycle ----
         internal sealed class Magic
         {
-            [System.Obsolete("ZZUSE")] public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
+            public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
         }
         static readonly Dictionary<Type, Magic> magic = new Dictionary<Type, Magic>();
-        [System.Obsolete("ZZUSE")] internal static Magic MagicOf(Component c)
+        internal static Magic MagicOf(Component c)
         {
             var t = c.GetType();
             if (magic.TryGetValue(t, out var m)) return m;
@@ -109,7 +109,7 @@ namespace UnityEngine
         }
 
         // Most-derived instance method of that name with that many parameters, any access, declared below UnityEngine.Object.
-        [System.Obsolete("ZZUSE")] internal static MethodInfo FindMethod(Type type, string name, int paramCount)
+        internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
@@ -118,19 +118,19 @@ namespace UnityEngine
             return null;
         }
 
-        [System.Obsolete("ZZUSE")] internal static void Call(Component c, MethodInfo m, object[] args = null)
+        internal static void Call(Component c, MethodInfo m, object[] args = null)
         {
             try { m.Invoke(c, args); }
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
-        [System.Obsolete("ZZUSE")] internal static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             Errors.Add(e);
             Log($"Exception: {e.GetType().Name}: {e.Message}{FirstFrame(e)}");
         }
         static string FirstFrame(Exception e) => " (" + e.StackTrace.Split('\n')[0].Trim() + ")";
 
-        [System.Obsolete("ZZUSE")] internal static Component NewComponent(Type t, GameObject g)
+        internal static Component NewComponent(Type t, GameObject g)
         {
             var prev = constructing;
             constructing = g;
@@ -141,9 +141,9 @@ namespace UnityEngine
         static bool IsEnabled(Component c) => c is not Behaviour b || b.enabled;
 
         // Awake (once) and OnEnable for a component whose object is live in the scene.
-        [System.Obsolete("ZZUSE")] internal static void ActivateComponent(Component c)
+        internal static void ActivateComponent(Component c)
         {
-            if (c.destroyed || !c.go.Live) return;
+            if (!c.go.Live) return;
             var m = MagicOf(c);
             if (!c.awoken)
             {
@@ -153,7 +153,7 @@ namespace UnityEngine
                 if (m.LateUpdate != null) lateUpdaters.Add(c);
                 if (m.FixedUpdate != null) fixedUpdaters.Add(c);
                 if (m.Awake != null) Call(c, m.Awake);
-                if (c.destroyed || !c.go.Live) return;
+                if (!c.go.Live) return;      // Awake may deactivate its object
             }
             if (IsEnabled(c) && !c.enabledCalled)
             {
@@ -169,14 +169,14 @@ namespace UnityEngine
         }
 
         // The object just became live: every live object of its subtree wakes up, parents first.
-        [System.Obsolete("ZZUSE")] internal static void Activate(GameObject go)
+        internal static void Activate(GameObject go)
         {
             if (!go.Live) return;
             foreach (var c in go.comps.ToArray()) ActivateComponent(c);
             foreach (var t in go.tr.children.ToArray()) if (t.go.selfActive) Activate(t.go);
         }
         // The object is no longer live: OnDisable on its previously live subtree, coroutines stop.
-        [System.Obsolete("ZZUSE")] internal static void Deactivate(GameObject go)
+        internal static void Deactivate(GameObject go)
         {
             foreach (var t in go.tr.children.ToArray()) if (t.go.selfActive) Deactivate(t.go);
             foreach (var c in go.comps.ToArray())
@@ -185,7 +185,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) Scheduler.Stop(mb, _ => true);
             }
         }
-        [System.Obsolete("ZZUSE")] internal static void EnabledChanged(Behaviour b)
+        internal static void EnabledChanged(Behaviour b)
         {
             if (b.destroyed || !b.awoken || !b.go.Live) return;
             if (b.enabled) ActivateComponent(b); else DisableComponent(b);
@@ -212,11 +212,11 @@ namespace UnityEngine
         {
             list.RemoveAll(c => c.destroyed);
             foreach (var c in list.ToArray())
-                if (!c.destroyed && c.started && IsEnabled(c) && c.go.Live) Call(c, pick(MagicOf(c)));
+                if (c.started && IsEnabled(c) && c.go.Live) Call(c, pick(MagicOf(c)));
         }
 
         // Pre-order walk of a subtree; without includeInactive, inactive objects and their subtrees are skipped.
-        [System.Obsolete("ZZUSE")] internal static IEnumerable<GameObject> Walk(GameObject go, bool includeInactive)
+        internal static IEnumerable<GameObject> Walk(GameObject go, bool includeInactive)
         {
             if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) yield break;
             var stack = new Stack<Transform>();
@@ -224,14 +224,14 @@ namespace UnityEngine
             while (stack.Count > 0)
             {
                 var t = stack.Pop();
-                if (t.go.destroyed || (!includeInactive && !t.go.selfActive)) continue;
+                if (!includeInactive && !t.go.selfActive) continue;
                 yield return t.go;
                 for (int i = t.children.Count - 1; i >= 0; i--) stack.Push(t.children[i]);
             }
         }
 
         // ---- destruction ----
-        [System.Obsolete("ZZUSE")] internal static void QueueDestroy(Object obj, float t)
+        internal static void QueueDestroy(Object obj, float t)
         {
             if (obj is null || obj.destroyed) return;
             destroyQueue.Add((obj, t <= 0f ? double.MinValue : time + t - 1e-6));

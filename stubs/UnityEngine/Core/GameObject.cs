@@ -6,12 +6,12 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
-        [System.Obsolete("ZZUSE")] internal readonly List<Component> comps = new List<Component>();
-        [System.Obsolete("ZZUSE")] internal Transform tr;
-        [System.Obsolete("ZZUSE")] internal bool selfActive = true;
-        [System.Obsolete("ZZUSE")] internal bool isAsset;      // made by the loader (or being cloned): outside the scene, no life cycle
+        internal readonly List<Component> comps = new List<Component>();
+        internal Transform tr;
+        internal bool selfActive = true;
+        internal bool isAsset;      // made by the loader (or being cloned): outside the scene, no life cycle
 
-        [System.Obsolete("ZZUSE")] public GameObject(string name) : this(name, false) { }
+        public GameObject(string name) : this(name, false) { }
         GameObject(string name, bool asset)
         {
             this.name = name;
@@ -21,15 +21,15 @@ namespace UnityEngine
             if (!asset) Engine.roots.Add(this);
         }
         // An object outside the scene (prefab asset, or a clone under construction).
-        [System.Obsolete("ZZUSE")] internal static GameObject CreateAsset(string name) => new GameObject(name, true);
+        internal static GameObject CreateAsset(string name) => new GameObject(name, true);
 
-        [System.Obsolete("ZZUSE")] public GameObject gameObject => this;
-        [System.Obsolete("ZZUSE")] public Transform transform => tr;
-        [System.Obsolete("ZZUSE")] public bool activeSelf => selfActive;
-        [System.Obsolete("ZZUSE")] public bool activeInHierarchy => selfActive && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
-        [System.Obsolete("ZZUSE")] internal bool Live => !isAsset && activeInHierarchy;
+        public GameObject gameObject => this;
+        public Transform transform => tr;
+        public bool activeSelf => selfActive;
+        public bool activeInHierarchy => selfActive && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
+        internal bool Live => !isAsset && activeInHierarchy;
 
-        [System.Obsolete("ZZUSE")] public void SetActive(bool value)
+        public void SetActive(bool value)
         {
             if (selfActive == value || destroyed) return;
             bool was = Live;
@@ -40,8 +40,8 @@ namespace UnityEngine
         }
 
         // ---- components ----
-        [System.Obsolete("ZZUSE")] public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        [System.Obsolete("ZZUSE")] internal Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        internal Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(rc.type) == null) AddComponent(rc.type);
@@ -51,37 +51,37 @@ namespace UnityEngine
             return c;
         }
 
-        [System.Obsolete("ZZUSE")] public T GetComponent<T>()
+        public T GetComponent<T>()
         {
             foreach (var c in comps) if (c is T t) return t;
             return default;
         }
-        [System.Obsolete("ZZUSE")] internal Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
-        [System.Obsolete("ZZUSE")] public T[] GetComponents<T>()
+        internal Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
+        public T[] GetComponents<T>()
         {
             var l = new List<T>();
             foreach (var c in comps) if (c is T t) l.Add(t);
             return l.ToArray();
         }
 
-        [System.Obsolete("ZZUSE")] public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        [System.Obsolete("ZZUSE")] internal T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        internal T GetComponentInChildren<T>(bool includeInactive)
         {
             foreach (var go in Engine.Walk(this, includeInactive))
                 foreach (var c in go.comps) if (c is T t) return t;
             return default;
         }
-        [System.Obsolete("ZZUSE")] internal T[] GetComponentsInChildren<T>(bool includeInactive)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray();
         }
-        [System.Obsolete("ZZUSE")] internal void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        internal void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             foreach (var go in Engine.Walk(this, includeInactive))
                 foreach (var c in go.comps) if (c is T t) results.Add(t);
         }
-        [System.Obsolete("ZZUSE")] internal T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (var t = tr; t != null; t = t.parentT)
                 if (t.go.activeInHierarchy)
@@ -90,7 +90,7 @@ namespace UnityEngine
         }
 
         // An active scene object by name; "/a" is a scene root.
-        [System.Obsolete("ZZUSE")] public static GameObject Find(string name)
+        public static GameObject Find(string name)
         {
             if (name.StartsWith("/")) return Engine.roots.Find(g => g.activeInHierarchy && g.name == name.Substring(1));
             foreach (var root in Engine.roots)

@@ -6,9 +6,9 @@ namespace UnityEngine
 {
     public static class Time
     {
-        [System.Obsolete("ZZUSE")] public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.FrameTime;
-        [System.Obsolete("ZZUSE")] public static float fixedDeltaTime => Engine.FixedStep;
-        [System.Obsolete("ZZUSE")] public static float time => (float)Engine.time;
+        public static float deltaTime => Engine.inFixed ? Engine.FixedStep : Engine.FrameTime;
+        public static float fixedDeltaTime => Engine.FixedStep;
+        public static float time => (float)Engine.time;
     }
 
     public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
@@ -20,10 +20,10 @@ namespace UnityEngine
 
     public static class Application
     {
-        [System.Obsolete("ZZUSE")] public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        [System.Obsolete("ZZUSE")] public static bool isMobilePlatform => false;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => false;
         /// <summary>GAME_DATA_DIR if set, else GameData next to the running assembly.</summary>
-        [System.Obsolete("ZZUSE")] public static string persistentDataPath
+        public static string persistentDataPath
         {
             get
             {
@@ -32,9 +32,9 @@ namespace UnityEngine
             }
         }
         /// <summary>Stored only; frames always advance 1/30 s.</summary>
-        [System.Obsolete("ZZUSE")] public static int targetFrameRate { get; set; }
-        [System.Obsolete("ZZUSE")] public static void OpenURL(string url) => Engine.Log("OpenURL " + url);
-        [System.Obsolete("ZZUSE")] public static void Quit()
+        public static int targetFrameRate { get; set; }
+        public static void OpenURL(string url) => Engine.Log("OpenURL " + url);
+        public static void Quit()
         {
             Engine.Log("Quit");
             Engine.QuitRequested = true;
@@ -43,10 +43,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        [System.Obsolete("ZZUSE")] public static int width => 1920;
-        [System.Obsolete("ZZUSE")] public static int height => 1080;
+        public static int width => 1920;
+        public static int height => 1080;
         /// <summary>Stored only.</summary>
-        [System.Obsolete("ZZUSE")] public static int sleepTimeout { get; set; }
+        public static int sleepTimeout { get; set; }
     }
 
     public interface ILogger
@@ -58,12 +58,12 @@ namespace UnityEngine
     {
         sealed class Logger : ILogger
         {
-            [System.Obsolete("ZZUSE")] public bool logEnabled { get; set; } = true;
+            public bool logEnabled { get; set; } = true;
         }
-        [System.Obsolete("ZZUSE")] public static ILogger unityLogger { get; } = new Logger();
-        [System.Obsolete("ZZUSE")] public static void Log(object message) => Write("Debug", message);
-        [System.Obsolete("ZZUSE")] public static void LogWarning(object message) => Write("Warning", message);
-        [System.Obsolete("ZZUSE")] public static void LogError(object message) => Write("Error", message);
+        public static ILogger unityLogger { get; } = new Logger();
+        public static void Log(object message) => Write("Debug", message);
+        public static void LogWarning(object message) => Write("Warning", message);
+        public static void LogError(object message) => Write("Error", message);
         static void Write(string prefix, object message)
         {
             if (unityLogger.logEnabled) Engine.Log($"{prefix}: {message}");

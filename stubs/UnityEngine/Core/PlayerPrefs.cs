@@ -12,22 +12,22 @@ namespace UnityEngine
         static Dictionary<string, object> Data => data ??= Load();
         static string FilePath => Path.Combine(Application.persistentDataPath, "prefs.json");
 
-        [System.Obsolete("ZZUSE")] internal static void Reload() => data = Load();
+        internal static void Reload() => data = Load();
 
-        [System.Obsolete("ZZUSE")] public static void SetInt(string key, int value) => Data[key] = value;
-        [System.Obsolete("ZZUSE")] public static void SetFloat(string key, float value) => Data[key] = value;
-        [System.Obsolete("ZZUSE")] public static void SetString(string key, string value) => Data[key] = value;
-        [System.Obsolete("ZZUSE")] public static int GetInt(string key) => GetInt(key, 0);
-        [System.Obsolete("ZZUSE")] public static int GetInt(string key, int defaultValue) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        [System.Obsolete("ZZUSE")] public static float GetFloat(string key, float defaultValue) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        [System.Obsolete("ZZUSE")] public static string GetString(string key) => GetString(key, "");
-        [System.Obsolete("ZZUSE")] public static string GetString(string key, string defaultValue) => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        [System.Obsolete("ZZUSE")] public static bool HasKey(string key) => Data.ContainsKey(key);
-        [System.Obsolete("ZZUSE")] public static void DeleteKey(string key) => Data.Remove(key);
-        [System.Obsolete("ZZUSE")] public static void DeleteAll() => Data.Clear();
+        public static void SetInt(string key, int value) => Data[key] = value;
+        public static void SetFloat(string key, float value) => Data[key] = value;
+        public static void SetString(string key, string value) => Data[key] = value;
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static bool HasKey(string key) => Data.ContainsKey(key);
+        public static void DeleteKey(string key) => Data.Remove(key);
+        public static void DeleteAll() => Data.Clear();
 
         // File: {"ints":{..},"floats":{..},"strings":{..}}
-        [System.Obsolete("ZZUSE")] public static void Save()
+        public static void Save()
         {
             var file = new SortedDictionary<string, SortedDictionary<string, object>>
             { ["ints"] = new(), ["floats"] = new(), ["strings"] = new() };

@@ -14,11 +14,11 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-        [System.Obsolete("ZZUSE")] internal static void ClearCache() { cache.Clear(); AssetLoader.placeholders.Clear(); }
+        internal static void ClearCache() { cache.Clear(); AssetLoader.placeholders.Clear(); }
 
         /// <summary>Reads AssetRoot/path.json (null when absent): a prefab for GameObject, else a
         /// ScriptableObject or AudioClip; loads are cached per path and type.</summary>
-        [System.Obsolete("ZZUSE")] public static T Load<T>(string path) where T : Object
+        public static T Load<T>(string path) where T : Object
         {
             var key = typeof(T).FullName + "|" + path;
             if (!cache.TryGetValue(key, out var asset))
@@ -35,7 +35,7 @@ namespace UnityEngine
     // Builds assets from JSON (see DESIGN.md "Assets"). Problems in a file throw InvalidDataException naming the file.
     internal static class AssetLoader
     {
-        [System.Obsolete("ZZUSE")] internal static readonly Dictionary<(Type, string), Object> placeholders = new Dictionary<(Type, string), Object>();
+        internal static readonly Dictionary<(Type, string), Object> placeholders = new Dictionary<(Type, string), Object>();
         sealed class Ctx { public string file; public GameObject root; }
 
         static JsonElement Read(string file)
@@ -49,7 +49,7 @@ namespace UnityEngine
         }
 
         // ---- non-prefab assets: a data table (ScriptableObject) or a sound (AudioClip) ----
-        [System.Obsolete("ZZUSE")] internal static Object LoadAsset(string file, Type type)
+        internal static Object LoadAsset(string file, Type type)
         {
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = Path.GetFileNameWithoutExtension(file);
@@ -68,7 +68,7 @@ namespace UnityEngine
         }
 
         // ---- prefabs ----
-        [System.Obsolete("ZZUSE")] internal static GameObject LoadPrefab(string file)
+        internal static GameObject LoadPrefab(string file)
         {
             var ctx = new Ctx { file = file };
             var pending = new List<(Component, JsonElement)>();

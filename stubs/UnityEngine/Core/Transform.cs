@@ -8,29 +8,29 @@ namespace UnityEngine
     // 2D transform: position, scale and a rotation about z (x/y angles are only stored).
     public class Transform : Component, IEnumerable
     {
-        [System.Obsolete("ZZUSE")] [NonSerialized] internal Transform parentT;
-        [System.Obsolete("ZZUSE")] [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
-        [System.Obsolete("ZZUSE")] internal Vector3 lp, le, ls = Vector3.one;
+        [NonSerialized] internal Transform parentT;
+        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 lp, le, ls = Vector3.one;
 
-        [System.Obsolete("ZZUSE")] public Transform parent { get => parentT; set => SetParent(value, true); }
-        [System.Obsolete("ZZUSE")] public int childCount => children.Count;
-        [System.Obsolete("ZZUSE")] public Transform GetChild(int index) => children[index];
-        [System.Obsolete("ZZUSE")] public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        public Transform parent { get => parentT; set => SetParent(value, true); }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        [System.Obsolete("ZZUSE")] public Vector3 localPosition { get => lp; set => lp = value; }
-        [System.Obsolete("ZZUSE")] public Vector3 localScale { get => ls; set => ls = value; }
-        [System.Obsolete("ZZUSE")] public Vector3 localEulerAngles { get => Norm(le); set => le = value; }
+        public Vector3 localPosition { get => lp; set => lp = value; }
+        public Vector3 localScale { get => ls; set => ls = value; }
+        public Vector3 localEulerAngles { get => Norm(le); set => le = value; }
 
-        [System.Obsolete("ZZUSE")] public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-        [System.Obsolete("ZZUSE")] internal Vector3 WorldEuler => parentT == null ? le : parentT.WorldEuler + le;
-        [System.Obsolete("ZZUSE")] public Vector3 position
+        public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+        internal Vector3 WorldEuler => parentT == null ? le : parentT.WorldEuler + le;
+        public Vector3 position
         {
             get => parentT == null ? lp : parentT.TransformPoint(lp);
             set => lp = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
 
         Vector3 TransformPoint(Vector3 p) => position + RotZ(Vector3.Scale(lossyScale, p), WorldEuler.z);
-        [System.Obsolete("ZZUSE")] public Vector3 InverseTransformPoint(Vector3 p)
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
             var v = RotZ(p - position, -WorldEuler.z);
             var s = lossyScale;
@@ -47,8 +47,8 @@ namespace UnityEngine
         static Vector3 Norm(Vector3 e) => new Vector3(Mathf.Repeat(e.x, 360f), Mathf.Repeat(e.y, 360f), Mathf.Repeat(e.z, 360f));
 
         // ---- hierarchy ----
-        [System.Obsolete("ZZUSE")] public void SetParent(Transform p) => SetParent(p, true);
-        [System.Obsolete("ZZUSE")] public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentT) return;
             Vector3 wp = position, wl = lossyScale, we = WorldEuler;
@@ -68,21 +68,21 @@ namespace UnityEngine
             if (wasLive && !nowLive) Engine.Deactivate(go);
             else if (!wasLive && nowLive) Engine.Activate(go);
         }
-        [System.Obsolete("ZZUSE")] internal void Detach()
+        internal void Detach()
         {
             if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(go);
             parentT = null;
         }
-        [System.Obsolete("ZZUSE")] internal void SetAsset(bool asset)
+        internal void SetAsset(bool asset)
         {
             if (go.isAsset == asset) return;
             go.isAsset = asset;
             foreach (var c in children) c.SetAsset(asset);
         }
-        [System.Obsolete("ZZUSE")] public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : Math.Max(0, Engine.roots.IndexOf(go));
-        [System.Obsolete("ZZUSE")] public void SetAsFirstSibling() => SetSiblingIndex(0);
-        [System.Obsolete("ZZUSE")] public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        [System.Obsolete("ZZUSE")] public void SetSiblingIndex(int index)
+        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : Math.Max(0, Engine.roots.IndexOf(go));
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void SetSiblingIndex(int index)
         {
             if (parentT != null) Move(parentT.children, this, index);
             else if (Engine.roots.Contains(go)) Move(Engine.roots, go, index);
@@ -94,7 +94,7 @@ namespace UnityEngine
         }
 
         // "a/b/c": children by name, first match at each level; "" is this transform.
-        [System.Obsolete("ZZUSE")] public Transform Find(string path)
+        public Transform Find(string path)
         {
             if (path == null) return null;
             var t = this;
@@ -112,7 +112,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        [System.Obsolete("ZZUSE")] public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        [System.Obsolete("ZZUSE")] public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
     }
 }

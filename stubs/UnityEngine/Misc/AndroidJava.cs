@@ -4,14 +4,14 @@ namespace UnityEngine
     /// <summary>There is no Java side: calls do nothing and return default values.</summary>
     public class AndroidJavaObject
     {
-        [System.Obsolete("ZZUSE")] public void Call(string methodName, params object[] args) { }
-        [System.Obsolete("ZZUSE")] public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
-        [System.Obsolete("ZZUSE")] public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
-        [System.Obsolete("ZZUSE")] public FieldType GetStatic<FieldType>(string fieldName) => default;
+        public void Call(string methodName, params object[] args) { }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
+        public FieldType GetStatic<FieldType>(string fieldName) => default;
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        [System.Obsolete("ZZUSE")] public AndroidJavaClass(string className) { }
+        public AndroidJavaClass(string className) { }
     }
 }

@@ -22,56 +22,56 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        [System.Obsolete("ZZUSE")] internal string name;
-        [System.Obsolete("ZZUSE")] public bool IsName(string name) => name == this.name;
+        internal string name;
+        public bool IsName(string name) => name == this.name;
     }
 
     public struct AnimatorClipInfo
     {
-        [System.Obsolete("ZZUSE")] public AnimationClip clip { get; internal set; }
+        public AnimationClip clip { get; internal set; }
     }
 
     public class Animator : Behaviour
     {
-        [System.Obsolete("ZZUSE")] public string state = "";
-        [System.Obsolete("ZZUSE")] public Dictionary<string, string> transitions = new Dictionary<string, string>();
-        [System.Obsolete("ZZUSE")] public Dictionary<string, float> clips = new Dictionary<string, float>();
-        [System.Obsolete("ZZUSE")] public Dictionary<string, string> next = new Dictionary<string, string>();
+        public string state = "";
+        public Dictionary<string, string> transitions = new Dictionary<string, string>();
+        public Dictionary<string, float> clips = new Dictionary<string, float>();
+        public Dictionary<string, string> next = new Dictionary<string, string>();
 
         string entry;
         float enteredAt;
         bool wasDisabled;
 
-        [System.Obsolete("ZZUSE")] public void Play(string stateName)
+        public void Play(string stateName)
         {
             entry ??= state;
             if (go.Live) Enter(stateName);
         }
 
-        [System.Obsolete("ZZUSE")] public void SetTrigger(string name)
+        public void SetTrigger(string name)
         {
             if (!go.Live) return;
             var to = Target(name);
             if (to != null) Enter(to);
         }
 
-        [System.Obsolete("ZZUSE")] public void SetBool(string name, bool value)
+        public void SetBool(string name, bool value)
         {
             if (!go.Live) return;
             var to = Target(value ? name : "!" + name);
             if (to != null && to != CurrentState()) Enter(to);
         }
 
-        [System.Obsolete("ZZUSE")] public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = CurrentState() };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = CurrentState() };
 
-        [System.Obsolete("ZZUSE")] public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             var s = CurrentState();
             return new[] { new AnimatorClipInfo { clip = new AnimationClip { name = s, length = ClipLength(s) } } };
         }
 
         /// <summary>The current state name, after following "next" for clips that have run out.</summary>
-        [System.Obsolete("ZZUSE")] public string CurrentState()
+        public string CurrentState()
         {
             entry ??= state;
             while (next.TryGetValue(state, out var to))

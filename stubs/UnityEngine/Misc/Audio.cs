@@ -7,29 +7,29 @@ namespace UnityEngine
     /// </summary>
     public class AudioSource : Behaviour
     {
-        [System.Obsolete("ZZUSE")] public AudioClip clip;
-        [System.Obsolete("ZZUSE")] public float volume = 1f;
-        [System.Obsolete("ZZUSE")] public bool loop;
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
 
         bool playing;
         float startedAt;
 
-        [System.Obsolete("ZZUSE")] public bool isPlaying =>
+        public bool isPlaying =>
             playing && clip != null && enabled && gameObject.activeInHierarchy
             && (loop || Time.time - startedAt < clip.length);
 
-        [System.Obsolete("ZZUSE")] public void Play()
+        public void Play()
         {
             if (clip == null) return;
             playing = true;
             startedAt = Time.time;
         }
 
-        [System.Obsolete("ZZUSE")] public void Stop() => playing = false;
+        public void Stop() => playing = false;
 
         /// <summary>A scene object "One shot audio" at the position plays the clip and is destroyed
         /// after the clip's length.</summary>
-        [System.Obsolete("ZZUSE")] public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
             if (clip == null) return;
             var go = new GameObject("One shot audio");

@@ -7,7 +7,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        [System.Obsolete("ZZUSE")] public TouchPhase phase { get; internal set; }
+        public TouchPhase phase { get; internal set; }
     }
 
     /// <summary>
@@ -21,16 +21,16 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static bool pointerHeld, pointerDown, pointerUp, pointerMoved;
 
-        [System.Obsolete("ZZUSE")] public static Vector3 mousePosition { get; internal set; }
+        public static Vector3 mousePosition { get; internal set; }
 
-        [System.Obsolete("ZZUSE")] public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        [System.Obsolete("ZZUSE")] public static bool GetMouseButton(int button) => button == 0 && (pointerHeld || pointerDown);
-        [System.Obsolete("ZZUSE")] public static bool GetMouseButtonUp(int button) => button == 0 && pointerUp;
+        public static bool GetMouseButton(int button) => button == 0 && (pointerHeld || pointerDown);
+        public static bool GetMouseButtonUp(int button) => button == 0 && pointerUp;
 
-        [System.Obsolete("ZZUSE")] public static int touchCount => pointerHeld || pointerDown || pointerUp ? 1 : 0;
+        public static int touchCount => pointerHeld || pointerDown || pointerUp ? 1 : 0;
 
-        [System.Obsolete("ZZUSE")] public static Touch GetTouch(int index)
+        public static Touch GetTouch(int index)
         {
             var phase = pointerUp && !pointerHeld ? TouchPhase.Ended
                 : pointerDown ? TouchPhase.Began
@@ -38,25 +38,17 @@ namespace UnityEngine
             return new Touch { phase = phase };
         }
 
-        [System.Obsolete("ZZUSE")] internal static void PressKey(KeyCode key) => keysDown.Add(key);
-        [System.Obsolete("ZZUSE")] internal static void PointerDown() { pointerHeld = true; pointerDown = true; }
-        [System.Obsolete("ZZUSE")] internal static void PointerUp() { pointerHeld = false; pointerUp = true; }
+        internal static void PressKey(KeyCode key) => keysDown.Add(key);
+        internal static void PointerDown() { pointerHeld = true; pointerDown = true; }
+        internal static void PointerUp() { pointerHeld = false; pointerUp = true; }
         /// <summary>The delta is not kept: the game reads drags from PointerEventData.delta.</summary>
-        [System.Obsolete("ZZUSE")] internal static void PointerMoved(Vector2 delta) => pointerMoved = true;
+        internal static void PointerMoved(Vector2 delta) => pointerMoved = true;
 
         /// <summary>Called by the core at the end of every frame: this frame's keys and pointer edges end.</summary>
-        [System.Obsolete("ZZUSE")] internal static void EndFrame()
+        internal static void EndFrame()
         {
             keysDown.Clear();
             pointerDown = pointerUp = pointerMoved = false;
-        }
-
-        /// <summary>Forgets everything, the held pointer too (for a fresh game start).</summary>
-        [System.Obsolete("ZZUSE")] internal static void ResetInput()
-        {
-            EndFrame();
-            pointerHeld = false;
-            mousePosition = Vector3.zero;
         }
     }
 }

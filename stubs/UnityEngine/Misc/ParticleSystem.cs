@@ -8,19 +8,19 @@ namespace UnityEngine
     /// </summary>
     public class ParticleSystem : Component
     {
-        [System.Obsolete("ZZUSE")] public float duration = 1f;
+        public float duration = 1f;
 
         bool playing;
         float startedAt;
 
-        [System.Obsolete("ZZUSE")] public bool isStopped => !(playing && gameObject.activeInHierarchy && Time.time - startedAt < duration);
+        public bool isStopped => !(playing && gameObject.activeInHierarchy && Time.time - startedAt < duration);
 
-        [System.Obsolete("ZZUSE")] public void Play()
+        public void Play()
         {
             foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) { p.playing = true; p.startedAt = Time.time; }
         }
 
-        [System.Obsolete("ZZUSE")] public void Stop()
+        public void Stop()
         {
             foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false;
         }

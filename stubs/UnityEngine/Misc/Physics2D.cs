@@ -9,19 +9,19 @@ namespace UnityEngine
     /// <summary>A collider is an axis-aligned world rectangle (rotation is ignored).</summary>
     public abstract class Collider2D : Behaviour
     {
-        [System.Obsolete("ZZUSE")] public bool isTrigger;
+        public bool isTrigger;
 
         protected Collider2D() => Physics2D.colliders.Add(this);
 
-        [System.Obsolete("ZZUSE")] internal abstract (Vector2 min, Vector2 max) WorldRect();
+        internal abstract (Vector2 min, Vector2 max) WorldRect();
     }
 
     /// <summary>size in local units, scaled by the transform; left at (0,0) it takes the RectTransform's size.</summary>
     public class BoxCollider2D : Collider2D
     {
-        [System.Obsolete("ZZUSE")] public Vector2 size;
+        public Vector2 size;
 
-        [System.Obsolete("ZZUSE")] internal override (Vector2 min, Vector2 max) WorldRect()
+        internal override (Vector2 min, Vector2 max) WorldRect()
         {
             Vector2 s = size;
             if (s.x == 0 || s.y == 0) s = ((RectTransform)transform).sizeDelta;
@@ -36,31 +36,31 @@ namespace UnityEngine
     /// no gravity (gravityScale is only stored), no collisions.</summary>
     public class Rigidbody2D : Component
     {
-        [System.Obsolete("ZZUSE")] public Vector2 velocity;
-        [System.Obsolete("ZZUSE")] public float gravityScale = 1f;
-        [System.Obsolete("ZZUSE")] public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
+        public Vector2 velocity;
+        public float gravityScale = 1f;
+        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
 
-        [System.Obsolete("ZZUSE")] public Rigidbody2D() => Physics2D.bodies.Add(this);
+        public Rigidbody2D() => Physics2D.bodies.Add(this);
     }
 
     public struct RaycastHit2D
     {
-        [System.Obsolete("ZZUSE")] public Collider2D collider { get; internal set; }
+        public Collider2D collider { get; internal set; }
     }
 
     public static class Physics2D
     {
         static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> touching = new();
-        [System.Obsolete("ZZUSE")] internal static readonly Registry<Collider2D> colliders = new();
-        [System.Obsolete("ZZUSE")] internal static readonly Registry<Rigidbody2D> bodies = new();
+        internal static readonly Registry<Collider2D> colliders = new();
+        internal static readonly Registry<Rigidbody2D> bodies = new();
 
         /// <summary>Every instance made so far (weakly held), so a step need not walk the scene.</summary>
         internal sealed class Registry<T> where T : Component
         {
             readonly List<WeakReference<T>> all = new();
-            [System.Obsolete("ZZUSE")] public void Add(T item) => all.Add(new WeakReference<T>(item));
+            public void Add(T item) => all.Add(new WeakReference<T>(item));
             /// <summary>Live scene instances in creation order; destroyed or collected ones are dropped.</summary>
-            [System.Obsolete("ZZUSE")] public List<T> Live()
+            public List<T> Live()
             {
                 var result = new List<T>();
                 all.RemoveAll(w =>
@@ -77,7 +77,7 @@ namespace UnityEngine
         /// A point query: the first enabled, active collider (scene order) whose rectangle holds
         /// origin. The direction is not followed (the game only casts zero-length rays).
         /// </summary>
-        [System.Obsolete("ZZUSE")] public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
             {
@@ -95,7 +95,7 @@ namespace UnityEngine
         /// at least one a trigger, whose rectangles start/stop overlapping (also when one of them is
         /// disabled, deactivated or destroyed).
         /// </summary>
-        [System.Obsolete("ZZUSE")] internal static void Step()
+        internal static void Step()
         {
             foreach (var body in bodies.Live())
                 if (body.bodyType != RigidbodyType2D.Static && (body.velocity.x != 0 || body.velocity.y != 0))

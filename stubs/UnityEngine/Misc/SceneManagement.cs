@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     /// <summary>The game reads nothing from a scene.</summary>
     public struct Scene { }
@@ -14,14 +14,14 @@ namespace UnityEngine.SceneManagement
     /// </summary>
     public static class SceneManager
     {
-        [System.Obsolete("ZZUSE")] public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        [System.Obsolete("ZZUSE")] public static Scene GetActiveScene() => new Scene();
+        public static Scene GetActiveScene() => new Scene();
 
-        [System.Obsolete("ZZUSE")] public static void LoadScene(string sceneName) => sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
+        public static void LoadScene(string sceneName) => sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
 
         /// <summary>Loads at once and returns an operation that is already done.</summary>
-        [System.Obsolete("ZZUSE")] public static AsyncOperation LoadSceneAsync(string sceneName)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             LoadScene(sceneName);
             return new AsyncOperation();

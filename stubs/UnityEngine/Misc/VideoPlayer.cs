@@ -7,21 +7,21 @@ namespace UnityEngine.Video
     [Serializable]
     public class VideoClip
     {
-        [System.Obsolete("ZZUSE")] public string name = "";
-        [System.Obsolete("ZZUSE")] public double length;
+        public string name = "";
+        public double length;
     }
 
     /// <summary>Nothing is shown. Play runs the clip for its length in game time; isPlaying is true
     /// meanwhile, while the player is enabled and active.</summary>
     public class VideoPlayer : Behaviour
     {
-        [System.Obsolete("ZZUSE")] public VideoClip clip;
+        public VideoClip clip;
 
         bool playing;
         float startedAt;
 
-        [System.Obsolete("ZZUSE")] public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && Time.time - startedAt < clip.length;
+        public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && Time.time - startedAt < clip.length;
 
-        [System.Obsolete("ZZUSE")] public void Play() { playing = true; startedAt = Time.time; }
+        public void Play() { playing = true; startedAt = Time.time; }
     }
 }
