@@ -115,7 +115,8 @@ public class GameHost
                     "click" => PointerInput.Click(go),
                     "down" => PointerInput.Down(go),
                     "up" => PointerInput.Up(go),
-                    "drag" => args.Length >= 3 && PointerInput.Drag(go, new Vector2(Num(args[1]), Num(args[2]))),
+                    "drag" => args.Length >= 3 && (PointerInput.Drag(go, new Vector2(Num(args[1]), Num(args[2])))
+                        || PathOf(go.transform).StartsWith("SceneUIRoot/") && MSingleton<GameMainManager>.Ins.proCamera2DPanAnd.Pan(new Vector2(Num(args[1]), Num(args[2])))),
                     _ => Slide(go, args.Length > 1 ? Num(args[1]) : float.NaN),
                 };
                 if (!done)
