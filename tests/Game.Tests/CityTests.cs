@@ -188,4 +188,18 @@ public class CityTests : GameTest
         Assert.Equal(3, postman.attachments.Count);
         Assert.Equal(postman.attachments[0].region, postman.mSpineSkeleton.Skeleton.Attachments["head_hair"]);
     }
+
+    [Fact]
+    public void DraggingTheMapPansTheCameraUntilAStoryLocksIt()
+    {
+        City();
+        var cam = MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform;
+        float x = cam.position.x;
+        Play("drag MissionRoot1/BuildingBottom 200 0");
+        Assert.True(cam.position.x < x);
+        MSingleton<ScenesManager>.Ins.LockOrUnLockCamera(true);
+        x = cam.position.x;
+        Assert.Contains("did nothing", Play("drag MissionRoot1/BuildingBottom 200 0"));
+        Assert.Equal(x, cam.position.x);
+    }
 }
