@@ -93,6 +93,8 @@ public class GameHost
                     PrintTree(SceneUIRoot, 0);
                 else if (args.Length > 0 && args[0] == "audio")
                     ShowAudio();
+                else if (args.Length > 0 && args[0] == "camera")
+                    ShowCamera();
                 else if (args.Length > 0)
                 {
                     var obj = FindPath(args[0]);
@@ -216,6 +218,13 @@ public class GameHost
         var toggle = t.GetComponent<Toggle>();
         if (toggle != null)
             sb.Append(" toggle=").Append(toggle.isOn ? "on" : "off");
+        var animator = t.GetComponent<Animator>();
+        if (animator != null)
+            sb.Append(" anim=").Append(animator.CurrentState());
+        var skeleton = t.GetComponent<Spine.Unity.SkeletonGraphic>();
+        if (skeleton != null)
+            sb.Append(" spine=").Append(skeleton.AnimationState.GetCurrent(0)?.Animation.Name ?? "-")
+              .Append(" skin=").Append(skeleton.Skeleton.Skin?.Name ?? "default");
         if (geometry)
         {
             Vector2 p = t is RectTransform rt ? rt.anchoredPosition : (Vector2)t.localPosition;
@@ -228,6 +237,17 @@ public class GameHost
         output.AppendLine(sb.ToString());
         foreach (var c in Children(t))
             PrintTree(c, depth + 1, geometry);
+    }
+
+    /// <summary>The Main Camera: position, orthographicSize, ProCamera2D targets and whether panning is on.</summary>
+    void ShowCamera()
+    {
+        var cam = GameObject.Find("Main Camera");
+        var p = cam.transform.position;
+        var targets = cam.GetComponent<ProCamera2D>().CameraTargets.Where(c => c.TargetTransform != null).Select(c => c.TargetTransform.name);
+        output.AppendLine("Main Camera pos=(" + p.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.#", CultureInfo.InvariantCulture)
+            + ") size=" + cam.GetComponent<Camera>().orthographicSize.ToString("0.#", CultureInfo.InvariantCulture)
+            + " targets=[" + string.Join(", ", targets) + "] pan=" + (cam.GetComponent<ProCamera2DPanAndZoom>().enabled ? "on" : "off"));
     }
 
     void ShowAudio()

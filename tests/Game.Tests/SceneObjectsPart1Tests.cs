@@ -30,7 +30,8 @@ public class SceneObjectsPart1Tests : GameTest
         var audio = Play("show audio");
         foreach (var clip in new[] { "marmotBigVoice1", "treeVoice", "birdVoice", "littleMonkeyVoice", "clickGrass", "ladyBirdVoice" })
             Assert.Contains(clip, audio);
-        Assert.True(State(T("Fish"), "yu_play") && State(T("Marmot"), "play") && State(T("Bird"), "play") && State(T("Ladybird"), "play"));
+        Assert.Contains("Fish [fish] anim=yu_play", Play("show Fish"));
+        Assert.True(State(T("Marmot"), "play") && State(T("Bird"), "play") && State(T("Ladybird"), "play"));
         Assert.NotNull(T("BirdTree/LeafRoot/ParticleLeaf(Clone)"));
         Assert.NotNull(T("MonkeyTree/LeafRoot/ParticleFlowerLeaf(Clone)"));
         Play("wait 5");

@@ -219,14 +219,13 @@ public class SceneObjectsPart3Tests : GameTest
     {
         City();
         var cam = MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform;
-        var pan = MSingleton<GameMainManager>.Ins.proCamera2DPanAnd;
         Assert.Contains("Text \"镜头跟随关\"", Play("show BtnFollowAI"));
         Assert.Contains("Text \"镜头跟随开\"", Play("click BtnFollowAI", "wait 2", "show BtnFollowAI"));
-        Assert.False(pan.enabled);
+        Assert.Contains("targets=[PoliceB89] pan=off", Play("show camera"));
         var police = AI(89).transform.position;
         Assert.True(Mathf.Abs(cam.position.x - police.x) < 40 && Mathf.Abs(cam.position.y - police.y) < 40);
         Assert.Contains("Text \"镜头跟随关\"", Play("click BtnFollowAI", "show BtnFollowAI"));
-        Assert.True(pan.enabled);
+        Assert.Contains("targets=[] pan=on", Play("show camera"));
         var held = cam.position;
         Play("wait 2");
         Assert.Equal(held, cam.position);
