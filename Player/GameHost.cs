@@ -30,7 +30,8 @@ public class GameHost
         ResetStatics(typeof(GameMainManager).Assembly);
 
         var uiCamera = new GameObject("UICamera");
-        uiCamera.AddComponent<Camera>();
+        var uiCam = uiCamera.AddComponent<Camera>();
+        uiCam.orthographicSize = 5f;
         // The listener sits on the UI camera, which stays active while a mini game hides the map
         // and its camera (AudioManager plays every sound at the active listener).
         uiCamera.AddComponent<AudioListener>();
@@ -38,7 +39,10 @@ public class GameHost
         main.AddComponent<Camera>();
         main.AddComponent<ProCamera2D>();
         main.AddComponent<ProCamera2DPanAndZoom>();
+        // A canvas in Screen Space - Camera mode: one canvas unit a screen pixel, so UIRoot is scaled
+        // to fit the screen height into the UI camera's view.
         UIRoot = new GameObject("UIRoot").transform;
+        UIRoot.localScale = Vector3.one * (2f * uiCam.orthographicSize / Screen.height);
         SceneUIRoot = new GameObject("SceneUIRoot").transform;
         new GameObject("GameMainManager").AddComponent<GameMainManager>();
         Engine.Frame();

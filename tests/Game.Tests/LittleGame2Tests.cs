@@ -69,9 +69,9 @@ public class LittleGame2Tests : GameTest
         Assert.Equal(before, Pos("Pieces/0"));
         for (int i = 0; i < 6; i++)
         {
-            var delta = Pos("Slots/" + i) - Pos("Pieces/" + i);
+            var delta = (Pos("Slots/" + i) - Pos("Pieces/" + i)) * (1 / Host.UIRoot.lossyScale.x);
             Play($"drag Pieces/{i} {delta.x} {delta.y}");
-            Assert.Equal(Pos("Slots/" + i), Pos("Pieces/" + i));
+            Assert.True(Pos("Slots/" + i) == Pos("Pieces/" + i));
         }
         AssertWon();
     }

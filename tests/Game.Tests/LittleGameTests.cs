@@ -71,7 +71,7 @@ public class LittleGameTests : GameTest
         Accept(3, "Thread it without missing once?");
         Assert.Contains("TextTime \"58\"", Play("wait 2", "show TextTime"));
         var needle = T("ImageNeedle");
-        float Gap(int lv) => T($"Bg{lv}/Body/ImageBottom").position.x - needle.position.x;
+        float Gap(int lv) => (T($"Bg{lv}/Body/ImageBottom").position.x - needle.position.x) / Host.UIRoot.lossyScale.x;
         void Aim(int lv, float within)
         {
             for (int i = 0; i < 300 && Mathf.Abs(Gap(lv)) > within; i++)
@@ -79,8 +79,8 @@ public class LittleGameTests : GameTest
         }
 
         float x = T("Bg1/Body").localPosition.x;
-        Play("down ButtonL", "wait 1", "up ButtonL");
-        Assert.InRange(T("Bg1/Body").localPosition.x, x - 3.5f, x - 2.5f);
+        Play("down ButtonL", "wait 0.5", "up ButtonL");
+        Assert.InRange(T("Bg1/Body").localPosition.x, x - 170, x - 150);
         for (int i = 0; i < 300 && Mathf.Abs(Gap(1)) < 20; i++)
             Play("wait 0.01");
         Play("click ButtonUp", "wait 1");
