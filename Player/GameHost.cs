@@ -45,6 +45,7 @@ public class GameHost
         UIRoot.localScale = Vector3.one * (2f * uiCam.orthographicSize / Screen.height);
         SceneUIRoot = new GameObject("SceneUIRoot").transform;
         new GameObject("GameMainManager").AddComponent<GameMainManager>();
+        PointerInput.DrawGroups = DrawGroups;
         Engine.Frame();
     }
 
@@ -195,6 +196,18 @@ public class GameHost
                 foreach (var panel in Children(layer))
                     PrintTree(panel, 0);
         }
+    }
+
+    /// <summary>Drawn bottom to top: the map, then each panel, layer by layer in sibling order.</summary>
+    IEnumerable<Transform> DrawGroups()
+    {
+        yield return SceneUIRoot;
+        foreach (var layer in Children(UIRoot))
+            if (layer.GetComponent<BaseUIPanel>() != null)
+                yield return layer;
+            else
+                foreach (var panel in Children(layer))
+                    yield return panel;
     }
 
     static IEnumerable<Transform> Children(Transform t)

@@ -59,6 +59,8 @@ public class CityTests : GameTest
         Assert.True(ui.IsPanelOpen(PanelName.LockPanel));
         Assert.False(ui.IsPanelOpen(PanelName.MissionMainPanel));
         Assert.Equal(113, Story.taskDic[1]);
+        Assert.Contains("click went to UIRoot/Bottom/LockPanel/BtnMask, which covers Postman12", Play("click Postman12"));
+        Assert.DoesNotContain("HeartChat", Play("show PeopleMostTop"));
         var cam = MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform.position;
         Assert.True(Vector3.Distance(new Vector3(cam.x, cam.y, 0), Pos(5)) < 40);
         Play("wait 9");
@@ -82,6 +84,7 @@ public class CityTests : GameTest
         Assert.Equal(0, finished);
         Play("click BtnBgR", "wait 3");
         Assert.Equal(1, finished);
+        Assert.Contains("HeartChat [bubble_HeartChat]", Play("click Postman12", "show PeopleMostTop"));
         Assert.Equal("10", PlayerPrefs.GetInt("Player_task_grad1").ToString());
         Assert.Equal(Point("OldNearOver").x.ToString(), MSingleton<TaskDataManaer>.Ins.nowAIPosStepDic["7"].x);
         Story.UpdateTask(1, 121);
@@ -199,7 +202,7 @@ public class CityTests : GameTest
         Assert.True(cam.position.x < x);
         MSingleton<ScenesManager>.Ins.LockOrUnLockCamera(true);
         x = cam.position.x;
-        Assert.Contains("did nothing", Play("drag MissionRoot1/BuildingBottom 200 0"));
+        Assert.Contains("drag went to UIRoot/Bottom/LockPanel/BtnMask", Play("drag MissionRoot1/BuildingBottom 200 0"));
         Assert.Equal(x, cam.position.x);
     }
 }

@@ -30,6 +30,33 @@ public class FrameworkTests : GameTest
     }
 
     [Fact]
+    public void APanelDrawnAboveTheObjectTakesThePointer()
+    {
+        City();
+        // Every panel under UIRoot is above the map.
+        UI.Open(PanelName.LoadingPanel, PanelRootLv.Top);
+        Assert.Contains("click went to UIRoot/Top/LoadingPanel, which covers Garage", Play("click Garage"));
+        Assert.False(UI.IsPanelOpen(PanelName.UIStoryPanel));
+        UI.Close(PanelName.LoadingPanel);
+
+        // On one layer, the panel opened later is above, also when it was built first.
+        UI.Open(PanelName.SettingPanel);
+        UI.Close(PanelName.SettingPanel);
+        UI.Open(PanelName.TipBoxPanel, "text");
+        UI.Open(PanelName.SettingPanel);
+        Assert.Contains("up went to UIRoot/Bottom/SettingPanel/Bg, which covers BtnSure", Play("down BtnSure", "up BtnSure"));
+        Assert.True(UI.IsPanelOpen(PanelName.TipBoxPanel));
+
+        // A higher layer is above a lower one, whatever the order.
+        UI.Open(PanelName.TipBoxPanel, PanelRootLv.Top, "text");
+        UI.Open(PanelName.SettingPanel);
+        Assert.Contains("drag went to UIRoot/Top/TipBoxPanel/Bg, which covers BtnBack", Play("drag SettingPanel/BtnBack 10 0"));
+        Assert.True(UI.IsPanelOpen(PanelName.SettingPanel));
+        Assert.DoesNotContain("went to", Play("click TipBoxPanel/BtnBack"));
+        Assert.False(UI.IsPanelOpen(PanelName.TipBoxPanel));
+    }
+
+    [Fact]
     public void EventDispatcherReachesEveryListenerAndNestedTriggers()
     {
         var heard = new List<string>();

@@ -78,6 +78,13 @@ public abstract class GameTest : IDisposable
         Assert.True(UI.IsPanelOpen(PanelName.LittleGamePanel));
     }
 
+    /// <summary>Reads the story dialog to its end.</summary>
+    protected void CloseDialog()
+    {
+        for (int i = 0; i < 20 && UI.IsPanelOpen(PanelName.UIStoryPanel); i++)
+            Play("wait 1", "click " + (T("BtnBgL") != null ? "BtnBgL" : "BtnBgR"));
+    }
+
     /// <summary>Turns every tile of the open pipes game (4) straight, which wins it.</summary>
     protected void SolvePipes()
     {

@@ -22,13 +22,6 @@ public class HudTests : GameTest
         Play("click BtnBgL", "click BtnBgR", "click BtnBgL", "click BtnBgR", "wait 8");
     }
 
-    /// <summary>Reads the story dialog to its end.</summary>
-    void CloseDialog()
-    {
-        for (int i = 0; i < 20 && UI.IsPanelOpen(PanelName.UIStoryPanel); i++)
-            Play("wait 1", "click BtnBgL");
-    }
-
     /// <summary>A component of the panel, open or not.</summary>
     T Panel<T>(PanelName name) where T : Component
     {
@@ -299,8 +292,8 @@ public class HudTests : GameTest
         AddHappiness(40);
         Assert.True(UI.IsPanelOpen(PanelName.RateUsPanel));
         Assert.DoesNotContain("BtnNext", Play("show"));
-        Play("click BtnBack");
         CloseDialog();
+        Play("click BtnBack");
         Assert.Equal(1, PlayerPrefs.GetInt("Player_hasRateUse"));
         AddHappiness(1);
         Assert.Contains("BtnNext [btn_next]", Play("show"));

@@ -119,6 +119,7 @@ public class LittleGame2Tests : GameTest
         WaitFor(() => man.hlv == 1);
         Play("click BtnSafeBox", "click Grid/1/Image", "click Grid/9/Image", "click Grid/8/Image", "click Grid/7/Image", "click Grid/Sure/Image");
         WaitFor(() => !Active("BtnSafeBox/Show"));
+        CloseDialog();
         Play("click BtnCookies");
         WaitFor(() => mouse.GetComponent<SkeletonGraphic>().Skeleton.Skin?.Name == "B");
         WaitFor(() => Active("BtnSafeBox/Show") && man.hlv == 2);
@@ -128,9 +129,11 @@ public class LittleGame2Tests : GameTest
         WaitFor(() => man.hlv == 1 && Mathf.Abs(man.mRt.anchoredPosition.x - knife) <= 28);
         Play("click BtnKnife", "wait 2");
         Assert.Equal("hurt_loop", man.mSpine.AnimationState.GetCurrent(0).Animation.Name);
+        CloseDialog();
         Play("click BtnDonut");
         WaitFor(() => game.mAnimalState == HVGameTwo.MouseState.ShowInBottom);
         Assert.Contains("TextMsgL \"The mouse has carried the gold", Play("show"));
+        CloseDialog();
         Play("click BtnGun", "wait 5");
         Assert.Contains("Text \"Police! Don't move!\"", Play("show Police"));
         AssertWon();

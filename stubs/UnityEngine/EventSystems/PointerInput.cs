@@ -16,20 +16,31 @@ namespace UnityEngine.EventSystems
     /// The pointer is a finger: Down holds it (Input.touchCount 1, mouse button 0) until Up. A
     /// handler's exception goes to Engine.Errors/OnException, as in the core's life cycle, and the
     /// dispatch goes on.
+    /// What is drawn over the object takes the pointer first, as Unity's raycast does: see DrawGroups.
     /// </summary>
     public static class PointerInput
     {
         static GameObject hovered, pressed;
+
+        /// <summary>
+        /// The groups of objects on the screen, drawn bottom to top (set by the host). The pointer
+        /// on an object is a raycast at its screen point among the groups drawn above its own: the
+        /// last drawn (hierarchy order) active Graphic there that takes raycasts and whose rect
+        /// (RectTransform position and size) holds the point gets the events instead, and a line
+        /// naming it is logged. Inside its own group, or for an object in no group, nothing covers.
+        /// </summary>
+        public static Func<IEnumerable<Transform>> DrawGroups;
 
         /// <summary>Down, up, click (on an object not hovered yet, enter first).</summary>
         public static bool Click(GameObject go)
         {
             if (!Reachable(go)) return false;
             var e = NewEvent(go);
+            go = Raycast(go, "click", out bool covered);
             bool done = MoveTo(go, e);
             done |= Press(go, e);
             done |= Release(go, e);
-            return Send<IPointerClickHandler>(go, h => h.OnPointerClick(e)) | done;
+            return Send<IPointerClickHandler>(go, h => h.OnPointerClick(e)) | done | covered;
         }
 
         /// <summary>Pointer down (entering the object first if needed); the finger stays down until Up.</summary>
@@ -37,8 +48,9 @@ namespace UnityEngine.EventSystems
         {
             if (!Reachable(go)) return false;
             var e = NewEvent(go);
+            go = Raycast(go, "down", out bool covered);
             bool done = MoveTo(go, e);
-            return Press(go, e) | done;
+            return Press(go, e) | done | covered;
         }
 
         /// <summary>Lifts the finger over the object. The object pressed by Down always gets its up
@@ -47,7 +59,10 @@ namespace UnityEngine.EventSystems
         {
             bool ok = go == pressed ? go.activeInHierarchy : Reachable(go);
             if (!ok) { Input.PointerUp(); pressed = null; return false; }
-            return Release(go, NewEvent(go));
+            var e = NewEvent(go);
+            bool covered = false;
+            if (go != pressed) go = Raycast(go, "up", out covered);
+            return Release(go, e) | covered;
         }
 
         /// <summary>Down on the object, begin drag, one drag by delta (screen pixels), end drag, up.</summary>
@@ -55,8 +70,9 @@ namespace UnityEngine.EventSystems
         {
             if (!Reachable(go)) return false;
             var e = NewEvent(go);
+            go = Raycast(go, "drag", out bool covered);
             Vector2 start = Input.mousePosition;
-            bool done = MoveTo(go, e);
+            bool done = covered | MoveTo(go, e);
             done |= Press(go, e);
             e.delta = delta;
             Input.mousePosition = start + delta;
@@ -83,13 +99,63 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        /// <summary>Puts the pointer on the object's screen point (z 0, as Unity's mousePosition).</summary>
+        /// <summary>Puts the pointer on the object's screen point (z 0, as Unity's mousePosition). A
+        /// finger stays on the screen: an object off it is pointed at the nearest point of the
+        /// screen's edge, where a pan just far enough would bring it.</summary>
         static PointerEventData NewEvent(GameObject go)
         {
             var cam = GameObject.Find("UICamera").GetComponent<Camera>();
-            Input.mousePosition = (Vector2)cam.WorldToScreenPoint(go.transform.position);
+            var p = CameraOf(go.transform).WorldToScreenPoint(go.transform.position);
+            Input.mousePosition = new Vector2(Math.Clamp(p.x, 0, Screen.width), Math.Clamp(p.y, 0, Screen.height));
             return new PointerEventData { enterEventCamera = cam };
         }
+
+        /// <summary>The camera that draws the object: the UI camera for the canvas under "UIRoot",
+        /// the "Main Camera" for the rest.</summary>
+        static Camera CameraOf(Transform t)
+        {
+            while (t.parent != null) t = t.parent;
+            return GameObject.Find(t.name == "UIRoot" ? "UICamera" : "Main Camera").GetComponent<Camera>();
+        }
+
+        /// <summary>What gets the pointer aimed at the object (the rule at DrawGroups); the pointer is
+        /// already on the object's screen point.</summary>
+        static GameObject Raycast(GameObject go, string what, out bool covered)
+        {
+            covered = false;
+            var groups = DrawGroups == null ? new List<Transform>() : new List<Transform>(DrawGroups());
+            int own = groups.FindIndex(g => Within(go.transform, g));
+            for (int i = groups.Count - 1; i > own && own >= 0; i--)
+            {
+                var graphics = groups[i].GetComponentsInChildren<Graphic>();
+                for (int k = graphics.Length - 1; k >= 0; k--)
+                    if (Reachable(graphics[k].gameObject) && Holds(graphics[k].transform, Input.mousePosition))
+                    {
+                        covered = true;
+                        Engine.Log(what + " went to " + PathOf(graphics[k].transform) + ", which covers " + go.name);
+                        return graphics[k].gameObject;
+                    }
+            }
+            return go;
+        }
+
+        static bool Within(Transform t, Transform root)
+        {
+            for (; t != null; t = t.parent)
+                if (t == root) return true;
+            return false;
+        }
+
+        /// <summary>True when the rect of the transform, on the screen, holds the point (rotation ignored).</summary>
+        static bool Holds(Transform t, Vector2 p)
+        {
+            var cam = CameraOf(t);
+            var s = Vector3.Scale(((RectTransform)t).sizeDelta, t.lossyScale);
+            Vector2 a = cam.WorldToScreenPoint(t.position - s * 0.5f), b = cam.WorldToScreenPoint(t.position + s * 0.5f);
+            return p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
+        }
+
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         static bool MoveTo(GameObject go, PointerEventData e)
         {
