@@ -12,7 +12,7 @@ public class PhotoGameDragPic : MonoBehaviour,IBeginDragHandler, IDragHandler, I
     Transform myParent;
     Transform tempParent;
     RectTransform rt;
-    Vector3 newPosition, startPos;
+    Vector3 newPosition;
     public bool canDrag = true;
     public void Init(PhotoGameCtrl ctrl,int id)
     {
@@ -30,7 +30,6 @@ public class PhotoGameDragPic : MonoBehaviour,IBeginDragHandler, IDragHandler, I
         }
         MSingleton<AudioManager>.Ins.PlaySound(AudioName.clickChallenge);
         Debug.Log("开始拖" + mId);
-        startPos = transform.localPosition;
         myParent = transform.parent;
         transform.SetParent(tempParent);
     }
@@ -66,8 +65,8 @@ public class PhotoGameDragPic : MonoBehaviour,IBeginDragHandler, IDragHandler, I
         {
             return;
         }
-        // The piece returns to mImagesRoot whether or not the drop hits. A miss puts it back where
-        // the drag started.
+        // The piece returns to mImagesRoot whether or not the drop hits. A miss leaves it where it
+        // was dropped.
         transform.SetParent(mCtrl.mImagesRoot);
         Vector3 wordlP = MSingleton<GameMainManager>.Ins.mUICamera.ScreenToWorldPoint(Input.mousePosition);
         Vector2 mousePos = new Vector2(wordlP.x,wordlP.y);
@@ -84,6 +83,6 @@ public class PhotoGameDragPic : MonoBehaviour,IBeginDragHandler, IDragHandler, I
             }
         }
         MSingleton<AudioManager>.Ins.PlaySound(AudioName.clickChallenge);
-        transform.localPosition = startPos;
+
     }
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 /// While the task is taken and not finished (isTask), every cat clicked for the first time counts:
 /// the HUD shows "n/9" (UIEvent.UpdateThieftask), a happiness star flies from the cat
 /// (GameEvent.AddHappinessValueWithObj, CatReward each) and the last cat ends the task
-/// (UIEvent.ThiefTaskFinish). While the game runs and cats are missing, the HUD's tip and 20 s
+/// (UIEvent.ThiefTaskFinish) once its star has landed, so that the grade saved at the finish
+/// holds every cat's reward. While the game runs and cats are missing, the HUD's tip and 20 s
 /// countdown (UIEvent.ShowThiefTip 0) come HintDelay seconds after the task is taken and again
 /// HintInterval seconds after the last hint or find; a find or a pause hides them (ShowThiefTip 1).
 /// Camera locks and transitions pause the game. Found cats are kept for the session only.
@@ -19,6 +20,8 @@ public class ThiefGameControl : MonoBehaviour
     private const float HintDelay = 5f;
     private const float HintInterval = 60f;
     private const float HintTime = 20f;
+    /// <summary>A star flies one second (MissionMainPanel) before its happiness is added.</summary>
+    private const float StarFlightTime = 1.1f;
 
     private readonly List<GameObject> foundCats = new List<GameObject>();
     private bool paused;
@@ -76,7 +79,12 @@ public class ThiefGameControl : MonoBehaviour
         EventDispatcher.Trigger<int>(Events.UIEvent.UpdateThieftask, foundCats.Count);
         EventDispatcher.Trigger<int, GameObject>(Events.GameEvent.AddHappinessValueWithObj, CatReward, cat);
         if (foundCats.Count == CatTotal)
-            EventDispatcher.Trigger(Events.UIEvent.ThiefTaskFinish);
+            Invoke("FinishTask", StarFlightTime);
+    }
+
+    private void FinishTask()
+    {
+        EventDispatcher.Trigger(Events.UIEvent.ThiefTaskFinish);
     }
 
     private void Update()

@@ -58,19 +58,23 @@ public class LittleGame2Tests : GameTest
     }
 
     [Fact]
-    public void PhotoPiecesFitTheirOwnSlotsAndAMissGoesBack()
+    public void PhotoPiecesFitTheirOwnSlotsAndAMissStaysWhereDropped()
     {
         OpenLittleGame(1);
         Vector3 Pos(string path) => Host.FindPath(path).transform.position;
+        void DragTo(int piece, string target)
+        {
+            var delta = (Pos(target) - Pos("Pieces/" + piece)) * (1 / Host.UIRoot.lossyScale.x);
+            Play($"drag Pieces/{piece} {delta.x} {delta.y}");
+        }
         var spots = Enumerable.Range(0, 6).Select(i => Host.FindPath("Pieces/" + i).transform.localPosition).ToList();
         Assert.Equal(6, spots.Distinct().Count());
-        var before = Pos("Pieces/0");
-        Play("drag Pieces/0 30 700");
-        Assert.Equal(before, Pos("Pieces/0"));
+        DragTo(0, "Slots/1");
+        Assert.True(Pos("Slots/1") == Pos("Pieces/0"));
+        Assert.True(Host.FindPath("Pieces/0").GetComponent<PhotoGameDragPic>().canDrag);
         for (int i = 0; i < 6; i++)
         {
-            var delta = (Pos("Slots/" + i) - Pos("Pieces/" + i)) * (1 / Host.UIRoot.lossyScale.x);
-            Play($"drag Pieces/{i} {delta.x} {delta.y}");
+            DragTo(i, "Slots/" + i);
             Assert.True(Pos("Slots/" + i) == Pos("Pieces/" + i));
         }
         AssertWon();

@@ -175,11 +175,14 @@ public class SceneObjectsPart1Tests : GameTest
             "click ChaoShiCatDoor", "click ChaoShiCatDoor", "click FindCat4", "click FindCat5", "click FindCat7");
         Assert.Contains("TextThifeProgress \"8/9\"", Play("show"));
         Assert.Contains("clickThief", Play("click FindCat8", "show audio"));
+        Assert.False(Finished(18));
+        Play("wait 1.2");
         Assert.True(Finished(18));
         var end = Play("wait 3", "show");
         Assert.Contains("ImageHeadL [head_63]", end);
         Assert.Contains("TextMsgL \"All nine of them!", end);
         Assert.Contains("Text_happiness \"12\"", end);
+        Assert.Equal(12, PlayerPrefs.GetInt("Player_task_grad1"));
     }
 
     [Fact]
