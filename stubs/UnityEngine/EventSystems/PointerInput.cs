@@ -11,12 +11,13 @@ namespace UnityEngine.EventSystems
     /// that, on its nearest parent having one. An object cannot be pointed at (the call does nothing
     /// and returns false) when it is not active in the hierarchy, its own Graphic is disabled or has
     /// raycastTarget off, or a disabled GraphicRaycaster sits on it or a parent. The calls return
-    /// true when some handler got an event. During an event Input.mousePosition is the object's
-    /// screen point (through the Camera of the GameObject "UICamera"), and stays there afterwards.
+    /// true when some handler got an event, or when something drawn over the object took it. During
+    /// an event Input.mousePosition is the object's screen point (through the camera that draws it),
+    /// and stays there afterwards.
     /// The pointer is a finger: Down holds it (Input.touchCount 1, mouse button 0) until Up. A
     /// handler's exception goes to Engine.Errors/OnException, as in the core's life cycle, and the
-    /// dispatch goes on.
-    /// What is drawn over the object takes the pointer first, as Unity's raycast does: see DrawGroups.
+    /// dispatch goes on. What is drawn over the object takes the pointer first, as Unity's raycast
+    /// does: see DrawGroups.
     /// </summary>
     public static class PointerInput
     {
