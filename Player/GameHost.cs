@@ -45,7 +45,8 @@ public class GameHost
         UIRoot.localScale = Vector3.one * (2f * uiCam.orthographicSize / Screen.height);
         SceneUIRoot = new GameObject("SceneUIRoot").transform;
         new GameObject("GameMainManager").AddComponent<GameMainManager>();
-        PointerInput.DrawGroups = DrawGroups;
+        // Drawn bottom to top: the map, then the panels.
+        PointerInput.DrawGroups = () => Panels().Prepend(SceneUIRoot);
         Engine.Frame();
     }
 
@@ -185,23 +186,15 @@ public class GameHost
 
     void ShowPanels()
     {
-        foreach (var layer in Children(UIRoot))
-        {
-            if (!layer.gameObject.activeInHierarchy)
-                continue;
-            // Panels sit in layer roots; a layer root itself carries no panel.
-            if (layer.GetComponent<BaseUIPanel>() != null)
-                PrintTree(layer, 0);
-            else
-                foreach (var panel in Children(layer))
-                    PrintTree(panel, 0);
-        }
+        foreach (var panel in Panels())
+            if (panel.gameObject.activeInHierarchy)
+                PrintTree(panel, 0);
     }
 
-    /// <summary>Drawn bottom to top: the map, then each panel, layer by layer in sibling order.</summary>
-    IEnumerable<Transform> DrawGroups()
+    /// <summary>The panels under UIRoot, drawn bottom to top: layer by layer in sibling order.
+    /// Panels sit in layer roots; a layer root itself carries no panel.</summary>
+    IEnumerable<Transform> Panels()
     {
-        yield return SceneUIRoot;
         foreach (var layer in Children(UIRoot))
             if (layer.GetComponent<BaseUIPanel>() != null)
                 yield return layer;
@@ -245,8 +238,7 @@ public class GameHost
         if (geometry)
         {
             Vector2 p = t is RectTransform rt ? rt.anchoredPosition : (Vector2)t.localPosition;
-            sb.Append(" pos=(").Append(p.x.ToString("0.#", CultureInfo.InvariantCulture)).Append(", ")
-              .Append(p.y.ToString("0.#", CultureInfo.InvariantCulture)).Append(')');
+            sb.Append(Pos(p));
             int rot = Mathf.RoundToInt(t.localEulerAngles.z) % 360;
             if (rot != 0)
                 sb.Append(" rot=").Append(rot);
@@ -259,13 +251,14 @@ public class GameHost
     /// <summary>The Main Camera: position, orthographicSize, ProCamera2D targets and whether panning is on.</summary>
     void ShowCamera()
     {
-        var cam = GameObject.Find("Main Camera");
-        var p = cam.transform.position;
-        var targets = cam.GetComponent<ProCamera2D>().CameraTargets.Where(c => c.TargetTransform != null).Select(c => c.TargetTransform.name);
-        output.AppendLine("Main Camera pos=(" + p.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.#", CultureInfo.InvariantCulture)
-            + ") size=" + cam.GetComponent<Camera>().orthographicSize.ToString("0.#", CultureInfo.InvariantCulture)
-            + " targets=[" + string.Join(", ", targets) + "] pan=" + (cam.GetComponent<ProCamera2DPanAndZoom>().enabled ? "on" : "off"));
+        var main = MSingleton<GameMainManager>.Ins;
+        var targets = main.proCamera2.CameraTargets.Where(c => c.TargetTransform != null).Select(c => c.TargetTransform.name);
+        output.AppendLine("Main Camera" + Pos(main.mSceneMainCamera.transform.position)
+            + " size=" + main.mSceneMainCamera.orthographicSize.ToString("0.#", CultureInfo.InvariantCulture)
+            + " targets=[" + string.Join(", ", targets) + "] pan=" + (main.proCamera2DPanAnd.enabled ? "on" : "off"));
     }
+
+    static string Pos(Vector2 p) => " pos=(" + p.x.ToString("0.#", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.#", CultureInfo.InvariantCulture) + ")";
 
     void ShowAudio()
     {

@@ -126,11 +126,13 @@ namespace UnityEngine.EventSystems
             covered = false;
             var groups = DrawGroups == null ? new List<Transform>() : new List<Transform>(DrawGroups());
             int own = groups.FindIndex(g => Within(go.transform, g));
-            for (int i = groups.Count - 1; i > own && own >= 0; i--)
+            if (own < 0) return go;
+            for (int i = groups.Count - 1; i > own; i--)
             {
+                var cam = CameraOf(groups[i]);
                 var graphics = groups[i].GetComponentsInChildren<Graphic>();
                 for (int k = graphics.Length - 1; k >= 0; k--)
-                    if (Reachable(graphics[k].gameObject) && Holds(graphics[k].transform, Input.mousePosition))
+                    if (Reachable(graphics[k].gameObject) && Holds(graphics[k].transform, cam, Input.mousePosition))
                     {
                         covered = true;
                         Engine.Log(what + " went to " + PathOf(graphics[k].transform) + ", which covers " + go.name);
@@ -147,10 +149,10 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        /// <summary>True when the rect of the transform, on the screen, holds the point (rotation ignored).</summary>
-        static bool Holds(Transform t, Vector2 p)
+        /// <summary>True when the rect of the transform, on the screen of the camera that draws it, holds
+        /// the point (rotation ignored).</summary>
+        static bool Holds(Transform t, Camera cam, Vector2 p)
         {
-            var cam = CameraOf(t);
             var s = Vector3.Scale(((RectTransform)t).sizeDelta, t.lossyScale);
             Vector2 a = cam.WorldToScreenPoint(t.position - s * 0.5f), b = cam.WorldToScreenPoint(t.position + s * 0.5f);
             return p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
