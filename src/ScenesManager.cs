@@ -147,11 +147,11 @@ public class ScenesManager : MSingleton<ScenesManager>
         {
             for (int i = 0, length = aISpinesBottom.Length; i < length; i++)
             {
-                // A duplicate id is logged, and the Add that follows then throws, which stops the
-                // rest of the scan.
+                // A duplicate id is logged and skipped, so the character found first keeps the id.
                 if (aiDic.ContainsKey(aISpinesBottom[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesBottom[i].id:" + aISpinesBottom[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesBottom[i].id, aISpinesBottom[i].gameObject);
             }
@@ -165,6 +165,7 @@ public class ScenesManager : MSingleton<ScenesManager>
                 if (aiDic.ContainsKey(aISpinesCenter[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesCenter[i].id:" + aISpinesCenter[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesCenter[i].id, aISpinesCenter[i].gameObject);
             }
@@ -178,6 +179,7 @@ public class ScenesManager : MSingleton<ScenesManager>
                 if (aiDic.ContainsKey(aISpinesTop[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesTop[i].id:" + aISpinesTop[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesTop[i].id, aISpinesTop[i].gameObject);
             }
@@ -191,6 +193,7 @@ public class ScenesManager : MSingleton<ScenesManager>
                 if (aiDic.ContainsKey(aISpinesMostTop[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesMTop[i].id:" + aISpinesMostTop[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesMostTop[i].id, aISpinesMostTop[i].gameObject);
             }
@@ -204,6 +207,7 @@ public class ScenesManager : MSingleton<ScenesManager>
                 if (aiDic.ContainsKey(aISpinesMostBottom[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesMBottom[i].id:" + aISpinesMostBottom[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesMostBottom[i].id, aISpinesMostBottom[i].gameObject);
             }
@@ -217,6 +221,7 @@ public class ScenesManager : MSingleton<ScenesManager>
                 if (aiDic.ContainsKey(aISpinesOther[i].id))
                 {
                     Debug.LogWarning("AI列表重复 aISpinesOther[i].id:" + aISpinesOther[i].id);
+                    continue;
                 }
                 aiDic.Add(aISpinesOther[i].id, aISpinesOther[i].gameObject);
             }
@@ -244,14 +249,15 @@ public class ScenesManager : MSingleton<ScenesManager>
             MSingleton<UIManager>.Ins.Close(PanelName.MissionMainPanel);
             MSingleton<UIManager>.Ins.Open(PanelName.LockPanel);
 
-            // The single CameraTarget is reused, so following stops only the target added last;
-            // calling follow twice adds the same target twice.
+            // The single CameraTarget is reused and added once, so a second follow only moves it
+            // to the new transform and one unlock stops following.
             if (target == null)
             {
                 target = new CameraTarget();
             }
             target.TargetTransform = targetTransform;
-            proCamera2.CameraTargets.Add(target);
+            if (!proCamera2.CameraTargets.Contains(target))
+                proCamera2.CameraTargets.Add(target);
 
             // Panning is turned off while following so dragging cannot pull the camera off the
             // target.

@@ -124,7 +124,7 @@ public class StoryManager : MSingleton<StoryManager>
         EventDispatcher.Remove<int, int>(Events.SceneStoryEvent.SendAIEnterHome, OnSendAIEnterHome);
         EventDispatcher.Remove(Events.GameEvent.RecoverMissionByData, OnRecoverMissionByData);
 
-        StopCoroutine("WaitStartNextStep");
+        StopAllCoroutines();
 
         if (thiefGame != null)
         {
@@ -674,6 +674,7 @@ public class StoryManager : MSingleton<StoryManager>
 
 
                 MSingleton<MissionManager>.Ins.LoadLittleGame(gameID);
+                hasSpecialOp = true;
             }
             else if (item.type.Equals(type_show_task_icon))
             {
@@ -809,9 +810,10 @@ public class StoryManager : MSingleton<StoryManager>
                 if (story.taskID == 16)
                 {
                     // Task 16 is the only task that advances when the transition closes, so the
-                    // usual automatic step still follows if no special operation was set.
+                    // usual automatic step below must not advance it again.
                     MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIPathControl>().speed = 80;        //还原超凡冲速度
                     UpdateTask(story.taskID, story.output);
+                    hasSpecialOp = true;
                 }
                 // The robbers are caught behind the transition: the scene is set as a restore
                 // sets it from 2018 on (the police car and the robber appear), and goes on at 2025.
@@ -831,9 +833,9 @@ public class StoryManager : MSingleton<StoryManager>
             }
         }
 
-        // Move, reciprocat, task icon and UI story items each end their step in another way, for
-        // example through story.output passed to the mover or through a mini-game result, so
-        // advancing here would skip a step.
+        // Move, reciprocat, mini game, task icon and UI story items each end their step in another
+        // way, for example through story.output passed to the mover or through a mini-game result,
+        // so advancing here would skip a step.
         if (hasSpecialOp)                                             //有特殊需求时不会自动设置下一步
         {
             return;
@@ -841,8 +843,7 @@ public class StoryManager : MSingleton<StoryManager>
 
         if (needTime)
         {
-            // A time item delays UpdateTask by that many seconds; ClearData stops this coroutine
-            // only by its name.
+            // A time item delays UpdateTask by that many seconds; ClearData stops this coroutine.
             StartCoroutine(WaitStartNextStep(story.taskID, story.output, time));
         }
         else                                                      //设置下一步

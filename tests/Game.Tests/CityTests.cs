@@ -26,6 +26,12 @@ public class CityTests : GameTest
             Assert.Contains(name, scene);
         Assert.DoesNotContain("RobberMan110", scene);
         Assert.Equal(43, Scenes.aiDic.Count);
+
+        // A second character under an id already taken is skipped; the first one keeps it.
+        var oldLady = Scenes.aiDic[4];
+        Object.Instantiate(oldLady, oldLady.transform.parent);
+        Scenes.InitAIDic();
+        Assert.Same(oldLady, Scenes.aiDic[4]);
     }
 
     [Fact]
@@ -156,6 +162,10 @@ public class CityTests : GameTest
         Assert.Equal(904, Story.taskDic[99]);
         Story.UpdateTask(99, 904);
         Assert.Equal(1, finished);
+        // A step that starts a mini game waits for its result.
+        mission.mSceneStoryData.param.Add(new SceneStoryData.Param { taskID = 99, need = 905, arrys = "littlegame_3", output = 906 });
+        Story.UpdateTask(99, 905);
+        Assert.Equal(905, Story.taskDic[99]);
     }
 
     [Fact]
@@ -204,5 +214,11 @@ public class CityTests : GameTest
         x = cam.position.x;
         Assert.Contains("drag went to UIRoot/Bottom/LockPanel/BtnMask", Play("drag MissionRoot1/BuildingBottom 200 0"));
         Assert.Equal(x, cam.position.x);
+
+        // Following one character and then another, one unlock lets the camera go.
+        Scenes.CameraFollowAI(true, Scenes.aiDic[4].transform);
+        Scenes.CameraFollowAI(true, Scenes.aiDic[5].transform);
+        Scenes.CameraFollowAI(false, null);
+        Assert.Contains("targets=[] pan=on", Play("show camera"));
     }
 }

@@ -81,10 +81,15 @@ public class PeopleTasksTests : GameTest
         Assert.Contains("TextMsgL \"I'll count to ten. Everybody hide!\"", Play("show"));
         Play("click BtnBgL", "click BtnBgR", "click BtnBgL", "wait 0.5");
         Assert.Equal(503, Story.taskDic[16]);
+        int seeks = 0;
+        System.Action<int, string, int> seek = (ai, nodes, next) => seeks++;
+        EventDispatcher.Add(Events.SceneStoryEvent.SendAIReciprocat, seek);
         Play("click TaskIconSchool");
         Assert.True(MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.LoadingPanel));
         Play("wait 1.1");
         Assert.Equal(509, Story.taskDic[16]);
+        // Closing the transition plays the seeker's step once.
+        Assert.Equal(1, seeks);
         Assert.Equal(Node("SchoolHideA"), Pos(99));
         Assert.Equal(80, Scenes.aiDic[40].GetComponent<AIPathControl>().speed);
 
