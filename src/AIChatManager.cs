@@ -553,6 +553,12 @@ public class AIChatManager : MSingleton<AIChatManager>
             }
         }
         chatItems.Clear();
+        foreach (ChatItem chatItem in tiggerChatDic.Values)
+        {
+            if (chatItem.chatObj != null)
+                GameObject.Destroy(chatItem.chatObj);
+        }
+        tiggerChatDic.Clear();
     }
 
     private string GetMasage(int msgID)

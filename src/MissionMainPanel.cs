@@ -382,10 +382,10 @@ public class MissionMainPanel : BaseUIPanel
             TaskDataManaer.Ins.UpdateFinishedTask(taskid);
             TaskDataManaer.Ins.SaveTaskFinishData();
             TaskDataManaer.Ins.SaveTaskData();
-            // The grade is saved as the pre-animation value plus the reward, with no clamp. The
-            // on-screen value is only updated when the star lands, so this saved value may run
-            // ahead of it or go past 100.
-            TaskDataManaer.Ins.nowGrad = nowHappinessValue + taskData.get;
+            // The reward is added at once, with no clamp, to the saved grade or to the on-screen
+            // value where that is higher (it holds the thief cats' rewards). The on-screen value is
+            // only updated when a star lands, so the saved value may run ahead of it or go past 100.
+            TaskDataManaer.Ins.nowGrad = Mathf.Max(TaskDataManaer.Ins.nowGrad, nowHappinessValue) + taskData.get;
             TaskDataManaer.Ins.SaveNowGrad();
             //---------调试日志---------
             Debug.Log("任务完成" + taskData.id + "--" + taskData.get); ;
@@ -590,12 +590,12 @@ public class MissionMainPanel : BaseUIPanel
         }
         nowTaskIds.Add(taskId);
         TaskData.Param taskData = MissionManager.Ins.mTaskData.param.Find(obj => { return obj.id == taskId; });
-        // A null result here still goes back to TriggerTask. Only a non-null type-3 result would
-        // start the animation.
+        // Wrong ids and type 3 tasks have no button, so TriggerTask gets null and starts no
+        // animation.
         if (taskData == null || taskData.type == 3)
         {
             Debug.Log("错误的或者非正式的任务ID--" + taskId);
-            return taskData;
+            return null;
         }
         ShowTaskBtnInRoot(taskData);
         if (needUpdate)

@@ -29,7 +29,7 @@ public class RecordPanel : BaseUIPanel
     private List<RecordItem> records;
 
     private RecordItem nowSelected;
-    private int nowMission;
+    private int nowMission = -1;
 
     public override void OnCreat()
     {
@@ -116,8 +116,8 @@ public class RecordPanel : BaseUIPanel
     {
         base.Open();
        
-        // Reloads only when the mission changed since the last load, keeping the list as it was
-        // otherwise.
+        // nowMission stays -1, so every open reloads the list, mission 0 included; that reload is
+        // how records added after the first open show.
         if(nowMission!= MissionManager.Ins.NowMissionID)
         {
             UpdateRecords();

@@ -26,7 +26,7 @@ public class TaskDataManaer : MSingleton<TaskDataManaer>
     public List<RecordItem> records { get; private set; }//记录的列表
 
     public int nowGrad;//难度等级(故事和对唱)
-    public int nowMissionID;//当前关卡的Id
+    public int nowMissionID = -1;//当前关卡的Id
 
     float autoSaveTimer = 0;
     public float autoSaveInterval = 240f;
@@ -167,10 +167,10 @@ public class TaskDataManaer : MSingleton<TaskDataManaer>
 
     public void SaveNowMissionData()
     {
-        // The id comes from MissionManager, not the cached field, so saving after a level switch
-        // writes the in-memory data under the new id.
+        // The id comes from MissionManager. Data still held from another level (the cached field)
+        // is not saved under it, as between a level switch and its LoadMissionData.
         int nowMissionID = MissionManager.Ins.NowMissionID;
-        if (nowMissionID == -1)
+        if (nowMissionID == -1 || this.nowMissionID != -1 && this.nowMissionID != nowMissionID)
         {
             return;
         }

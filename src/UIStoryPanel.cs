@@ -78,6 +78,7 @@ public class UIStoryPanel : BaseUIPanel
             useTween = (bool)pams[1];
             justShow = (bool)pams[2];
             nowStep = 0;
+            nowStorys = null;
         }
         else
         {

@@ -66,6 +66,10 @@ public class HudTests : GameTest
         Assert.Contains("SliderProgress slider=0.05", hud);
         Assert.DoesNotContain("13 [btn_task_branch]", hud);
         Assert.Equal(5, PlayerPrefs.GetInt("Player_task_grad1"));
+
+        // A type 3 task has no button: its trigger shows no card and leaves the map free.
+        EventDispatcher.Trigger<int>(Events.GameEvent.TriggerTask, 5);
+        Assert.Contains("pan=on", Play("wait 4", "show camera"));
     }
 
     [Fact]
@@ -226,6 +230,9 @@ public class HudTests : GameTest
         Assert.Contains("\"13\":1302", PlayerPrefs.GetString("Player_task_base1"));
         Play("click OldLady4", "wait 1.1", "click BtnSetting", "click BtnQuit", "click BtnSure");
         Assert.Contains("\"1\":110", PlayerPrefs.GetString("Player_task_base1"));
+        // The old lady's timed step, cut off by the quit, does not go on behind the title.
+        Play("wait 4");
+        Assert.Equal(110, Data.nowStepDic["1"]);
         Assert.Contains("\"charactID\":4,\"languageID\":22", PlayerPrefs.GetString("Player_records_1"));
     }
 
