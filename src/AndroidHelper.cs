@@ -66,8 +66,7 @@ public class AndroidHelper : MonoBehaviour
     public static string CallReturnFuncInOther(string method, string str = "")
     {
         // Off Android this returns a marker string instead of calling anything. On Android, a
-        // failed call returns the exception message, so callers cannot tell a result from an error
-        // by type alone.
+        // failed call returns an empty string.
         if (Application.platform == RuntimePlatform.Android)
         {
             try
@@ -84,9 +83,9 @@ public class AndroidHelper : MonoBehaviour
                     result = jo.Call<string>(method, str);
                 }
                 return result;
-            }catch(System.Exception e)
+            }catch(System.Exception)
             {
-                return e.Message;
+                return string.Empty;
             }
         }
 
@@ -150,14 +149,14 @@ public class AndroidHelper : MonoBehaviour
     /// <param name="method"></param>
     /// <param name="args"></param>
     /// <returns></returns>
-    public static T CallFuncInOther<T>(string method,params Object[] args)
+    public static T CallFuncInOther<T>(string method,params object[] args)
     {
         AndroidJavaObject AjO = GetAndroidOtherObject();
         T t = AjO.Call<T>(method, args);
         return t;
     }
 
-    public static T CallFuncInBase<T>(string method,params Object[] args)
+    public static T CallFuncInBase<T>(string method,params object[] args)
     {
         AndroidJavaObject AjO = GetAndroidBaseObject();
         T t = AjO.Call<T>(method, args);

@@ -181,6 +181,8 @@ public class AudioManager : MSingleton<AudioManager>
     /// </summary>
     public void PlaySoundWithObj(GameObject obj, AudioName name)
     {
+        if (!soundSwitchOpen)
+            return;
         // A source that already exists keeps its current volume.
         AudioSource source = obj.GetComponent<AudioSource>();
         if (source == null)
@@ -328,12 +330,12 @@ public class AudioManager : MSingleton<AudioManager>
 
     public void OpenAllAudios()
     {
-        // Every source, the BGM included, gets the sound volume rather than bgmVolume.
+        // Every source gets the sound volume, and the BGM its own bgmVolume.
         AudioSource[] allAudio = Object.FindObjectsOfType<AudioSource>();
         for (int i = 0, max = allAudio.Length; i < max; i++)
         {
             AudioSource node = allAudio[i];
-            node.volume = soundVolume;
+            node.volume = node == mBGMAudioSource ? bgmVolume : soundVolume;
         }
     }
 }

@@ -129,6 +129,7 @@ public class NewbieGuideCtrl : MSingleton<NewbieGuideCtrl>
     /// </summary>
     void OnMovedToHat(GameObject go)
     {
+        kid.GetComponent<AIPathControl>().OnTargetReachedAction -= OnMovedToHat;
         hatAnimator.gameObject.SetActive(false);
         SlotRegionPair hatSkin = new SlotRegionPair();
         hatSkin.slot = "head_hair";

@@ -61,6 +61,12 @@ public class SettingsTests : GameTest
     [Fact]
     public void VolumesAreClampedToZeroOne()
     {
+        // With the sound switched off, a sound played on an object stays silent too.
+        PlayerPrefs.SetInt("Sound", 0);
+        Restart();
+        MSingleton<AudioManager>.Ins.PlaySoundWithObj(Host.UIRoot.gameObject, AudioName.click);
+        Assert.DoesNotContain("click", Play("show audio"));
+
         var audio = MSingleton<AudioManager>.Ins;
         audio.SetBgmVolume(1.5f);
         audio.SetSoundVolumeNow(-0.5f);

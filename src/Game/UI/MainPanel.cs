@@ -43,6 +43,8 @@ namespace Game.UI
             {
                 m_btnLv.SetActive(true);
             }
+            else
+                m_btnLv.SetActive(false);
 
             MSingleton<AudioManager>.Ins.PlayBGM(AudioName.BGM0);
         }

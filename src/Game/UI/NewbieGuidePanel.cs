@@ -153,6 +153,8 @@ namespace Game.UI
             MSingleton<AudioManager>.Ins.PlaySound(AudioName.girlCry);
             m_textFirst.text = MSingleton<LanguageManger>.Ins.GetText(1);
             mTextAnimator.gameObject.SetActive(true);
+            // The animator starts its clip on its first update after being turned on.
+            yield return null;
             AnimatorClipInfo[] infos = mTextAnimator.GetCurrentAnimatorClipInfo(0);
             // Waits for the clip the text animator is playing on layer 0.
             yield return new WaitForSeconds(infos[0].clip.length);
