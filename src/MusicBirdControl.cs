@@ -75,11 +75,11 @@ public class MusicBirdControl : MonoBehaviour
         {
             mControl.AddNote(mNote);
             mBirdAnimator.SetBool("show", true);
+            birdIsShow = true;
             yield return new WaitForSeconds(0.4f);
             PlayMySound();
             yield return new WaitForSeconds(0.77f);
             canClick = true;
-            birdIsShow = true;
         }
         else
         {

@@ -132,6 +132,17 @@ public class PeopleTasksTests : GameTest
         Assert.Equal(3, Happiness);
     }
 
+    [Fact]
+    public void ABirdHiddenWhileItOpensOpensAgainOnItsNextClick()
+    {
+        City();
+        Play("click BirdRe", "wait 0.2", "click BirdDo", "wait 1.5");
+        Assert.True(State(T("BirdRe"), "MusicBird_idle"));
+        Play("click BirdRe", "wait 0.1");
+        Assert.True(State(T("BirdRe"), "MusicBird_open"));
+        Assert.Equal("2", Scenes.aiDic[111].GetComponent<ThreeBirdMusicGameControl>().nowMovementStr);
+    }
+
     static SceneFlagGameCtrl Flags => Scenes.bTop.transform.Find("SceneFlagGame").GetComponent<SceneFlagGameCtrl>();
 
     /// <summary>Clicks flags (each swaps with its left neighbour) until every row reads the order.</summary>
