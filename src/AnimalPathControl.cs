@@ -82,8 +82,8 @@ public class AnimalPathControl : AILerp
     protected override void OnEnable()
     {
         base.OnEnable();
-        // Forgetting the last facing makes the first step after enabling always apply a view and
-        // an animation.
+        // Forgetting the last facing makes the first diagonal step after enabling always apply a
+        // view and an animation.
         direction = AnimalDirection.default_direction;
     }
 
@@ -341,8 +341,10 @@ public class AnimalPathControl : AILerp
             }
         }
 
-        // Reached on a change of facing, and also when x or y is unchanged. In those cases
-        // moveAnim is reapplied from its start.
+        // A step along x or y alone keeps the facing and the running animation; moveAnim is
+        // reapplied from its start only on a change of facing.
+        if (curPos.x == tarPos.x || curPos.y == tarPos.y)
+            return;
         SetAnim(moveAnim); 
     }
 

@@ -39,6 +39,20 @@ public class SceneObjectsPart1Tests : GameTest
     }
 
     [Fact]
+    public void TheCatsWalkRunsOnAlongAStraightLeg()
+    {
+        City();
+        var cat = T("Cat1");
+        var walk = T("Cat1/Child/CarA").GetComponent<SkeletonGraphic>().AnimationState;
+        WaitFor(() => cat.position.x == Node("CatNode2").x && cat.position.y < Node("CatNode2").y);
+        var entry = walk.GetCurrent(0);
+        Play("wait 0.5");
+        Assert.True(cat.position.y > Node("CatNode3").y);
+        Assert.Same(entry, walk.GetCurrent(0));
+        Assert.Equal("walk", entry.Animation.Name);
+    }
+
+    [Fact]
     public void TheFallingAppleLetsTheTurtleOutOfTheSewer()
     {
         City();
