@@ -28,6 +28,7 @@ public class GetTogetherControl:MonoBehaviour
             {
                 MoveAI(cell.aiID);
                 waitTimeList.Remove(cell);
+                i--;
             }
         }
     }
