@@ -94,6 +94,8 @@ public class BuildSwitch : MonoBehaviour
             MSingleton<AudioManager>.Ins.PlaySound(AudioName.bucketVoice);
             if (housefly != null) {
                 housefly.gameObject.SetActive(false);
+            }
+            if (cockroach != null) {
                 cockroach.gameObject.SetActive(false);
             }
         }
