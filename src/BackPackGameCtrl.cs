@@ -43,6 +43,10 @@ public class BackPackGameCtrl : LittleGameCtrlBase
         item.rectTrans.anchoredPosition = item.oldPos;
         item.inPack = false;
         item.nowIndex = -1;
+        // The items left in the pack close up, so they are numbered again from 1 in their order.
+        for (int i = 0; i < mPackRoot.childCount; i++) {
+            mPackRoot.GetChild(i).GetComponent<BackPackItem>().nowIndex = i + 1;
+        }
     }
 
     private void PutItemToPack(BackPackItem item) {
@@ -76,6 +80,7 @@ public class BackPackGameCtrl : LittleGameCtrlBase
         BackPackItem item = btn.GetComponent<BackPackItem>();
         if (item.inPack) {
             ResetOneItem(item);
+            CheckWin();
         } else {
             PutItemToPack(item);
         }

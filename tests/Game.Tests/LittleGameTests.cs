@@ -136,6 +136,20 @@ public class LittleGameTests : GameTest
     }
 
     [Fact]
+    public void BackPackCountsTheOrderLeftWhenAnItemIsTakenOut()
+    {
+        OpenLittleGame(7);
+        Play("click Lunchbox", "click Textbooks", "click Lunchbox", "click Lunchbox", "click ToyCar", "click WaterBottle", "click PencilCase");
+        Play("wait 2.1");
+        Assert.False(UI.IsPanelOpen(PanelName.LittleGameResultPanel));
+        Play("click ToyCar");
+        Assert.Equal("Textbooks Lunchbox WaterBottle PencilCase",
+            string.Join(" ", T("ButtonGrid").Cast<Transform>().Select(t => t.name)));
+        WaitFor(() => UI.IsPanelOpen(PanelName.LittleGameResultPanel));
+        Assert.True(Find<LittleGameCtrlBase>().Finished);
+    }
+
+    [Fact]
     public void OneStrokeTimesOutWithoutRetryThenOpensTheGarage()
     {
         City();
