@@ -70,17 +70,17 @@ public class MatchingLineGameCtrl : LittleGameCtrlBase
 		Vector3 localEulerAngles = mGI.transform.localEulerAngles;
 		if (mGI.type == LineType.OneCorner)
 		{
-			// A corner tile is correct only at 0 degrees.
+			// A corner tile is correct only at 0 degrees; an angle read back just under 360 is 0 too.
 			float rotation = localEulerAngles.z % 360;
 			
-			return rotation <= 10;
+			return rotation <= 10 || rotation >= 350;
 		}
 		else if (mGI.type == LineType.Line)
 		{
 			// A straight tile looks the same after a half turn, so both 0 and 180 degrees count:
-			// 180 % 180 = 0 passes, while 270 % 180 = 90 fails.
+			// 180 % 180 = 0 passes, while 270 % 180 = 90 fails; 179.99 read back for 180 passes too.
 			float rotation = localEulerAngles.z % 180;
-			return rotation <= 10;
+			return rotation <= 10 || rotation >= 170;
 
 		}
 		return false;

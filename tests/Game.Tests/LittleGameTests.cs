@@ -119,6 +119,18 @@ public class LittleGameTests : GameTest
     }
 
     [Fact]
+    public void PipesTakeAnAngleReadBackJustUnderAFullOrHalfTurn()
+    {
+        OpenLittleGame(4);
+        // Unity reads an angle back from the rotation, so a quarter turn may come back as 89.999.
+        foreach (Transform tile in T("Grid"))
+            tile.localEulerAngles -= new Vector3(0, 0, 0.001f);
+        SolvePipes();
+        WaitFor(() => UI.IsPanelOpen(PanelName.LittleGameResultPanel));
+        Assert.True(Find<LittleGameCtrlBase>().Finished);
+    }
+
+    [Fact]
     public void BackPackTakesAToyBackOutAndPacksHeaviestFirst()
     {
         City();
