@@ -83,7 +83,8 @@ public class SceneFlagGameCtrl : MonoBehaviour
                 List<int> indexList = new List<int>() { 0, 1, 2 };
                 for (int j = 0; j < 3; j++)
                 {
-                    SceneFlagGameItem item =flags[j];
+                    // Taken from the group's children, since flags is refilled by slot meanwhile.
+                    SceneFlagGameItem item =transform.GetChild(i).GetChild(j).GetComponent<SceneFlagGameItem>();
                     int randomIndex = Random.Range(0, indexList.Count);
                     item.nowIndex = indexList[randomIndex];
                     indexList.RemoveAt(randomIndex);

@@ -20,10 +20,13 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
+    /// <summary>The random seed of each start; a test may set another before City().</summary>
+    protected int Seed = 1;
+
     /// <summary>Starts the game with a fixed random seed, so every run of a test plays the same.</summary>
     void Start()
     {
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(Seed);
         Host.Start();
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -180,6 +181,21 @@ public class PeopleTasksTests : GameTest
         Play("click BtnLv", "click BtnLv1", "wait 2");
         Assert.Equal(-50, ((RectTransform)Host.FindPath("Flag3Blue").transform).anchoredPosition.x);
         Assert.Contains("The parade can start now!", Play("click FlagKid79", "show PeopleMostTop"));
+    }
+
+    [Fact]
+    public void FlagsDealtAgainFromRowsInOneOrderKeepEverySign()
+    {
+        // With this seed the first deal puts every row in the same order, so the signs are dealt again.
+        Seed = 25;
+        City();
+        foreach (var row in Flags.flagsDic.Values)
+        {
+            Assert.Equal(new[] { 0, 1, 2 }, row.Select(f => f.nowIndex));
+            Assert.Equal(new[] { -50f, 0, 50 }, row.Select(f => f.rectTrans.anchoredPosition.x));
+        }
+        SortFlags(SceneFlagGameCtrl.FlagColor.blue, SceneFlagGameCtrl.FlagColor.yellow, SceneFlagGameCtrl.FlagColor.red);
+        Assert.Equal(203, Story.taskDic[5]);
     }
 
     [Fact]
