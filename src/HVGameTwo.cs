@@ -924,12 +924,12 @@ public class HVGameTwo : LittleGameCtrlUIBase
             }
             else
             {
-                // Queued tasks run before walking, unless the safe is open.
+                // Queued tasks run instead of walking, unless the safe is open.
                 if (willTrigger.Count > 0 && !isSafeBoxOpen) {
                     CheckPeopleNextTrigger();
+                } else {
+                    SetPeopleLoopWalkInTwoPoint(posXArry[0].anchoredPosition, posXArry[1].anchoredPosition);
                 }
-
-                SetPeopleLoopWalkInTwoPoint(posXArry[0].anchoredPosition, posXArry[1].anchoredPosition);
             }
         }
     }

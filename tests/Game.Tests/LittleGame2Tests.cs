@@ -113,6 +113,24 @@ public class LittleGame2Tests : GameTest
     }
 
     [Fact]
+    public void HouseTwoKnifeDroppedOnTheWayUpIsTheTaskOnArrival()
+    {
+        OpenLittleGame(11);
+        var game = Find<HVGameTwo>();
+        var man = game.mPeople;
+        var knife = Get<HvTriggerObj>("BtnKnife");
+        Play("click BtnHelmet");
+        WaitFor(() => Get<HvTriggerObj>("BtnHelmet").mCount == 1);
+        WaitFor(() => man.hlv == 1 && man.mRt.anchoredPosition.x > 0);
+        Play("click BtnKnife", "wait 0.7");
+        Assert.Equal(new[] { knife }, game.willTrigger);
+        WaitFor(() => man.hlv == 2);
+        Play("wait 0.5");
+        Assert.Equal(HVGamePeopleCtrl.PeopleState.InTask, man.mState);
+        WaitFor(() => knife.mCount == 1);
+    }
+
+    [Fact]
     public void HouseTwoHurtBurglarAndMouseWithTheGoldThenThePolice()
     {
         OpenLittleGame(11);
