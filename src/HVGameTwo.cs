@@ -960,6 +960,12 @@ public class HVGameTwo : LittleGameCtrlUIBase
         if (isPeopleHurt) {
             return;
         }
+        // While LoopWalk takes the character between floors the task waits in the queue, and
+        // LoopWalk runs it on arrival; stopping LoopWalk would leave its door move running.
+        if (isGoingUp) {
+            AddWillTrigger(trigger, showEmoji);
+            return;
+        }
 
         nowTrigger = trigger;
         mPeople.mState = HVGamePeopleCtrl.PeopleState.InTask;

@@ -131,6 +131,21 @@ public class LittleGame2Tests : GameTest
     }
 
     [Fact]
+    public void HouseTwoHelmetDroppedOnTheWayUpLeavesTheKnifeWorking()
+    {
+        OpenLittleGame(11);
+        var man = Find<HVGameTwo>().mPeople;
+        var helmet = Get<HvTriggerObj>("BtnHelmet");
+        Play("click BtnHelmet");
+        WaitFor(() => helmet.mCount == 1);
+        Play("click BtnHelmet");
+        WaitFor(() => helmet.mCount == 2);
+        WaitFor(() => man.mState == HVGamePeopleCtrl.PeopleState.InLoopWalk && man.hlv == 2);
+        Play("click BtnKnife", "wait 0.7");
+        Assert.Equal(HVGamePeopleCtrl.PeopleState.InTask, man.mState);
+    }
+
+    [Fact]
     public void HouseTwoHurtBurglarAndMouseWithTheGoldThenThePolice()
     {
         OpenLittleGame(11);
