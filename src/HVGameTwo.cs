@@ -798,6 +798,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
                 if (isGoingUp) {
                     StopCoroutine("LoopWalk");
                     StopCoroutine("GoPairDoorMove");
+                    isGoingUp = false;
                 }
 
                 if (nowTrigger != null) {

@@ -146,6 +146,19 @@ public class LittleGame2Tests : GameTest
     }
 
     [Fact]
+    public void HouseTwoKnifeDodgedOnTheWayUpBecomesTheNextTask()
+    {
+        OpenLittleGame(11);
+        var man = Find<HVGameTwo>().mPeople;
+        Play("click BtnHelmet");
+        WaitFor(() => Get<HvTriggerObj>("BtnHelmet").mCount == 1);
+        float knife = Host.FindPath("BtnKnife").GetComponent<RectTransform>().anchoredPosition.x;
+        WaitFor(() => man.hlv == 1 && Mathf.Abs(man.mRt.anchoredPosition.x - knife) <= 28);
+        Assert.Contains("A knife nearly hit me!", Play("click BtnKnife", "wait 1.1", "show mainCharact"));
+        WaitFor(() => Get<HvTriggerObj>("BtnKnife").mCount == 1);
+    }
+
+    [Fact]
     public void HouseTwoHurtBurglarAndMouseWithTheGoldThenThePolice()
     {
         OpenLittleGame(11);
