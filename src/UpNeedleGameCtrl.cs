@@ -150,7 +150,7 @@ public class UpNeedleGameCtrl:LittleGameCtrlBase
     private void OnDirectionBtnPress(GameObject go, PointerEventData eventData)
     {
         // Only the body of the current step moves. Input is ignored while the needle drops or
-        // after the game ends.
+        // shows a miss, or after the game ends.
         if (isInNeedleAnim || isGameFinish)
             return; // 在播放针顺利通过动画
         if (go == leftBtn)
@@ -200,7 +200,8 @@ public class UpNeedleGameCtrl:LittleGameCtrlBase
         }
         else //匹配错误
         {
-            // A miss plays the error animation, then loses after 0.8 s.
+            // A miss plays the error animation, then loses after 0.8 s; input is blocked meanwhile.
+            isInNeedleAnim = true;
             StartCoroutine("ErrorPlay");
         }
     }

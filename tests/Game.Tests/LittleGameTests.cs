@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.UI;
 using UnityEngine;
 using Xunit;
@@ -98,6 +99,19 @@ public class LittleGameTests : GameTest
         }
         WinAndLeave();
         Assert.Equal(2102, Story.taskDic[21]);
+    }
+
+    [Fact]
+    public void UpNeedleTakesNoInputWhileAMissShows()
+    {
+        OpenLittleGame(3);
+        var needle = T("ImageNeedle");
+        for (int i = 0; i < 300 && Mathf.Abs(T("Bg1/Body/ImageBottom").position.x - needle.position.x) < 20 * Host.UIRoot.lossyScale.x; i++)
+            Play("wait 0.01");
+        float x = T("Bg1/Body").localPosition.x;
+        Play("click ButtonUp", "wait 0.3", "click ButtonUp", "down ButtonL", "wait 0.3", "up ButtonL", "wait 0.5");
+        Assert.Single(Regex.Matches(Play("show audio"), "challengeFailed"));
+        Assert.Equal(x, T("Bg1/Body").localPosition.x);
     }
 
     [Fact]
