@@ -108,6 +108,11 @@ public class SudokuGameCtrl : LittleGameCtrlBase
         base.ResetGame();
         isGameFinish = false;
         nowSelectItem = null;
+        // The selected cell's row and column highlights go off with the selection.
+        for (int i = 0; i < mSelectEffectRoot.childCount; i++)
+        {
+            mSelectEffectRoot.GetChild(i).gameObject.SetActive(false);
+        }
         foreach (var item in needFillList)
         {
             item.selected = false;
