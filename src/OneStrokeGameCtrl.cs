@@ -153,22 +153,23 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
         }
     }
     /// <summary>
-    /// Blinks the path blue/green five times at 0.2 s each (about 1 s) before reporting the win.
+    /// Blinks the path blue/green five times at 0.2 s each (about 1 s) before reporting the win;
+    /// isGameFinish is set first, so the path cannot be changed meanwhile.
     /// </summary>
     IEnumerator StartEndAnim()
     {
         EventDispatcher.Trigger<bool>(Events.GameEvent.InLittleGameStory,true);
-        ChangeAllSlectedItemColor(blue);
-        yield return new WaitForSeconds(0.2f);
-        ChangeAllSlectedItemColor(green);
-        yield return new WaitForSeconds(0.2f);
-        ChangeAllSlectedItemColor(blue);
-        yield return new WaitForSeconds(0.2f);
-        ChangeAllSlectedItemColor(green);
-        yield return new WaitForSeconds(0.2f);
-        ChangeAllSlectedItemColor(blue);
-        yield return new WaitForSeconds(0.2f);
         isGameFinish = true;
+        ChangeAllSlectedItemColor(blue);
+        yield return new WaitForSeconds(0.2f);
+        ChangeAllSlectedItemColor(green);
+        yield return new WaitForSeconds(0.2f);
+        ChangeAllSlectedItemColor(blue);
+        yield return new WaitForSeconds(0.2f);
+        ChangeAllSlectedItemColor(green);
+        yield return new WaitForSeconds(0.2f);
+        ChangeAllSlectedItemColor(blue);
+        yield return new WaitForSeconds(0.2f);
         FinishedGame(true);
     }
     void ChangeAllSlectedItemColor(Sprite newSprite)
