@@ -136,12 +136,17 @@ public class HVGamePeopleCtrl : HvStorey {
 
     public void ShowChat(string text,bool autoDis = false)
     {
+        if (mTimer!=null)
+        {
+            // An earlier auto-hide must not hide this chat.
+            mTimer.StopTimer(true);
+        }
         mChatText.text              = text;
         mChatImag.gameObject.SetActive(true);
         if (autoDis)
         {
-            // The timer is kept so ShowEmoji can stop it; a chat shown with autoDis hides itself
-            // after 2 seconds.
+            // The timer is kept so a later chat or ShowEmoji can stop it; a chat shown with
+            // autoDis hides itself after 2 seconds.
             mTimer                      = TimerBehaviour.AddTimer(gameObject);
             mTimer.StartTimer(2f, null, () =>
             {
