@@ -168,6 +168,8 @@ public class HVGamePeopleCtrl : HvStorey {
             // shows.
             mTimer.StopTimer(true);
         }
+        // An icon shown before goes off, with its tween, so only the new one shows.
+        HideEmoji();
 
         Image showEmoji;
         // 0 picks the surprise icon; any other value picks the why icon.
