@@ -75,7 +75,7 @@ namespace UnityEngine
             {
                 quitSent = true;
                 foreach (var c in awoken.ToArray())
-                    if (!c.destroyed && MagicOf(c).OnApplicationQuit is MethodInfo m) Call(c, m);
+                    if (!c.destroyed && MessageMethodsOf(c).OnApplicationQuit is MethodInfo m) Call(c, m);
                 PlayerPrefs.Save();
             }
             QuitRequested = true;
@@ -85,21 +85,21 @@ namespace UnityEngine
         public static void Pause(bool paused)
         {
             foreach (var c in awoken.ToArray())
-                if (!c.destroyed && MagicOf(c).OnApplicationPause is MethodInfo m) Call(c, m, new object[] { paused });
+                if (!c.destroyed && MessageMethodsOf(c).OnApplicationPause is MethodInfo m) Call(c, m, new object[] { paused });
         }
 
         // ---- life cycle ----
-        internal sealed class Magic
+        internal sealed class MessageMethods
         {
             public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
         }
-        static readonly Dictionary<Type, Magic> magic = new Dictionary<Type, Magic>();
-        internal static Magic MagicOf(Component c)
+        static readonly Dictionary<Type, MessageMethods> messageMethods = new Dictionary<Type, MessageMethods>();
+        internal static MessageMethods MessageMethodsOf(Component c)
         {
             var t = c.GetType();
-            if (magic.TryGetValue(t, out var m)) return m;
+            if (messageMethods.TryGetValue(t, out var m)) return m;
             MethodInfo F(string n) => FindMethod(t, n, 0);
-            return magic[t] = new Magic
+            return messageMethods[t] = new MessageMethods
             {
                 Awake = F("Awake"), OnEnable = F("OnEnable"), Start = F("Start"), Update = F("Update"),
                 LateUpdate = F("LateUpdate"), FixedUpdate = F("FixedUpdate"), OnDisable = F("OnDisable"),
@@ -144,7 +144,7 @@ namespace UnityEngine
         internal static void ActivateComponent(Component c)
         {
             if (!c.go.Live) return;
-            var m = MagicOf(c);
+            var m = MessageMethodsOf(c);
             if (!c.awoken)
             {
                 c.awoken = true;
@@ -165,7 +165,7 @@ namespace UnityEngine
         {
             if (!c.enabledCalled) return;
             c.enabledCalled = false;
-            if (MagicOf(c).OnDisable is MethodInfo m) Call(c, m);
+            if (MessageMethodsOf(c).OnDisable is MethodInfo m) Call(c, m);
         }
 
         // The object just became live: every live object of its subtree wakes up, parents first.
@@ -202,17 +202,17 @@ namespace UnityEngine
                     if (!c.go.Live || !IsEnabled(c)) continue;
                     c.started = true; any = true;
                     pendingStart.Remove(c);
-                    if (MagicOf(c).Start is MethodInfo m) Call(c, m);
+                    if (MessageMethodsOf(c).Start is MethodInfo m) Call(c, m);
                 }
                 if (!any) break;
             }
         }
 
-        static void Each(List<Component> list, Func<Magic, MethodInfo> pick)
+        static void Each(List<Component> list, Func<MessageMethods, MethodInfo> pick)
         {
             list.RemoveAll(c => c.destroyed);
             foreach (var c in list.ToArray())
-                if (c.started && IsEnabled(c) && c.go.Live) Call(c, pick(MagicOf(c)));
+                if (c.started && IsEnabled(c) && c.go.Live) Call(c, pick(MessageMethodsOf(c)));
         }
 
         // Pre-order walk of a subtree; without includeInactive, inactive objects and their subtrees are skipped.
@@ -272,7 +272,7 @@ namespace UnityEngine
         {
             if (c.destroyCalled || !c.awoken) return;
             c.destroyCalled = true;
-            if (MagicOf(c).OnDestroy is MethodInfo m) Call(c, m);
+            if (MessageMethodsOf(c).OnDestroy is MethodInfo m) Call(c, m);
         }
         static void Kill(GameObject g)
         {
