@@ -23,8 +23,7 @@ public class AndroidHelper : MonoBehaviour
     public static AndroidJavaObject GetAndroidBaseObject()
     {
         AndroidJavaClass jc = new AndroidJavaClass(baseClassName);
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>(baseGetInsName);
-        return jo;
+        return jc.GetStatic<AndroidJavaObject>(baseGetInsName);
     }
 
     /// <summary>
@@ -34,8 +33,7 @@ public class AndroidHelper : MonoBehaviour
     public static AndroidJavaObject GetAndroidOtherObject()
     {
         AndroidJavaClass jc = new AndroidJavaClass(otherClassName);
-        AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>(otherGetInsName);
-        return jo;
+        return jc.CallStatic<AndroidJavaObject>(otherGetInsName);
     }
 
     /// <summary>
@@ -151,16 +149,14 @@ public class AndroidHelper : MonoBehaviour
     /// <returns></returns>
     public static T CallFuncInOther<T>(string method,params object[] args)
     {
-        AndroidJavaObject AjO = GetAndroidOtherObject();
-        T t = AjO.Call<T>(method, args);
-        return t;
+        AndroidJavaObject jo = GetAndroidOtherObject();
+        return jo.Call<T>(method, args);
     }
 
     public static T CallFuncInBase<T>(string method,params object[] args)
     {
-        AndroidJavaObject AjO = GetAndroidBaseObject();
-        T t = AjO.Call<T>(method, args);
-        return t;
+        AndroidJavaObject jo = GetAndroidBaseObject();
+        return jo.Call<T>(method, args);
     }
 
 
