@@ -32,8 +32,7 @@ public class LanguageManger : MSingleton<LanguageManger>
 
     // An unsaved preference reads as 0; if that equals LanguageType.None the game starts in
     // English.
-    var Saveint = PlayerPrefs.GetInt("Language",0);
-    var saveType = (LanguageType)Saveint;
+    var saveType = (LanguageType)PlayerPrefs.GetInt("Language",0);
 
     if(saveType == LanguageType.None)
       saveType = LanguageType.English;
@@ -99,8 +98,7 @@ public class LanguageManger : MSingleton<LanguageManger>
 
   public string GetUIText(int id)
   {
-    var lanType = nowType;
-    return GetUIText(id,lanType);
+    return GetUIText(id,nowType);
   }
 
   public string GetUIText(int id, LanguageType lanType)
@@ -118,8 +116,7 @@ public class LanguageManger : MSingleton<LanguageManger>
 
   public string GetUIText(string key)
   {
-    var lanType = nowType;
-    return GetUIText(key,lanType);
+    return GetUIText(key,nowType);
   }
 
   public string GetUIText(string key, LanguageType lanType)
@@ -138,8 +135,7 @@ public class LanguageManger : MSingleton<LanguageManger>
 
   public string GetText(int id)
   {
-    var lanType = nowType;
-    return GetText(id, lanType);
+    return GetText(id, nowType);
   }
   public string GetText(int id, LanguageType lanType)
   {
