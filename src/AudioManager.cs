@@ -171,8 +171,7 @@ public class AudioManager : MSingleton<AudioManager>
         // the scene.
         if (soundSwitchOpen)
         {
-            AudioClip clip = GetAudioClip(res);
-            PlayAs2DAudio(clip, soundVolume);
+            PlayAs2DAudio(GetAudioClip(res), soundVolume);
         }
     }
 
@@ -222,8 +221,7 @@ public class AudioManager : MSingleton<AudioManager>
         item.mSource = go.AddComponent<AudioSource>();
         item.mType = res;
         //获取缓存的clip
-        AudioClip clip = GetAudioClip(res);
-        item.mClip = clip;
+        item.mClip = GetAudioClip(res);
 
 
         if (!audioCache.ContainsKey(res))
