@@ -177,8 +177,7 @@ public class SettingPanel : BaseUIPanel
 
             // Quitting waits for the player to confirm in the tip box before the mission ends and
             // the main panel opens.
-            string info = LanguageManger.Ins.GetUIText("返回大厅说明");
-           TipBoxPanel panel =  UIManager.Ins.Open(PanelName.TipBoxPanel, info) as TipBoxPanel;
+           TipBoxPanel panel =  UIManager.Ins.Open(PanelName.TipBoxPanel, LanguageManger.Ins.GetUIText("返回大厅说明")) as TipBoxPanel;
             panel.OnSure += () =>
             {
                 UIManager.Ins.Close(PanelName.SettingPanel, false);

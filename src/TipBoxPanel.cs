@@ -38,8 +38,7 @@ public class TipBoxPanel : BaseUIPanel
     {
         base.Open(objs);
         // objs[0] is required; any object is shown through ToString.
-        string tipText = objs[0].ToString();
-        m_textTip.text = tipText;
+        m_textTip.text = objs[0].ToString();
         MSingleton<ScenesManager>.Ins.OpenOrCloseTouch(false);
         // btnType 0, the default, shows only Back. A value of 1 shows only Cancel. Any other value
         // leaves the buttons as the last open set them.

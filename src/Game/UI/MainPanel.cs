@@ -68,8 +68,8 @@ namespace Game.UI
                 // wiped.
                 if (MSingleton<PlayerDataManager>.Ins.nowPlayLv > 0 && !MSingleton<PlayerDataManager>.Ins.isNewbie)
                 {
-                    var tb = (MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, MSingleton<LanguageManger>.Ins.GetUIText("新游戏说明")) as TipBoxPanel);
-                    tb.OnSure += () =>
+                    var tipBox = (MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, MSingleton<LanguageManger>.Ins.GetUIText("新游戏说明")) as TipBoxPanel);
+                    tipBox.OnSure += () =>
                     {
                         MSingleton<PlayerDataManager>.Ins.DeletePlayDatas();
                         MSingleton<TaskDataManaer>.Ins.UnloadNowMissionData();
@@ -94,8 +94,7 @@ namespace Game.UI
             }
             else if (obj == m_btnPrivace)
             {
-                string url = "http://www.studio.example/privacy.html";
-                Application.OpenURL(url);
+                Application.OpenURL("http://www.studio.example/privacy.html");
             }
         }
 
@@ -115,8 +114,8 @@ namespace Game.UI
                 }
                 else
                 {
-                    var tb = (MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, MSingleton<LanguageManger>.Ins.GetUIText("退出游戏说明"),1) as TipBoxPanel);
-                    tb.OnSure += () =>
+                    var tipBox = (MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, MSingleton<LanguageManger>.Ins.GetUIText("退出游戏说明"),1) as TipBoxPanel);
+                    tipBox.OnSure += () =>
                     {
                         // Saved before quitting so pending PlayerPrefs writes are not lost.
                         PlayerPrefs.Save();
