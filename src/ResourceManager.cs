@@ -39,9 +39,9 @@ public class ResourceManager : MSingleton<ResourceManager>
             return go;
         }
 
-        GameObject obj = Instantiate(prefab);
-        obj.name = name;
-        return obj;
+        GameObject instance = Instantiate(prefab);
+        instance.name = name;
+        return instance;
     }
 
     /// <summary>
