@@ -15,7 +15,7 @@ namespace UnityEngine.EventSystems
     /// an event Input.mousePosition is the object's screen point (through the camera that draws it),
     /// and stays there afterwards.
     /// The pointer is a finger: Down holds it (Input.touchCount 1, mouse button 0) until Up. A
-    /// handler's exception goes to Engine.Errors/OnException, as in the core's life cycle, and the
+    /// handler's exception goes to Engine.Report, as in the core's life cycle, and the
     /// dispatch goes on. What is drawn over the object takes the pointer first, as Unity's raycast
     /// does: see DrawGroups.
     /// </summary>
