@@ -104,8 +104,8 @@ public class KlotskiGameCtrl : LittleGameCtrlBase
         ResetPointPos();
         for (int i = 0; i < setGrid.Count; i++)
         {
-            string[] mm = setGrid[i];
-            GameObject go = GetItemObj(mm);
+            string[] blockSpec = setGrid[i];
+            GameObject go = GetItemObj(blockSpec);
             KlotskiItem mKlotskiItem = go.GetComponent<KlotskiItem>();
             // SetGrid adds the cells again, so each block's cell list is emptied first to avoid
             // duplicates.
@@ -138,27 +138,27 @@ public class KlotskiGameCtrl : LittleGameCtrlBase
     /// Blocks are created once and then reused by name, so a repeated name returns the existing
     /// block. Only the red block's creation sets redTarget.
     /// </summary>
-    GameObject GetItemObj(string[] mm)
+    GameObject GetItemObj(string[] blockSpec)
     {
-        string name = mm[4];
-        if (mItemsDic.ContainsKey(mm[4]))
+        string name = blockSpec[4];
+        if (mItemsDic.ContainsKey(blockSpec[4]))
         {
-            return mItemsDic[mm[4]];
+            return mItemsDic[blockSpec[4]];
         }
         else
         {
             GameObject go = null;
-            if (mm[0] == "2" && mm[1] == "0")
+            if (blockSpec[0] == "2" && blockSpec[1] == "0")
             {
-                go = Instantiate(X2) as GameObject;
+                go = Instantiate(X2);
             }
-            else if (mm[0] == "2" && mm[1] == "1")
+            else if (blockSpec[0] == "2" && blockSpec[1] == "1")
             {
-                go = Instantiate(Y2) as GameObject;
+                go = Instantiate(Y2);
             }
-            else if (mm[0] == "1" && mm[1] == "1")
+            else if (blockSpec[0] == "1" && blockSpec[1] == "1")
             {
-                go = Instantiate(RedY2) as GameObject;
+                go = Instantiate(RedY2);
                 redTarget = go.GetComponent<RectTransform>();
             }
             // Position is not set here; it comes from the grid cell assigned in SetGrid.
@@ -174,49 +174,49 @@ public class KlotskiGameCtrl : LittleGameCtrlBase
     {
         for (int j = 0; j < setGrid.Count; j++)
         {
-            string[] mm = setGrid[j];
-            int[] num = new int[4] { int.Parse(mm[0]), int.Parse(mm[1]), int.Parse(mm[2]), int.Parse(mm[3]) };
-            GameObject boxClone = GetItemObj(mm);//橙色长方形，先占位
+            string[] blockSpec = setGrid[j];
+            int[] block = new int[4] { int.Parse(blockSpec[0]), int.Parse(blockSpec[1]), int.Parse(blockSpec[2]), int.Parse(blockSpec[3]) };
+            GameObject boxClone = GetItemObj(blockSpec);//橙色长方形，先占位
             KlotskiItem mKlotskiItem = boxClone.GetComponent<KlotskiItem>();
-            if (num[0] == 2 && num[1] == 0)
+            if (block[0] == 2 && block[1] == 0)
             {
                 // The block sits halfway between the two cells it covers. For example, column 1,
                 // row 4 becomes x = -220 + 44 = -176.
-                Vector2 lokerPos = gridManager[num[2] - 1, num[3] - 1];
-                gridFill[num[2] - 1, num[3] - 1] = 1;
-                gridFill[num[2], num[3] - 1] = 1;
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] - 1 });
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2], num[3] - 1 });
-                boxClone.transform.localPosition = new Vector2(lokerPos.x + stepLength / 2, lokerPos.y);
+                Vector2 cellPos = gridManager[block[2] - 1, block[3] - 1];
+                gridFill[block[2] - 1, block[3] - 1] = 1;
+                gridFill[block[2], block[3] - 1] = 1;
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] - 1 });
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2], block[3] - 1 });
+                boxClone.transform.localPosition = new Vector2(cellPos.x + stepLength / 2, cellPos.y);
             }
-            if (num[0] == 2 && num[1] == 1)
+            if (block[0] == 2 && block[1] == 1)
             {
-                Vector2 lokerPos = gridManager[num[2] - 1, num[3] - 1];
-                gridFill[num[2] - 1, num[3] - 1] = 1;
-                gridFill[num[2] - 1, num[3]] = 1;
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] - 1 });
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] });
-                boxClone.transform.localPosition = new Vector2(lokerPos.x, lokerPos.y + stepLength / 2);
+                Vector2 cellPos = gridManager[block[2] - 1, block[3] - 1];
+                gridFill[block[2] - 1, block[3] - 1] = 1;
+                gridFill[block[2] - 1, block[3]] = 1;
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] - 1 });
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] });
+                boxClone.transform.localPosition = new Vector2(cellPos.x, cellPos.y + stepLength / 2);
             }
 
-            if (num[0] == 1 && num[1] == 1)
+            if (block[0] == 1 && block[1] == 1)
             {
-                Vector2 lokerPos = gridManager[num[2] - 1, num[3] - 1];
-                gridFill[num[2] - 1, num[3] - 1] = 1;
-                gridFill[num[2] - 1, num[3]] = 1;
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] - 1 });
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] });
-                boxClone.transform.localPosition = new Vector2(lokerPos.x, lokerPos.y + stepLength / 2);
+                Vector2 cellPos = gridManager[block[2] - 1, block[3] - 1];
+                gridFill[block[2] - 1, block[3] - 1] = 1;
+                gridFill[block[2] - 1, block[3]] = 1;
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] - 1 });
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] });
+                boxClone.transform.localPosition = new Vector2(cellPos.x, cellPos.y + stepLength / 2);
                 mKlotskiItem.isRedWood = true;
             }
-            if (num[0] == 1 && num[1] == 0)
+            if (block[0] == 1 && block[1] == 0)
             {
-                Vector2 lokerPos = gridManager[num[2] - 1, num[3] - 1];
-                gridFill[num[2] - 1, num[3] - 1] = 1;
-                gridFill[num[2], num[3] - 1] = 1;
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2] - 1, num[3] - 1 });
-                mKlotskiItem.woodFiled.Add(new int[2] { num[2], num[3] - 1 });
-                boxClone.transform.localPosition = new Vector2(lokerPos.x + stepLength / 2, lokerPos.y);
+                Vector2 cellPos = gridManager[block[2] - 1, block[3] - 1];
+                gridFill[block[2] - 1, block[3] - 1] = 1;
+                gridFill[block[2], block[3] - 1] = 1;
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2] - 1, block[3] - 1 });
+                mKlotskiItem.woodFiled.Add(new int[2] { block[2], block[3] - 1 });
+                boxClone.transform.localPosition = new Vector2(cellPos.x + stepLength / 2, cellPos.y);
                 mKlotskiItem.isRedWood = true;
             }
             if (boxClone == null)
