@@ -131,9 +131,9 @@ public class DragMove : MonoBehaviour
     private static Vector2 ScreenToLocal(Transform parent, Vector2 screenDelta)
     {
         Camera cam = MSingleton<GameMainManager>.Ins.mUICamera;
-        Vector3 a = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
-        Vector3 b = cam.ScreenToWorldPoint(new Vector3(screenDelta.x, screenDelta.y, 0));
-        Vector3 s = parent.lossyScale;
-        return new Vector2((b.x - a.x) / s.x, (b.y - a.y) / s.y);
+        Vector3 worldOrigin = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector3 worldEnd = cam.ScreenToWorldPoint(new Vector3(screenDelta.x, screenDelta.y, 0));
+        Vector3 scale = parent.lossyScale;
+        return new Vector2((worldEnd.x - worldOrigin.x) / scale.x, (worldEnd.y - worldOrigin.y) / scale.y);
     }
 }

@@ -160,7 +160,7 @@ public class HVGamePeopleCtrl : HvStorey {
         mChatImag.gameObject.SetActive(true);
     }
 
-    public void ShowEmoji(int num)
+    public void ShowEmoji(int emojiIndex)
     {
         if (mTimer!=null)
         {
@@ -173,21 +173,21 @@ public class HVGamePeopleCtrl : HvStorey {
 
         Image showEmoji;
         // 0 picks the surprise icon; any other value picks the why icon.
-        if (num == 0)           showEmoji = mEmojiSurprise;
+        if (emojiIndex == 0)    showEmoji = mEmojiSurprise;
         else                    showEmoji = mEmojiWhy;
 
         showEmoji.gameObject.SetActive(true);
 
-        Vector3 vector3     = showEmoji.transform.localScale;
+        Vector3 scale       = showEmoji.transform.localScale;
         // A zero x scale would make the sign division below produce NaN, so it is nudged positive
         // first.
-        if (vector3.x == 0)
-            vector3.x       = 0.0001f;
+        if (scale.x == 0)
+            scale.x         = 0.0001f;
 
 
 
         // Keeps only the sign of the current x scale, so a mirrored icon stays mirrored at size 1.
-        Vector3 toScale     = new Vector3(Mathf.Abs(vector3.x)/vector3.x * 1, 1, 1);
+        Vector3 toScale     = new Vector3(Mathf.Abs(scale.x)/scale.x * 1, 1, 1);
 
         // The icon grows from zero to full size with a bounce over one second.
         showEmoji.transform.localScale  = Vector3.zero;

@@ -68,8 +68,8 @@ public class PhotoGameDragPic : MonoBehaviour,IBeginDragHandler, IDragHandler, I
         // The piece returns to mImagesRoot whether or not the drop hits. A miss leaves it where it
         // was dropped.
         transform.SetParent(mCtrl.mImagesRoot);
-        Vector3 wordlP = MSingleton<GameMainManager>.Ins.mUICamera.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 mousePos = new Vector2(wordlP.x,wordlP.y);
+        Vector3 worldPoint = MSingleton<GameMainManager>.Ins.mUICamera.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 mousePos = new Vector2(worldPoint.x,worldPoint.y);
         // A zero-length raycast finds the collider under the pointer. The slot is matched by name,
         // which PhotoGameCtrl sets to its index.
         RaycastHit2D hit = Physics2D.Raycast(mousePos, Vector2.zero);
