@@ -137,9 +137,9 @@ public class HVGameOne : LittleGameCtrlUIBase
         loopPos = new Vector2[2];
         mPairDoorsDic = new Dictionary<int, HvPairDoorInfo>();
         mDoorPointsRoot = GetTransform("DragRoot/Viewport/Content/DoorPoints");
-        HvPairDoorInfo[] arry = mDoorPointsRoot.GetComponentsInChildren<HvPairDoorInfo>();
+        HvPairDoorInfo[] doorInfos = mDoorPointsRoot.GetComponentsInChildren<HvPairDoorInfo>();
         // Only the first door found for each id is kept; later duplicates are skipped silently.
-        foreach (var info in arry)
+        foreach (var info in doorInfos)
         {
             if (!mPairDoorsDic.ContainsKey(info.id))
             {
@@ -174,10 +174,10 @@ public class HVGameOne : LittleGameCtrlUIBase
         mPeople.PlayAnimNow("idle", true);
 
         /*在酒店房门口问问题*/
-        StateSwitchObj obj = m_btnDoorFirst.GetComponent<StateSwitchObj>();
+        StateSwitchObj firstDoorSwitch = m_btnDoorFirst.GetComponent<StateSwitchObj>();
         // ChangeState(false, ...) opens the door here, and ChangeState(true, ...) in the walk-in
         // callback closes it again.
-        obj.ChangeState(false, false);
+        firstDoorSwitch.ChangeState(false, false);
 
         //走进屋里
         target = storyPosXArry[1];
@@ -187,7 +187,7 @@ public class HVGameOne : LittleGameCtrlUIBase
         {
             mPeople.ChangeForward(false);
             mPeople.PlayAnimNow("idle", true);
-            obj.ChangeState(true, false);
+            firstDoorSwitch.ChangeState(true, false);
         };
         //醒来
         mCat.mSpine.AnimationState.SetAnimation(0, "awaken", false).Complete += delegate
@@ -288,8 +288,7 @@ public class HVGameOne : LittleGameCtrlUIBase
         // Puts the cat straight into the state it would reach at the end of the story.
         mCat.PlayAnimNow("sleeploop", true);
 
-        StateSwitchObj stateObj = m_btnDoorFirst.GetComponent<StateSwitchObj>();
-        stateObj.ChangeState(true, false);
+        m_btnDoorFirst.GetComponent<StateSwitchObj>().ChangeState(true, false);
 
         //停止聊天
         mPeople.HideChat();
@@ -442,8 +441,7 @@ public class HVGameOne : LittleGameCtrlUIBase
             //老人第二次交互到这个地方的话执行缅怀剧情
             if (triObj.mCount > 0)
             {
-                string str = MSingleton<LanguageManger>.Ins.GetText(112);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(112), false, true);
                 return;
             }
             else
@@ -518,8 +516,7 @@ public class HVGameOne : LittleGameCtrlUIBase
             }
             else
             {
-                string str = MSingleton<LanguageManger>.Ins.GetText(113);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(113), false, true);
             }
 
         }
@@ -584,7 +581,6 @@ public class HVGameOne : LittleGameCtrlUIBase
     public void OnStateSwitchClick(GameObject obj)
     {
         if (!canClick) return;
-        StateSwitchObj stateSwitch = obj.GetComponent<StateSwitchObj>();
         StateSwitchObj stateObj = obj.GetComponent<StateSwitchObj>();
         stateObj.ChangeState(!stateObj.Show, false);
         if (stateObj.Show)
@@ -639,8 +635,7 @@ public class HVGameOne : LittleGameCtrlUIBase
             mPeople.HideEmoji();
         }
 
-        int hlv = trigger.hlv;
-        if (mPeople.hlv != hlv)
+        if (mPeople.hlv != trigger.hlv)
         {
             // Always uses door pair id 1, whichever floor the trigger is on;
             // CheckPairDoorMoveStartDoor picks the end of that pair nearer to the man.
@@ -700,10 +695,8 @@ public class HVGameOne : LittleGameCtrlUIBase
         {
             m_btnBall.SetActive(false);
             m_btnBall.GetComponent<RectTransform>().anchoredPosition = ballOldPos;
-            StateSwitchObj stateSwitch = m_btnBottomChestTL.GetComponent<StateSwitchObj>();
-            stateSwitch.ChangeState(true, false);
-            StateSwitchObj stateSwitch1 = m_btnBottomChestTR.GetComponent<StateSwitchObj>();
-            stateSwitch1.ChangeState(true, false);
+            m_btnBottomChestTL.GetComponent<StateSwitchObj>().ChangeState(true, false);
+            m_btnBottomChestTR.GetComponent<StateSwitchObj>().ChangeState(true, false);
             isBallDown = false;
             // If the cat is out with the ball, bringing the ball back sends the cat home and stops
             // its outing.
@@ -791,8 +784,7 @@ public class HVGameOne : LittleGameCtrlUIBase
         MSingleton<UIManager>.Ins.Open(PanelName.LockPanel);
         mPeople.mState = HVGamePeopleCtrl.PeopleState.InTask;
         canClick = false;
-        string str = MSingleton<LanguageManger>.Ins.GetText(114);
-        mPeople.ShowChat(str);
+        mPeople.ShowChat(MSingleton<LanguageManger>.Ins.GetText(114));
         mPeople.PlayAnimNow("cry_loop", true);
         yield return new WaitForSeconds(4f);
         canClick = true;
