@@ -283,9 +283,9 @@ public class HVGameTwo : LittleGameCtrlUIBase
 
         mPairDoorsDic = new Dictionary<int, HvPairDoorInfo>();
         mDoorPointsRoot = GetTransform("DragRoot/Viewport/Content/DoorPoints");
-        HvPairDoorInfo[] temp = mDoorPointsRoot.GetComponentsInChildren<HvPairDoorInfo>();
+        HvPairDoorInfo[] doorInfos = mDoorPointsRoot.GetComponentsInChildren<HvPairDoorInfo>();
         //本代码用于收录门信息
-        foreach (var item in temp)
+        foreach (var item in doorInfos)
         {
             if (!mPairDoorsDic.ContainsKey(item.id))
             {
@@ -325,7 +325,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         mSafeBoxLock = partSecret.GetComponent<NumLockBoxCtrl>();
         mSafeBoxLock.Init();
         btnPartSecretMask = partSecret.transform.Find("Mask").gameObject;
-        UIEventListener.Get(btnPartSecretMask).onClick = (a) => {
+        UIEventListener.Get(btnPartSecretMask).onClick = (mask) => {
             mSafeBoxLock.CleanText();
             partSecret.SetActive(false);
         };
@@ -365,8 +365,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         MSingleton<AudioManager>.Ins.PlaySound(AudioName.safeOn);
         MSingleton<AudioManager>.Ins.PlaySound(AudioName.CoinGet);
         if (isFirstOpenSafeBox) {
-            string temp = MSingleton<LanguageManger>.Ins.GetText(202);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, temp, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(202), false, true);
             isFirstOpenSafeBox = false;
         }
         OnTriggerBtnClick(m_btnSafeBox);
@@ -545,14 +544,13 @@ public class HVGameTwo : LittleGameCtrlUIBase
         if (!canClick) {
             return;
         }
-        HvTriggerObj temp = obj.GetComponent<HvTriggerObj>();
+        HvTriggerObj trigger = obj.GetComponent<HvTriggerObj>();
         if (obj == m_btnTopLight)
         {
             // A light cannot be switched from the floor the character stands on; a message shows
             // instead.
             if (mPeople.hlv == mTopLightTrigge.hlv) {
-                string str = MSingleton<LanguageManger>.Ins.GetText(190);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(190), false, true);
                 return;
             }
             isTopLightOpen = !isTopLightOpen;
@@ -570,11 +568,11 @@ public class HVGameTwo : LittleGameCtrlUIBase
             // the task check below.
             if (isTopLightOpen && willTrigger.Contains(mTopLightTrigge))
             {
-                willTrigger.Remove(temp);
+                willTrigger.Remove(trigger);
                 return;
             }
-            else if (!isTopLightOpen && (temp.hlv != mPeople.hlv)){
-                AddWillTrigger(temp);
+            else if (!isTopLightOpen && (trigger.hlv != mPeople.hlv)){
+                AddWillTrigger(trigger);
                 return;
             }
         }
@@ -584,8 +582,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
             // The bottom light stays clickable on the character's floor after the hurt, so it can
             // be lit during the ending.
             if (mPeople.hlv == mBotLightTrigge.hlv && !isPeopleHurt) {
-                string str = MSingleton<LanguageManger>.Ins.GetText(190);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(190), false, true);
                 return;
             }
             isBottomLightOpen = !isBottomLightOpen;
@@ -599,11 +596,11 @@ public class HVGameTwo : LittleGameCtrlUIBase
 
             if (isBottomLightOpen && willTrigger.Contains(mBotLightTrigge))
             {
-                willTrigger.Remove(temp);
+                willTrigger.Remove(trigger);
                 return;
             }
-            else if (!isBottomLightOpen && temp.hlv != mPeople.hlv) {
-                AddWillTrigger(temp);
+            else if (!isBottomLightOpen && trigger.hlv != mPeople.hlv) {
+                AddWillTrigger(trigger);
                 return;
             }
         }
@@ -618,11 +615,11 @@ public class HVGameTwo : LittleGameCtrlUIBase
             mSafeBoxSwitch.ChangeState(false, false);
 
             //检查箱子的位置是否与人一层
-            if (temp.hlv != mPeople.hlv) {
+            if (trigger.hlv != mPeople.hlv) {
                 // Queued with emoji off when the character is on another floor.
-                AddWillTrigger(temp, 0);
+                AddWillTrigger(trigger, 0);
                 //请求一个触发点
-                temp.ShowTrigger();
+                trigger.ShowTrigger();
                 return;
             }
         }
@@ -637,18 +634,18 @@ public class HVGameTwo : LittleGameCtrlUIBase
             return;
         }
         
-        temp.ShowTrigger();
+        trigger.ShowTrigger();
 
         Debug.Log("触发了" + obj.gameObject.name);
 
         //检查是否正在做任务，否则将触发点加进队列中
         if (mPeople.mState != HVGamePeopleCtrl.PeopleState.InTask)
         {
-            CheckTriggerObj(temp);
+            CheckTriggerObj(trigger);
         }
-        else if (nowTrigger != temp)
+        else if (nowTrigger != trigger)
         {
-            AddWillTrigger(temp);
+            AddWillTrigger(trigger);
         }
     }
 
@@ -675,8 +672,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         {
             if (!isPeopleHurt)
             {
-                string str = MSingleton<LanguageManger>.Ins.GetText(186);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(186), false, true);
             }
             else
             {
@@ -684,8 +680,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
                     // The ending needs the hurt character, the gold taken by the mouse, and the
                     // mouse eating in the basement.
                     if (!isMouseGetGold || mAnimalState != MouseState.ShowInBottom) {
-                        string str = MSingleton<LanguageManger>.Ins.GetText(188);
-                        MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                        MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(188), false, true);
                         return;
                     }
                 }
@@ -704,14 +699,12 @@ public class HVGameTwo : LittleGameCtrlUIBase
 
         if (obj == m_btnEmail)
         {
-            string str = MSingleton<LanguageManger>.Ins.GetText(184);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(184), false, true);
         }
 
         if (obj == m_btnPoster)
         {
-            string str = MSingleton<LanguageManger>.Ins.GetText(185);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(185), false, true);
         }
 
         if (obj == m_btnCookies)
@@ -751,8 +744,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
 
             if (mPeople.hlv != triggerObj.hlv){
                 //门铃说明
-                string str = MSingleton<LanguageManger>.Ins.GetText(113);
-                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+                MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(113), false, true);
             }
         }
         else if (obj == mAnimal.gameObject) {
@@ -769,8 +761,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         RectTransform rt = mKnifeTrigge.GetComponent<RectTransform>();
         float dis = Mathf.Abs(mPeople.mRt.anchoredPosition.x - rt.anchoredPosition.x);
         // Hits only when the character is on the knife's floor and within 28 units of it in x.
-        bool result = dis <= knifeHurtRange;
-        return result;
+        return dis <= knifeHurtRange;
     }
 
     IEnumerator StartKnifeDown() {
@@ -886,9 +877,8 @@ public class HVGameTwo : LittleGameCtrlUIBase
         if (!canClick) {
             return;
         }
-        StateSwitchObj sso = obj.GetComponent<StateSwitchObj>();
-        StateSwitchObj tempObj = obj.GetComponent<StateSwitchObj>();
-        tempObj.ChangeState(!tempObj.Show,false);
+        StateSwitchObj stateObj = obj.GetComponent<StateSwitchObj>();
+        stateObj.ChangeState(!stateObj.Show,false);
     }
 
     IEnumerator LoopWalk() {
@@ -1016,8 +1006,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         }
 
         //检查是否要去下一层
-        int hlv = trigger.hlv;
-        if(mPeople.hlv != hlv)
+        if(mPeople.hlv != trigger.hlv)
         {
             // Door pair 1 is the only link between floors, so any task on the other floor goes
             // through it first.
@@ -1058,8 +1047,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
             // Setting this after the surprise animation skips the second emoji at arrival.
             showEmoji = false;
 
-            string str = MSingleton<LanguageManger>.Ins.GetText(191);
-            mPeople.ShowChat(str, true);
+            mPeople.ShowChat(MSingleton<LanguageManger>.Ins.GetText(191), true);
         }
 
         //移动完
@@ -1355,8 +1343,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         yield return new WaitForSeconds(disTime);
         if (isSafeBoxOpen)
         {
-            SkeletonGraphic sg = mAnimal.GetComponent<SkeletonGraphic>();
-            sg.Skeleton.SetSkin("B");
+            mAnimal.GetComponent<SkeletonGraphic>().Skeleton.SetSkin("B");
             isMouseGetGold = true;
         }
 
@@ -1377,8 +1364,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         // On the way back it can still take the gold if the safe was opened meanwhile.
         if (isSafeBoxOpen && !isMouseGetGold)
         {
-            SkeletonGraphic sg = mAnimal.GetComponent<SkeletonGraphic>();
-            sg.Skeleton.SetSkin("B");
+            mAnimal.GetComponent<SkeletonGraphic>().Skeleton.SetSkin("B");
             isMouseGetGold = true;
         }
         yield return new WaitForSeconds(time-disTime);
@@ -1414,8 +1400,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         // With the gold taken and the character hurt, the mouse stays eating: no return is
         // scheduled, so the gun ending can be met.
         if (isMouseGetGold && isPeopleHurt) {
-            string str = MSingleton<LanguageManger>.Ins.GetText(187);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, str, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(187), false, true);
             yield break;
         }
 
@@ -1460,8 +1445,7 @@ public class HVGameTwo : LittleGameCtrlUIBase
         canClick = false;
 
         //播放射击动画
-        Animator temp = m_btnGun.GetComponent<Animator>();
-        temp.SetTrigger("click");
+        m_btnGun.GetComponent<Animator>().SetTrigger("click");
         yield return new WaitForSeconds(0.2f);
         mPolice.gameObject.SetActive(true);
         Vector2 target = storyPosXArry[0];
