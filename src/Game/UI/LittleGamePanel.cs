@@ -57,11 +57,11 @@ namespace Game.UI
         /// While a story plays inside the mini-game, buttons are ignored and the timer is frozen;
         /// both resume when the story ends.
         /// </summary>
-        private void InStory(bool can)
+        private void InStory(bool inStory)
         {
-            canClick = !can;
+            canClick = !inStory;
             if (mTimer != null)
-                mTimer.isPaused = can;
+                mTimer.isPaused = inStory;
         }
 
         /// <summary>
@@ -104,8 +104,7 @@ namespace Game.UI
             //播放对应小游戏的BGM
             if (mData.BGM != string.Empty && mData.BGM != "null")
             {
-                AudioName tmpAudio = (AudioName)System.Enum.Parse(typeof(AudioName), mData.BGM);
-                MSingleton<AudioManager>.Ins.PlayBGM(tmpAudio);
+                MSingleton<AudioManager>.Ins.PlayBGM((AudioName)System.Enum.Parse(typeof(AudioName), mData.BGM));
             }
             else
             {
@@ -271,8 +270,7 @@ namespace Game.UI
 
             if (obj == this.m_btnBack)
             {
-                string txt = MSingleton<LanguageManger>.Ins.GetUIText("退出限时挑战说明");
-                var tip = MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, PanelRootLv.Bottom, txt) as TipBoxPanel;
+                var tip = MSingleton<UIManager>.Ins.Open(PanelName.TipBoxPanel, PanelRootLv.Bottom, MSingleton<LanguageManger>.Ins.GetUIText("退出限时挑战说明")) as TipBoxPanel;
                 // Confirming the tip box runs the full quit path, the same as the popup's quit.
                 tip.OnSure += OnGameQuit;
 

@@ -27,7 +27,7 @@ namespace Game.UI
 
         private int gameId;
         private bool isWin;
-        private int grade;
+        private int useTime;
 
         public override void OnCreat()
         {
@@ -56,20 +56,19 @@ namespace Game.UI
         public override void Open(object[] objs)
         {
             base.Open(objs);
-            string tmpStr = objs[0].ToString();
             // These are unboxing casts, so the caller must pass a boxed int and bool, not strings.
             gameId = (int)objs[0];
             isWin = (bool)objs[1];
-            grade = (int)objs[2];
-            bool can = true;
+            useTime = (int)objs[2];
+            bool canRestart = true;
             if (objs.Length == 4)
-                can = (bool)objs[3];
-            SetCanRestart(can);
+                canRestart = (bool)objs[3];
+            SetCanRestart(canRestart);
             // Called after SetCanRestart, so a win always hides retry whatever the flag says.
             ChangWinUI(isWin);
             if (isWin)
             {
-                m_textGrade.text = string.Format("{0}s", grade);
+                m_textGrade.text = string.Format("{0}s", useTime);
                 mPaperAnim.SetTrigger("show");
                 MSingleton<AudioManager>.Ins.PlaySound(AudioName.challengeSuccess);
             }
