@@ -54,43 +54,43 @@ public class SudokuGameCtrl : LittleGameCtrlBase
             int y = i / w;
             int x = i % w;//横向是Sibling变换的变量
 
-            GameObject tempObj = mSelectEffectRoot.GetChild(i).gameObject;
-            tempObj.gameObject.name = x.ToString() + "_" + y.ToString();
+            GameObject highlight = mSelectEffectRoot.GetChild(i).gameObject;
+            highlight.gameObject.name = x.ToString() + "_" + y.ToString();
 
             //初始化横向数据
-            List<GameObject> tempHList = selectedHDic[y];
+            List<GameObject> rowHighlights = selectedHDic[y];
             //初始化纵向数据
-            List<GameObject> tempWList = selectedWDic[x];
+            List<GameObject> columnHighlights = selectedWDic[x];
             //将没有添加的object添加进去
-            if (!tempHList.Contains(tempObj))
-                tempHList.Add(tempObj);
-            if (!tempWList.Contains(tempObj))
-                tempWList.Add(tempObj);
+            if (!rowHighlights.Contains(highlight))
+                rowHighlights.Add(highlight);
+            if (!columnHighlights.Contains(highlight))
+                columnHighlights.Add(highlight);
 
-            tempObj.SetActive(false);
+            highlight.SetActive(false);
         }
 
         needFillList = new List<SudokuItem>();
         // Cells are assumed to be w*h children in row-major order. For example, with w = 6, child
         // 13 is x = 1, y = 2.
-        SudokuItem[] array = mItemsRoot.GetComponentsInChildren<SudokuItem>();
+        SudokuItem[] cells = mItemsRoot.GetComponentsInChildren<SudokuItem>();
         mItems = new SudokuItem[h, w];
         for (int i = 0; i < (w * h); i++)
         {
             int y = i / w;
             int x = i % w;
-            array[i].Init();
-            array[i].x = x;
-            array[i].y = y;
-            array[i].gameObject.name = x.ToString() + "_" + y.ToString();
+            cells[i].Init();
+            cells[i].x = x;
+            cells[i].y = y;
+            cells[i].gameObject.name = x.ToString() + "_" + y.ToString();
 
-            array[i].selected = false;
-            array[i].UpdateUI();
+            cells[i].selected = false;
+            cells[i].UpdateUI();
             // Only Empty cells respond to clicks and count toward the win check.
-            if (array[i].type == ItemType.Empty)
+            if (cells[i].type == ItemType.Empty)
             {
-                UIEventListener.Get(array[i].gameObject).onClick += OnItemSelected;
-                needFillList.Add(array[i]);
+                UIEventListener.Get(cells[i].gameObject).onClick += OnItemSelected;
+                needFillList.Add(cells[i]);
             }
         }
 
@@ -147,12 +147,12 @@ public class SudokuGameCtrl : LittleGameCtrlBase
         MSingleton<AudioManager>.Ins.PlaySound(AudioName.clickChallenge);
 
         Debug.Log(obj.name);
-        SudokuItem temp = obj.GetComponent<SudokuItem>();
+        SudokuItem item = obj.GetComponent<SudokuItem>();
         // Turns off the previous cell's row and column highlights before lighting the new ones.
         // Clicking the same cell again does nothing.
         if (nowSelectItem != null)
         {
-            if (temp == nowSelectItem)
+            if (item == nowSelectItem)
                 return;
             nowSelectItem.selected = false;
             nowSelectItem.UpdateUI();
@@ -173,8 +173,8 @@ public class SudokuGameCtrl : LittleGameCtrlBase
             }
         }
 
-        selectedHList = selectedHDic[temp.y];
-        selectedWList = selectedWDic[temp.x];
+        selectedHList = selectedHDic[item.y];
+        selectedWList = selectedWDic[item.x];
 
         for (int i = 0; i < selectedHList.Count; i++)
         {
@@ -193,7 +193,7 @@ public class SudokuGameCtrl : LittleGameCtrlBase
             }
         }
 
-        nowSelectItem = temp;
+        nowSelectItem = item;
         nowSelectItem.selected = true;
         nowSelectItem.UpdateUI();
     }
