@@ -58,24 +58,23 @@ public class MatchingLineGameCtrl : LittleGameCtrlBase
 			// The name becomes the tile's index into finishedList, parsed back in OnItemClick.
 			// This assumes mPics is in the same order as the children of mImagesRoot.
 			item.name = i.ToString();
-			bool result = CheckItemFinished(item);
-			finishedList[i] = result;
+			finishedList[i] = CheckItemFinished(item);
 		}
         canClick = true;
     }
 
 	bool CheckItemFinished(GameObject item)
 	{
-		MatchingLineGameItem mGI = item.GetComponent<MatchingLineGameItem>();
-		Vector3 localEulerAngles = mGI.transform.localEulerAngles;
-		if (mGI.type == LineType.OneCorner)
+		MatchingLineGameItem gameItem = item.GetComponent<MatchingLineGameItem>();
+		Vector3 localEulerAngles = gameItem.transform.localEulerAngles;
+		if (gameItem.type == LineType.OneCorner)
 		{
 			// A corner tile is correct only at 0 degrees; an angle read back just under 360 is 0 too.
 			float rotation = localEulerAngles.z % 360;
 			
 			return rotation <= 10 || rotation >= 350;
 		}
-		else if (mGI.type == LineType.Line)
+		else if (gameItem.type == LineType.Line)
 		{
 			// A straight tile looks the same after a half turn, so both 0 and 180 degrees count:
 			// 180 % 180 = 0 passes, while 270 % 180 = 90 fails; 179.99 read back for 180 passes too.
@@ -92,8 +91,8 @@ public class MatchingLineGameCtrl : LittleGameCtrlBase
 		{
 			GameObject item = mImagesRoot.GetChild(i).gameObject;
 			// Zero to three quarter turns per tile, so a tile can start out already correct.
-			int r = Random.Range(0, 4);
-			item.transform.localEulerAngles = new Vector3(0, 0, 90*r);
+			int quarterTurns = Random.Range(0, 4);
+			item.transform.localEulerAngles = new Vector3(0, 0, 90*quarterTurns);
 		}
 	}
 
@@ -113,8 +112,7 @@ public class MatchingLineGameCtrl : LittleGameCtrlBase
 			return;
 		}
 		int index = int.Parse(obj.name);
-		bool result = CheckItemFinished(obj);
-		finishedList[index] = result;
+		finishedList[index] = CheckItemFinished(obj);
 		CheckWin();
 	}
 
