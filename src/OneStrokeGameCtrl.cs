@@ -64,31 +64,31 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
 
         // Cells are taken in hierarchy order, so the Grid must hold at least w * h items laid out
         // row by row.
-        OneStrokeGameItem[] arry = mItemsRoot.GetComponentsInChildren<OneStrokeGameItem>();
+        OneStrokeGameItem[] cells = mItemsRoot.GetComponentsInChildren<OneStrokeGameItem>();
         mItems = new OneStrokeGameItem[h, w];
         int winCounterTemp = 0;
         for (int i = 0; i < w * h; i++)
         {
-            arry[i].Init();
+            cells[i].Init();
             // posIndex.x is the row (i / w) and posIndex.y is the column (i % w). With w = 7,
             // child 9 is row 1, column 2.
-            arry[i].posIndex = new Vector2(i / w, i % w);
-            UIEventListener.Get(arry[i].gameObject).onPointerEnter += onPointerEnter;
-            UIEventListener.Get(arry[i].gameObject).onPointerDown += onPointerDown;
+            cells[i].posIndex = new Vector2(i / w, i % w);
+            UIEventListener.Get(cells[i].gameObject).onPointerEnter += onPointerEnter;
+            UIEventListener.Get(cells[i].gameObject).onPointerDown += onPointerDown;
             // The Start cell keeps its own look and is never cleared here. Clicking it wipes the
             // whole path.
-            if (arry[i].type != ItemType.Start)
+            if (cells[i].type != ItemType.Start)
             {
-                arry[i].selected = false;
-                arry[i].UpdateUI();
+                cells[i].selected = false;
+                cells[i].UpdateUI();
             }
             else
             {
-                UIEventListener.Get(arry[i].gameObject).onClick += CleanALlSelected;
+                UIEventListener.Get(cells[i].gameObject).onClick += CleanALlSelected;
             }
             // The path list includes the Start cell, so winCount is Start plus every Empty cell. A
             // 7x6 grid with no Stones gives 42, the default.
-            if (arry[i].type != ItemType.Stone)
+            if (cells[i].type != ItemType.Stone)
             {
                 winCounterTemp += 1;
             }
@@ -106,14 +106,14 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
         // the path is cleared.
         for (int i = 0; i < nowSelectedList.Count; i++)
         {
-            var OGI = nowSelectedList[i];
-            if (OGI.type == ItemType.Start)
+            var cell = nowSelectedList[i];
+            if (cell.type == ItemType.Start)
             {
-                OGI.mSelectObjImage.sprite = blue;
+                cell.mSelectObjImage.sprite = blue;
             }
-            else if (OGI.type == ItemType.Empty)
+            else if (cell.type == ItemType.Empty)
             {
-                OGI.mSelectObjImage.sprite = green;
+                cell.mSelectObjImage.sprite = green;
             }
         }
         CleanALlSelected();
@@ -176,8 +176,7 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
     {
         for (int i = 0; i < nowSelectedList.Count; i++)
         {
-            var OGI = nowSelectedList[i];
-            OGI.mSelectObjImage.sprite = newSprite;
+            nowSelectedList[i].mSelectObjImage.sprite = newSprite;
         }
     }
     public override void FinishedGame(bool win)
@@ -363,8 +362,8 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
         }
         if (Input.touchCount == 1)
         {
-            Touch k = Input.GetTouch(0);
-            if (k.phase == TouchPhase.Began || k.phase == TouchPhase.Moved)//判断屏幕被触摸
+            Touch touch = Input.GetTouch(0);
+            if (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved)//判断屏幕被触摸
             {
                 inPress = true;
             }
@@ -427,9 +426,9 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
             };
             if (!mLineDic.ContainsKey(twoPos1))
             {
-                Dictionary<LineType, OneStrokeLineItem> temp = new Dictionary<LineType, OneStrokeLineItem>();
-                temp.Add(myLineType, lineItem);
-                mLineDic.Add(twoPos1, temp);
+                Dictionary<LineType, OneStrokeLineItem> lineByType = new Dictionary<LineType, OneStrokeLineItem>();
+                lineByType.Add(myLineType, lineItem);
+                mLineDic.Add(twoPos1, lineByType);
             }
             else
             {
@@ -450,9 +449,9 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
             };
             if (!mLineDic.ContainsKey(twoPos2))
             {
-                Dictionary<LineType, OneStrokeLineItem> temp = new Dictionary<LineType, OneStrokeLineItem>();
-                temp.Add(myLineType, lineItem);
-                mLineDic.Add(twoPos2, temp);
+                Dictionary<LineType, OneStrokeLineItem> lineByType = new Dictionary<LineType, OneStrokeLineItem>();
+                lineByType.Add(myLineType, lineItem);
+                mLineDic.Add(twoPos2, lineByType);
             }
             else
             {
