@@ -209,12 +209,12 @@ public class RobotLineGameCtrl : LittleGameCtrlBase
         // Clockwise move of cells: top-left goes to top-right, top-right to bottom-right,
         // bottom-right to bottom-left, and bottom-left to top-left. items[1] is saved first
         // because its slot is overwritten.
-        var temp1 = items[1];
+        var topRight = items[1];
         mItems[rota[0]] = items[2];
         mItems[rota[0]].nowIndex = rota[0];
         mItems[rota[1]] = items[0];
         mItems[rota[1]].nowIndex = rota[1];
-        mItems[rota[3]] = temp1;
+        mItems[rota[3]] = topRight;
         mItems[rota[3]].nowIndex = rota[3];
         mItems[rota[2]] = items[3];
         mItems[rota[2]].nowIndex = rota[2];
@@ -271,9 +271,9 @@ public class RobotLineGameCtrl : LittleGameCtrlBase
         int lastBtn = 0;
         for (int i = 0; i < rotaTimes; i++)
         {
-            int[] temp = mRandomDic[lastBtn];
-            int randomIndex = Random.Range(0, temp.Length);
-            int finalIndex = temp[randomIndex];
+            int[] nextBtns = mRandomDic[lastBtn];
+            int randomIndex = Random.Range(0, nextBtns.Length);
+            int finalIndex = nextBtns[randomIndex];
             Debug.Log(string.Format("第{0}次旋转了按钮{1}", i, finalIndex));
             if (finalIndex == 0)
                 RotaGroupWithNothing(BtnChangeIndex[0], root1);
@@ -314,15 +314,15 @@ public class RobotLineGameCtrl : LittleGameCtrlBase
     {
         for (int i = 0; i < resultInfo.Length; i++)
         {
-            var tempResult = resultInfo[i];
-            var tempNow = mItems[tempResult.nowIndex];
+            var target = resultInfo[i];
+            var current = mItems[target.nowIndex];
 
-            if (tempNow.type != tempResult.type || tempNow.nowIndex != tempResult.nowIndex)
+            if (current.type != target.type || current.nowIndex != target.nowIndex)
                 return false;
 
-            if (tempNow.type == LineType.Line && Mathf.Abs(tempNow.nowRota - tempResult.nowRota) % 180 != 0)
+            if (current.type == LineType.Line && Mathf.Abs(current.nowRota - target.nowRota) % 180 != 0)
                 return false;
-            if (tempNow.type == LineType.OneCorner && Mathf.Abs(tempNow.nowRota - tempResult.nowRota) % 360 != 0)
+            if (current.type == LineType.OneCorner && Mathf.Abs(current.nowRota - target.nowRota) % 360 != 0)
                 return false;
         }
         return true;
