@@ -72,8 +72,7 @@ public class UpNeedleGameCtrl:LittleGameCtrlBase
         // under Body.
         for (int i = 0; i < allLv; i++)
         {
-            var nameStr = "Bg" + (i + 1);
-            var rootTrans = transform.Find(nameStr);
+            var rootTrans = transform.Find("Bg" + (i + 1));
             bodys[i] = rootTrans.Find("Body").GetComponent<Rigidbody2D>();
             passRects[i] = bodys[i].transform.Find("ImageBottom").GetComponent<RectTransform>() ;
             var PosRange = new RectTransform[2];
@@ -136,10 +135,10 @@ public class UpNeedleGameCtrl:LittleGameCtrlBase
             // L and R bound the random x of the body. Either of them may be the larger one.
             var xPos = UnityEngine.Random.Range(rootRects[0].anchoredPosition.x, rootRects[1].anchoredPosition.x);
 
-            RectTransform rects = bodys[i].transform.GetComponent<RectTransform>();
-            Vector2 posSaves = rects.anchoredPosition;
-            posSaves.x = xPos;
-            rects.anchoredPosition = posSaves;
+            RectTransform bodyRect = bodys[i].transform.GetComponent<RectTransform>();
+            Vector2 bodyPos = bodyRect.anchoredPosition;
+            bodyPos.x = xPos;
+            bodyRect.anchoredPosition = bodyPos;
         }
     }
 
