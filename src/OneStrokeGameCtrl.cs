@@ -291,9 +291,9 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
     /// </summary>
     bool CheckISNear(OneStrokeGameItem start, OneStrokeGameItem next)
     {
-        int w = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
-        int h = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
-        if (w == 0 && h == 1 || w == 1 && h == 0)
+        int rowDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
+        int colDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
+        if (rowDiff == 0 && colDiff == 1 || rowDiff == 1 && colDiff == 0)
         {
             return true;
         }
@@ -390,13 +390,13 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
     /// </summary>
     void LineTwoPoints(OneStrokeGameItem start,OneStrokeGameItem next)
     {
-        int w = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
-        int h = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
+        int rowDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
+        int colDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
         var linePrefab = hLinePrefab;
         var myLineType = LineType.H;
         // A step within one row (the column changes by 1) uses the W prefab. Every other step uses
         // H.
-        if (h==1 && w == 0)
+        if (colDiff==1 && rowDiff == 0)
         {
             linePrefab = wLinePrefab;
             myLineType = LineType.W;
@@ -487,10 +487,10 @@ public class OneStrokeGameCtrl : LittleGameCtrlBase
         {
             return;
         }
-        int w = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
-        int h = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
+        int rowDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.x - next.posIndex.x));
+        int colDiff = Mathf.Abs(Mathf.FloorToInt(start.posIndex.y - next.posIndex.y));
         var myLineType = LineType.H;
-        if (h == 1 && w == 0)
+        if (colDiff == 1 && rowDiff == 0)
         {
             myLineType = LineType.W;
         }
