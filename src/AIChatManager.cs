@@ -122,18 +122,18 @@ public class AIChatManager : MSingleton<AIChatManager>
         }
 
         Transform imgText;
-        Vector3 vector;
+        Vector3 contentScale;
 
         // Text bubbles (types 0 and 1) flip their "Text" child, and the other types flip "Image".
         if (chatItem.type == 0 || chatItem.type == 1)
         {
             imgText = chatItem.chatObj.transform.Find("Text");
-            vector = imgText.localScale;
+            contentScale = imgText.localScale;
         }
         else
         {
             imgText = chatItem.chatObj.transform.Find("Image");
-            vector = imgText.localScale;
+            contentScale = imgText.localScale;
 
         }
 
@@ -155,12 +155,12 @@ public class AIChatManager : MSingleton<AIChatManager>
                 x *= -1f;
             }
             chatItem.chatObj.transform.localScale = new Vector3(x, chatItem.chatObj.transform.localScale.y, chatItem.chatObj.transform.localScale.z);
-            float a = vector.x;
-            if (vector.x < 0)
+            float contentX = contentScale.x;
+            if (contentScale.x < 0)
             {
-                a *= -1f;
+                contentX *= -1f;
             }
-            imgText.localScale = new Vector3(a, vector.y, vector.z);
+            imgText.localScale = new Vector3(contentX, contentScale.y, contentScale.z);
         }
         else if (child.localScale.x < 0)
         {
@@ -170,12 +170,12 @@ public class AIChatManager : MSingleton<AIChatManager>
                 x *= -1f;
             }
             chatItem.chatObj.transform.localScale = new Vector3(x, chatItem.chatObj.transform.localScale.y, chatItem.chatObj.transform.localScale.z);
-            float a = vector.x;
-            if (vector.x > 0)
+            float contentX = contentScale.x;
+            if (contentScale.x > 0)
             {
-                a *= -1f;
+                contentX *= -1f;
             }
-            imgText.localScale = new Vector3(a, vector.y, vector.z);
+            imgText.localScale = new Vector3(contentX, contentScale.y, contentScale.z);
         }
     }
 
