@@ -125,7 +125,7 @@ public class AIChatManager : MSingleton<AIChatManager>
         Vector3 contentScale;
 
         // Text bubbles (types 0 and 1) flip their "Text" child, and the other types flip "Image".
-        if (chatItem.type == 0 || chatItem.type == 1)
+        if (chatItem.type == AIChatType.HeartText || chatItem.type == AIChatType.Text)
         {
             imgText = chatItem.chatObj.transform.Find("Text");
             contentScale = imgText.localScale;
@@ -197,15 +197,15 @@ public class AIChatManager : MSingleton<AIChatManager>
 
         ChatItem chatItem = GetChatItem(type, awake, coexist);
         //根据气泡类型显示对应信息或者表情
-        if (type == 0) //心情气泡
+        if (type == AIChatType.HeartText) //心情气泡
         {
             chatItem.chatObj.transform.Find("Text").GetComponent<Text>().text = GetMasage(msgID);
         }
-        else if (type == 1) // 普通文字气泡
+        else if (type == AIChatType.Text) // 普通文字气泡
         {
             chatItem.chatObj.transform.Find("Text").GetComponent<Text>().text = GetMasage(msgID);
         }
-        else if (type == 2) //表情气泡
+        else if (type == AIChatType.Phiz) //表情气泡
         {
             chatItem.chatObj.transform.Find("Image").GetComponent<Image>().sprite = ScenesManager.Ins.spriteRes.GetPhizSprite(msgID);
         }
@@ -328,15 +328,15 @@ public class AIChatManager : MSingleton<AIChatManager>
         chatItem.pos = animalPos;
         chatItem.chatObj.transform.position = chatItem.targetObj.transform.position + animalPos;
         //根据气泡类型显示对应信息或者表情
-        if (type == 0) //心情气泡
+        if (type == AIChatType.HeartText) //心情气泡
         {
             chatItem.chatObj.transform.Find("Text").GetComponent<Text>().text = GetMasage(msgID);
         }
-        else if (type == 1) // 普通文字气泡
+        else if (type == AIChatType.Text) // 普通文字气泡
         {
             chatItem.chatObj.transform.Find("Text").GetComponent<Text>().text = GetMasage(msgID);
         }
-        else if (type == 2) //表情气泡
+        else if (type == AIChatType.Phiz) //表情气泡
         {
             chatItem.chatObj.transform.Find("Image").GetComponent<Image>().sprite = ScenesManager.Ins.spriteRes.GetPhizSprite(msgID);
         }
@@ -365,7 +365,7 @@ public class AIChatManager : MSingleton<AIChatManager>
         {
             if (chatItems[i].use)
             {
-                if (chatItems[i].type != 2)
+                if (chatItems[i].type != AIChatType.Phiz)
                 {
                     Reset(chatItems[i]);
                 }
@@ -438,15 +438,15 @@ public class AIChatManager : MSingleton<AIChatManager>
         ChatItem chatItemNew = new ChatItem();
         chatItemNew.time = 3f;
 
-        if (type == 0)//心情气泡
+        if (type == AIChatType.HeartText)//心情气泡
         {
             go = ResourceManager.Ins.LoadAndCreatGameObj(ResType.Chat, "HeartChat");
         }
-        else if (type == 1)// 普通文字气泡 
+        else if (type == AIChatType.Text)// 普通文字气泡 
         {
             go = ResourceManager.Ins.LoadAndCreatGameObj(ResType.Chat, "Chat");
         }
-        else if (type == 2)//表情气泡 
+        else if (type == AIChatType.Phiz)//表情气泡 
         {
             go = ResourceManager.Ins.LoadAndCreatGameObj(ResType.Chat, "PhizChat");
         }
@@ -492,7 +492,7 @@ public class AIChatManager : MSingleton<AIChatManager>
             go.transform.SetParent(ScenesManager.Ins.pMostTop.transform);
             go.transform.SetAsLastSibling();
             go.SetActive(false);
-            chatItemNew.type = 2;
+            chatItemNew.type = AIChatType.Phiz;
             chatItemNew.use = true;
             chatItemNew.chatObj = go;
             chatItemNew.time = 3f;

@@ -701,7 +701,7 @@ public class StoryManager : MSingleton<StoryManager>
                 AIStorySendMsg sendMsg = new AIStorySendMsg();
                 sendMsg.aiID = aiID;
                 sendMsg.need = step;
-                sendMsg.type = 1;
+                sendMsg.type = AIChatType.Text;
                 sendMsg.awake = 0;
                 sendMsg.msgID = int.Parse(item.value);
                 EventDispatcher.Trigger(Events.SceneStoryEvent.SendAIChat, sendMsg);
@@ -711,7 +711,7 @@ public class StoryManager : MSingleton<StoryManager>
                 AIStorySendMsg sendMsg = new AIStorySendMsg();
                 sendMsg.aiID = aiID;
                 sendMsg.need = step;
-                sendMsg.type = 0;
+                sendMsg.type = AIChatType.HeartText;
                 sendMsg.awake = 0;
                 sendMsg.msgID = int.Parse(item.value);
                 EventDispatcher.Trigger(Events.SceneStoryEvent.SendAIChat, sendMsg);
@@ -721,7 +721,7 @@ public class StoryManager : MSingleton<StoryManager>
                 AIStorySendMsg sendMsg = new AIStorySendMsg();
                 sendMsg.aiID = aiID;
                 sendMsg.need = step;
-                sendMsg.type = 2;
+                sendMsg.type = AIChatType.Phiz;
                 sendMsg.awake = 0;
                 sendMsg.msgID = int.Parse(item.value);
                 EventDispatcher.Trigger(Events.SceneStoryEvent.SendAIChat, sendMsg);
