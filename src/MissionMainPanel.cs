@@ -390,14 +390,14 @@ public class MissionMainPanel : BaseUIPanel
             //---------调试日志---------
             Debug.Log("任务完成" + taskData.id + "--" + taskData.get); ;
             //---------调试日志---------
-            if (cobj != null && taskData.type != 1 && taskData.type != 2 && taskData.type != 4)
+            if (cobj != null && taskData.type != (int)TaskType.Dialog && taskData.type != (int)TaskType.Transmit && taskData.type != (int)TaskType.RecordAppear)
             {
                 AddHappinessValue(taskData.get, cobj);
             }
             else
             {
                 GameObject taskBtn = m_btnTaskMain;
-                if (taskData.type == 2)
+                if (taskData.type == (int)TaskType.Transmit)
                 {
                     for (int i = 0; i < taskBTnRoot.childCount; i++)
                     {
@@ -409,7 +409,7 @@ public class MissionMainPanel : BaseUIPanel
                         }
                     }
                 }
-                else if(taskData.type == 4)
+                else if(taskData.type == (int)TaskType.RecordAppear)
                 {
                     taskBtn = m_btnTaskThief;
                 }
@@ -423,7 +423,7 @@ public class MissionMainPanel : BaseUIPanel
                     starPosFix.transform.position = taskBtn.transform.position;
                     Vector2 tmpPos = starPosFix.anchoredPosition;
                     AddHappinessValue(taskData.get, tmpPos);
-                    if (taskData.type == 2)
+                    if (taskData.type == (int)TaskType.Transmit)
                     {
                         // Branch buttons are clones made per task, so they are destroyed. The
                         // shared main and thief buttons are hidden and their scale is reset so
@@ -627,14 +627,14 @@ public class MissionMainPanel : BaseUIPanel
         Image icon = m_imgMainIcon;
         Text info = m_textMainInfo;
         newPartsRoot.gameObject.SetActive(true);
-        if (taskData.type == 2)
+        if (taskData.type == (int)TaskType.Transmit)
         {
             part = newPartBranch;
             anim = newPartBranchAnim;
             icon = m_imgBranchIcon;
             info = m_textBranchInfo;
         }
-        else if (taskData.type == 4)
+        else if (taskData.type == (int)TaskType.RecordAppear)
         {
             part = newPartThief;
             anim = newPartThiefAnim;
@@ -694,7 +694,7 @@ public class MissionMainPanel : BaseUIPanel
     {
         int id = taskData.id;
         var tmpbtn = m_btnTaskMain;
-        if (taskData.type == 2)
+        if (taskData.type == (int)TaskType.Transmit)
         {
             var branch = GameObject.Instantiate(m_btnTaskBranch, taskBTnRoot);
             branch.name = id.ToString();
@@ -703,13 +703,13 @@ public class MissionMainPanel : BaseUIPanel
             tmpbtn = branch;
             UIEventListener.Get(branch).onClick += OnTaskBtnClick;
         }
-        else if (taskData.type == 1)
+        else if (taskData.type == (int)TaskType.Dialog)
         {
             m_btnTaskMain.SetActive(true);
             m_btnTaskMain.name = id.ToString();
             m_btnTaskMain.transform.SetAsFirstSibling();
         }
-        else if (taskData.type == 4)
+        else if (taskData.type == (int)TaskType.RecordAppear)
         {
             tmpbtn = m_btnTaskThief;
             m_btnTaskThief.SetActive(true);

@@ -246,7 +246,7 @@ public class StoryManager : MSingleton<StoryManager>
                         SaveOldTaskFinish();//老婆婆完成任务
                     // Types 1, 2 and 4 use the plain finish event; other types need a character,
                     // taken first from aiObj, then from mainAIID.
-                    if (item.type == 1 || item.type == 2 || item.type == 4)
+                    if (item.type == (int)TaskType.Dialog || item.type == (int)TaskType.Transmit || item.type == (int)TaskType.RecordAppear)
                         EventDispatcher.Trigger<int>(Events.GameEvent.TaskFinish, taskId);
                     else if (aiObj != null)
                         EventDispatcher.Trigger(Events.GameEvent.TaskFinishWithMainCharacter, taskId, aiObj);

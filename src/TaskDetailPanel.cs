@@ -71,15 +71,15 @@ public class TaskDetailPanel : BaseUIPanel
             m_textReward.text = data.get.ToString();
             m_imgIcon.sprite = MSingleton<MissionManager>.Ins.taskIconSpriteRes.GetPhizSprite(data.TaskIcon);
             // Task types other than 1, 2 and 4 keep whatever background the previous task set.
-            if (data.type == 1)
+            if (data.type == (int)TaskType.Dialog)
             {
                 bgImag.sprite = bgMainSprite;
             }
-            else if (data.type == 2)
+            else if (data.type == (int)TaskType.Transmit)
             {
                 bgImag.sprite = bgBranchSprite;
             }
-            else if (data.type == 4)
+            else if (data.type == (int)TaskType.RecordAppear)
             {
                 bgImag.sprite = bgThiefSprite;
             }

@@ -214,7 +214,7 @@ public class UIStoryPanel : BaseUIPanel
             if (one != null)
             {
                 // Only task types 1 and 2 update the tip text.
-                if (one.type == 1 || one.type == 2)
+                if (one.type == (int)TaskType.Dialog || one.type == (int)TaskType.Transmit)
                 {
                     TaskDataManaer.Ins.UpdateTipLan(parm.taskId, parm.lanId);
                 }
