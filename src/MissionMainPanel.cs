@@ -191,8 +191,7 @@ public class MissionMainPanel : BaseUIPanel
         nowHappinessValue = TaskDataManaer.Ins.nowGrad;
         nowHappinessValue = Mathf.Clamp(nowHappinessValue, 0, 100);
         m_text_happiness.text = nowHappinessValue.ToString();
-        float num = (float)nowHappinessValue / 100.0f;
-        m_sliderProgress.value = num;
+        m_sliderProgress.value = nowHappinessValue / 100.0f;
         RefershToogle();
         if (nowHappinessValue >= 60)
         {
@@ -287,8 +286,7 @@ public class MissionMainPanel : BaseUIPanel
         taskTipObjDic.Clear();
         for (int i = 0; i < taskBTnRoot.childCount; i++)
         {
-            GameObject item = taskBTnRoot.GetChild(i).gameObject;
-            item.gameObject.SetActive(false);
+            taskBTnRoot.GetChild(i).gameObject.SetActive(false);
         }
         nowHappinessValue = 0;
         m_sliderProgress.value = 0;
@@ -372,7 +370,7 @@ public class MissionMainPanel : BaseUIPanel
     {
         TaskFinish(taskid, null);
     }
-    void TaskFinish(int taskid, GameObject cobj)
+    void TaskFinish(int taskid, GameObject mainCharacter)
     {
         // Finishing a task is idempotent. A repeat finish event for an id already in the finished
         // list does nothing.
@@ -390,9 +388,9 @@ public class MissionMainPanel : BaseUIPanel
             //---------调试日志---------
             Debug.Log("任务完成" + taskData.id + "--" + taskData.get); ;
             //---------调试日志---------
-            if (cobj != null && taskData.type != (int)TaskType.Dialog && taskData.type != (int)TaskType.Transmit && taskData.type != (int)TaskType.RecordAppear)
+            if (mainCharacter != null && taskData.type != (int)TaskType.Dialog && taskData.type != (int)TaskType.Transmit && taskData.type != (int)TaskType.RecordAppear)
             {
-                AddHappinessValue(taskData.get, cobj);
+                AddHappinessValue(taskData.get, mainCharacter);
             }
             else
             {
@@ -401,10 +399,10 @@ public class MissionMainPanel : BaseUIPanel
                 {
                     for (int i = 0; i < taskBTnRoot.childCount; i++)
                     {
-                        var tmpbtn = taskBTnRoot.GetChild(i).gameObject;
-                        if (tmpbtn.name == taskData.id.ToString())
+                        var childBtn = taskBTnRoot.GetChild(i).gameObject;
+                        if (childBtn.name == taskData.id.ToString())
                         {
-                            taskBtn = tmpbtn;
+                            taskBtn = childBtn;
                             break;
                         }
                     }
@@ -421,8 +419,7 @@ public class MissionMainPanel : BaseUIPanel
                 tween.onComplete = () =>
                 {
                     starPosFix.transform.position = taskBtn.transform.position;
-                    Vector2 tmpPos = starPosFix.anchoredPosition;
-                    AddHappinessValue(taskData.get, tmpPos);
+                    AddHappinessValue(taskData.get, starPosFix.anchoredPosition);
                     if (taskData.type == (int)TaskType.Transmit)
                     {
                         // Branch buttons are clones made per task, so they are destroyed. The
@@ -447,10 +444,10 @@ public class MissionMainPanel : BaseUIPanel
         nowHappinessValue += add;
         nowHappinessValue = Mathf.Clamp(nowHappinessValue, 0, 100);
         m_text_happiness.text = nowHappinessValue.ToString();
-        float num = (float)nowHappinessValue / 100.0f;
+        float progress = nowHappinessValue / 100.0f;
         // The toggles are refreshed only after the 0.7 s slider tween, because RefershToogle reads
         // the slider's current value and not the target.
-        var tw = m_sliderProgress.DOValue(num, 0.7f);
+        var tw = m_sliderProgress.DOValue(progress, 0.7f);
         tw.onComplete = RefershToogle;
         tw.SetEase(Ease.Linear);
         // Mission 0 skips the rate-us, Next and settlement steps, and it also skips restoring
@@ -461,21 +458,21 @@ public class MissionMainPanel : BaseUIPanel
         // These branches are exclusive, and the rate-us branch comes first. At 60% or more with no
         // prompt shown yet, the rate-us panel opens instead of the Next button, and the button
         // waits for a later add. The 80% branch is only reached below 60%, so it never fires.
-        if (num >= 0.3 && num < 1 && showRateUsNum == 0 && needShowRateUS)
+        if (progress >= 0.3 && progress < 1 && showRateUsNum == 0 && needShowRateUS)
         {
             showRateUsNum++;
             UIManager.Ins.Open(PanelName.RateUsPanel);
         }
-        else if (num >= 0.6 && num < 1)
+        else if (progress >= 0.6 && progress < 1)
         {
             m_btnNext.gameObject.SetActive(true);
         }
-        else if (num >= 0.8 && num < 1 && showRateUsNum < 2 && needShowRateUS)
+        else if (progress >= 0.8 && progress < 1 && showRateUsNum < 2 && needShowRateUS)
         {
             showRateUsNum++;
             UIManager.Ins.Open(PanelName.RateUsPanel);
         }
-        else if (num == 1 && !UIManager.Ins.IsPanelOpen(PanelName.SettlementPanel))
+        else if (progress == 1 && !UIManager.Ins.IsPanelOpen(PanelName.SettlementPanel))
         {
             UIManager.Ins.Open(PanelName.SettlementPanel, nowHappinessValue);
         }
@@ -485,8 +482,8 @@ public class MissionMainPanel : BaseUIPanel
 
     void AddHappinessValue(int add, GameObject worldobj)
     {
-        Vector2 tmpPos = GameMainManager.Ins.mSceneMainCamera.WorldToScreenPoint(worldobj.transform.position);
-        AddHappinessValue(add, tmpPos);
+        Vector2 screenPos = GameMainManager.Ins.mSceneMainCamera.WorldToScreenPoint(worldobj.transform.position);
+        AddHappinessValue(add, screenPos);
     }
     void AddHappinessValue(int add, Vector2 anchorPos)
     {
@@ -504,14 +501,14 @@ public class MissionMainPanel : BaseUIPanel
         particleFX.SetActive(true);
         RectTransform starRect = particleFX.GetComponent<RectTransform>();
         starRect.anchoredPosition = anchorPos;
-        Vector2 tmp = starRect.anchoredPosition;
+        Vector2 scaledPos = starRect.anchoredPosition;
         // The anchored position is scaled by UIClickEffectManager.rate on each axis before the
         // path is built, so the start point matches the canvas scaling.
-        tmp.x = tmp.x * UIClickEffectManager.Ins.rate.x;
-        tmp.y = tmp.y * UIClickEffectManager.Ins.rate.y;
-        starRect.anchoredPosition = tmp;
-        Vector2 startPos = (Vector2)starRect.localPosition;
-        Vector2 finalPos = (Vector2)starFinalPosRect.localPosition;
+        scaledPos.x = scaledPos.x * UIClickEffectManager.Ins.rate.x;
+        scaledPos.y = scaledPos.y * UIClickEffectManager.Ins.rate.y;
+        starRect.anchoredPosition = scaledPos;
+        Vector2 startPos = starRect.localPosition;
+        Vector2 finalPos = starFinalPosRect.localPosition;
         Vector2 middlePos = Vector2.zero;
         // The middle point of the path lies inside the box between start and end. One axis is
         // pulled 10–30% of the way from the bar toward the start, the other 70–90%. For example,
@@ -519,8 +516,7 @@ public class MissionMainPanel : BaseUIPanel
         // bows to one side or the other.
         float xSlice = startPos.x - finalPos.x;
         float ySlice = startPos.y - finalPos.y;
-        int random = UnityEngine.Random.Range(0, 2);
-        if (random == 0)
+        if (UnityEngine.Random.Range(0, 2) == 0)
         {
             middlePos.x = UnityEngine.Random.Range(0.1f, 0.3f) * xSlice + finalPos.x;
             middlePos.y = UnityEngine.Random.Range(0.7f, 0.9f) * ySlice + finalPos.y;
@@ -531,14 +527,14 @@ public class MissionMainPanel : BaseUIPanel
             middlePos.y = UnityEngine.Random.Range(0.1f, 0.3f) * ySlice + finalPos.y;
         }
         Vector3[] path = new Vector3[] { startPos, middlePos, finalPos };
-        Debug.Log("startPos" + (Vector2)startPos);
-        Debug.Log("middlePos" + (Vector2)middlePos);
-        Debug.Log("finalPos" + (Vector2)finalPos);
+        Debug.Log("startPos" + startPos);
+        Debug.Log("middlePos" + middlePos);
+        Debug.Log("finalPos" + finalPos);
         // The Catmull-Rom path takes one second over three points. The happiness value is only
         // added when it finishes, so the slider and text lag the star.
-        Tweener xtween = starRect.DOLocalPath(path, 1, PathType.CatmullRom, PathMode.Full3D);
+        Tweener pathTween = starRect.DOLocalPath(path, 1, PathType.CatmullRom, PathMode.Full3D);
         AudioManager.Ins.PlaySound(AudioName.starFlow1);
-        xtween.onComplete = () =>
+        pathTween.onComplete = () =>
         {
             GameObject lightFx = GameObject.Instantiate(starParticleFX, starFinalPosRect.transform);
             lightFx.gameObject.SetActive(true);
@@ -553,9 +549,9 @@ public class MissionMainPanel : BaseUIPanel
             textFX.transform.DOLocalMoveY(textFX.transform.localPosition.y + 15, 0.5f);
             Text text = textFX.GetComponent<Text>();
             text.text = "+" + add;
-            var ttween = text.DOFade(0.3f, 0.5f);
-            ttween.SetEase(Ease.Linear);
-            ttween.onComplete = () =>
+            var fadeTween = text.DOFade(0.3f, 0.5f);
+            fadeTween.SetEase(Ease.Linear);
+            fadeTween.onComplete = () =>
             {
                 Destroy(textFX);
             };
@@ -574,10 +570,10 @@ public class MissionMainPanel : BaseUIPanel
     /// </summary>
     void RefershToogle()
     {
-        float num = m_sliderProgress.value;
-        m_toggle_star1.isOn = num >= 0.6f;
-        m_toggle_star2.isOn = num >= 0.8f;
-        m_toggle_star3.isOn = num >= 1;
+        float progress = m_sliderProgress.value;
+        m_toggle_star1.isOn = progress >= 0.6f;
+        m_toggle_star2.isOn = progress >= 0.8f;
+        m_toggle_star3.isOn = progress >= 1;
     }
     /// <summary>
     /// 触发任务（无动作）
@@ -664,8 +660,7 @@ public class MissionMainPanel : BaseUIPanel
         GameObject clone = GameObject.Instantiate(needFly, animRoot);
         clone.transform.position = needFly.transform.position;
         var title = clone.transform.Find("Title");
-        var lanText = title.GetComponent<LanguageText>();
-        GameObject.Destroy(lanText);
+        GameObject.Destroy(title.GetComponent<LanguageText>());
         title.GetComponent<Text>().text = titletext.text;
         yield return new WaitForSeconds(0.3f);
         float time = 0.4f;
@@ -693,14 +688,14 @@ public class MissionMainPanel : BaseUIPanel
     void ShowTaskBtnInRoot(TaskData.Param taskData)
     {
         int id = taskData.id;
-        var tmpbtn = m_btnTaskMain;
+        var taskBtn = m_btnTaskMain;
         if (taskData.type == (int)TaskType.Transmit)
         {
             var branch = GameObject.Instantiate(m_btnTaskBranch, taskBTnRoot);
             branch.name = id.ToString();
             branch.gameObject.SetActive(true);
             branch.transform.SetSiblingIndex(1);
-            tmpbtn = branch;
+            taskBtn = branch;
             UIEventListener.Get(branch).onClick += OnTaskBtnClick;
         }
         else if (taskData.type == (int)TaskType.Dialog)
@@ -711,19 +706,19 @@ public class MissionMainPanel : BaseUIPanel
         }
         else if (taskData.type == (int)TaskType.RecordAppear)
         {
-            tmpbtn = m_btnTaskThief;
+            taskBtn = m_btnTaskThief;
             m_btnTaskThief.SetActive(true);
             m_btnTaskThief.name = id.ToString();
             m_btnTaskThief.transform.SetAsLastSibling();
         }
         // Keys are button names. For the shared buttons, the name is the current task id.
-        if (!taskBtnNewDic.ContainsKey(tmpbtn.name))
+        if (!taskBtnNewDic.ContainsKey(taskBtn.name))
         {
-            taskBtnNewDic.Add(tmpbtn.name, true);
+            taskBtnNewDic.Add(taskBtn.name, true);
         }
         if (!taskTipObjDic.ContainsKey(id))
         {
-            taskTipObjDic.Add(id, tmpbtn);
+            taskTipObjDic.Add(id, taskBtn);
         }
 
     }
