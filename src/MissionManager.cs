@@ -79,8 +79,7 @@ public class MissionManager : MSingleton<MissionManager> {
     IEnumerator StartLoading()
     {
         // The mission id is used directly as an index into the first sheet of MissionData.
-        var info =  mMissionData.sheets[0].list[nowMission];
-        nowMissionData = info;
+        nowMissionData = mMissionData.sheets[0].list[nowMission];
         MSingleton<UIManager>.Ins.Open(PanelName.LoadingPanel);
 
         //播放BGM
@@ -136,8 +135,7 @@ public class MissionManager : MSingleton<MissionManager> {
         {
             HideMission();
             // Fixed start position and zoom for mission 1 when the player is not a newbie.
-            var p = new Vector3(-1340, 218, -100);
-            MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform.position = p;
+            MSingleton<GameMainManager>.Ins.mSceneMainCamera.transform.position = new Vector3(-1340, 218, -100);
             MSingleton<GameMainManager>.Ins.mSceneMainCamera.orthographicSize = 450;
 
 
