@@ -186,8 +186,8 @@ public class RecordPanel : BaseUIPanel
     {
         item.gameObject.SetActive(true);
         RecordItem rItem = (RecordItem)data;
-        Text m_TextNum = item.transform.Find("click/Text").GetComponent<Text>();
-        m_TextNum.text = LanguageManger.Ins.GetText(rItem.info.languageID);
+        Text rowText = item.transform.Find("click/Text").GetComponent<Text>();
+        rowText.text = LanguageManger.Ins.GetText(rItem.info.languageID);
 
         item.gameObject.name = rItem.info.index.ToString();
         Button btn = item.transform.Find("click").GetComponent<Button>();
@@ -211,13 +211,13 @@ public class RecordPanel : BaseUIPanel
             imgIcon.gameObject.SetActive(false);
             // Untagged text is RGB 66,80,210 and tagged text 161,49,11, each divided by 255 for
             // Unity's 0 to 1 range.
-            m_TextNum.color = new Color(66f / 255f, 80f / 255f, 210f / 255f);
+            rowText.color = new Color(66f / 255f, 80f / 255f, 210f / 255f);
         }
         else
         {
             imgBg.sprite = taged;
              imgIcon.gameObject.SetActive(true);
-            m_TextNum.color = new Color(161f/ 255, 49f/ 255, 11f/ 255);
+            rowText.color = new Color(161f/ 255, 49f/ 255, 11f/ 255);
         }
     }
 
@@ -282,11 +282,11 @@ public class RecordPanel : BaseUIPanel
             newCtrl.mSpineSkeleton.transform.localScale = scaleVec;
             newCtrl.mSpineSkeleton.AnimationState.SetAnimation(0, "idle", true);
         }
-        long baseTimeKey;
+        long timeStamp;
         // Time is stored as a number in text; if it will not parse, the previous time text stays.
-        if (long.TryParse(rItem.info.time, out baseTimeKey))
+        if (long.TryParse(rItem.info.time, out timeStamp))
         {
-            m_textTime.text = TimeUtil.GetTimeFormat(baseTimeKey, "{1:D2}/{2:D2} {3}:{4}");
+            m_textTime.text = TimeUtil.GetTimeFormat(timeStamp, "{1:D2}/{2:D2} {3}:{4}");
         }
     }
 }
