@@ -117,9 +117,9 @@ public class SkinManage : MSingleton<SkinManage>
                 string canchange = canChangeSlots[i];
                 // Each entry must look like name[1_2_3]; "hair[0_3]" gives slot "hair" with
                 // choices "0" and "3". With no '[' IndexOf returns -1 and Substring throws.
-                int ixx = canchange.IndexOf('[');
-                string indexStr = canchange.Substring(ixx);
-                canChangeSlots[i] = canchange.Remove(ixx);
+                int bracketIndex = canchange.IndexOf('[');
+                string indexStr = canchange.Substring(bracketIndex);
+                canChangeSlots[i] = canchange.Remove(bracketIndex);
 
                 indexStr = indexStr.Replace("[", string.Empty);
                 indexStr = indexStr.Replace("]", string.Empty);
@@ -213,8 +213,7 @@ public class SkinManage : MSingleton<SkinManage>
             List<string> numList = nums[i];
             if (numList.Contains("0"))
             {
-                int rData = Random.Range(0, 2);
-                if (rData >= 1)
+                if (Random.Range(0, 2) >= 1)
                 {
                     slotPair.region = slotPair.slot + string.Format("_{0:D3}", 0);
                     slotRegion.Add(slotPair);
