@@ -67,12 +67,12 @@ public class StoryManager : MSingleton<StoryManager>
     }
 
     // 开始或者结束 小偷偷懒游戏
-    public void StartOrPauseThief(bool b)
+    public void StartOrPauseThief(bool start)
     {
         if (thiefGame == null)
             return;
 
-        if (b)
+        if (start)
             thiefGame.StartGame();
         else
             thiefGame.PauseGame();
@@ -95,18 +95,18 @@ public class StoryManager : MSingleton<StoryManager>
     {
         // Passing true also collects icons on inactive objects, which are hidden here until a
         // story shows them.
-        TaskIconControl[] list = parent.GetComponentsInChildren<TaskIconControl>(true);
-        for (int i = 0, max = list.Length; i < max; i++)
+        TaskIconControl[] icons = parent.GetComponentsInChildren<TaskIconControl>(true);
+        for (int i = 0, max = icons.Length; i < max; i++)
         {
             // A duplicate ID stops the scan of this parent, so later icons under it are never
             // registered.
-            if (taskIconDic.ContainsKey(list[i].littleGameID))
+            if (taskIconDic.ContainsKey(icons[i].littleGameID))
             {
-                Debug.LogError(parent.name + " 有重复ID的挑战任务图标  littleGameID：" + list[i].littleGameID);
+                Debug.LogError(parent.name + " 有重复ID的挑战任务图标  littleGameID：" + icons[i].littleGameID);
                 return;
             }
-            list[i].gameObject.SetActive(false);
-            taskIconDic.Add(list[i].littleGameID, list[i].gameObject);
+            icons[i].gameObject.SetActive(false);
+            taskIconDic.Add(icons[i].littleGameID, icons[i].gameObject);
         }
     }
 
