@@ -44,17 +44,17 @@ public class TaskDataManaer : MSingleton<TaskDataManaer>
         records = new List<RecordItem>();
         recordsForJson = new List<RecordItemToJson>();
 
-        EventDispatcher.Add<RecordItem>(Events.GameEvent.AddThoughtRecord, (v) =>
+        EventDispatcher.Add<RecordItem>(Events.GameEvent.AddThoughtRecord, (record) =>
         {
             // A record is keyed by character id plus language id, so a repeat add is ignored but
             // the UI refresh event still fires.
-            if (!CheckContainRecord(v.info.charactID,v.info.languageID))
+            if (!CheckContainRecord(record.info.charactID,record.info.languageID))
             {
                 // Index is the position in records at the moment of adding, so the first record
                 // gets 0, the second 1, and so on.
-                v.info.index = records.Count;
-                records.Add(v);
-                recordsForJson.Add(v.info);
+                record.info.index = records.Count;
+                records.Add(record);
+                recordsForJson.Add(record.info);
             }
             EventDispatcher.Trigger(Events.UIEvent.UpdateRecords);
 
@@ -143,9 +143,7 @@ public class TaskDataManaer : MSingleton<TaskDataManaer>
                     // -1 marks a task with no first tip.
                     if (param.FirstTipLanID != -1 && !taskTipLanDic.ContainsKey(param.id.ToString()))
                     {
-                        string s = param.id.ToString();
-                        int v = param.FirstTipLanID;
-                        taskTipLanDic.Add(s, v);
+                        taskTipLanDic.Add(param.id.ToString(), param.FirstTipLanID);
                     }
                 }
             }
@@ -442,8 +440,7 @@ public class TaskDataManaer : MSingleton<TaskDataManaer>
         if (taskTipLanDic.ContainsKey(key))
         {
             int lanId = taskTipLanDic[key];
-            string text = LanguageManger.Ins.GetText(lanId);
-            return text;
+            return LanguageManger.Ins.GetText(lanId);
         }
         // A task with no tip entry gives an empty string instead of throwing.
         return string.Empty;
@@ -596,16 +593,15 @@ public class V3PosInfo
     public string y;
     public string z;
 
-    public void UpdatePos(Vector3 v3)
+    public void UpdatePos(Vector3 pos)
     {
-        x = v3.x.ToString();
-        y = v3.y.ToString();
-        z = v3.z.ToString();
+        x = pos.x.ToString();
+        y = pos.y.ToString();
+        z = pos.z.ToString();
     }
 
     public Vector3 GetV3Pos()
     {
-        Vector3 v3 = new Vector3(float.Parse(x), float.Parse(y), float.Parse(z));
-        return v3;
+        return new Vector3(float.Parse(x), float.Parse(y), float.Parse(z));
     }
 }
