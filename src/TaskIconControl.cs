@@ -85,16 +85,16 @@ public class TaskIconControl : MonoBehaviour
 
         //进入小游戏
 
-        var list = MSingleton<StoryManager>.Ins.AnalysisSceneStoryData(storyData.arrys);
+        var items = MSingleton<StoryManager>.Ins.AnalysisSceneStoryData(storyData.arrys);
 
         // Launches only when the current step's story data parses to exactly one entry of type
         // "showtaskicon"; otherwise confirming does nothing.
-        if (list.Count != 1)
+        if (items.Count != 1)
         {
             return;
         }
 
-        if (!list[0].type.Equals("showtaskicon"))
+        if (!items[0].type.Equals("showtaskicon"))
         {
             return;
         }
