@@ -21,18 +21,18 @@ public class UIStoryManager : MSingleton<UIStoryManager>
     /// </summary>
     public List<UIStoryData.Param> AddOutPut(int output, bool useTween = false)
     {
-        List<UIStoryData.Param> list;
-        if (!outPutDic.TryGetValue(output, out list))
+        List<UIStoryData.Param> rows;
+        if (!outPutDic.TryGetValue(output, out rows))
         {
-            list = MSingleton<MissionManager>.Ins.mUIStoryData.param.FindAll(p => p.need == output);
-            outPutDic.Add(output, list);
+            rows = MSingleton<MissionManager>.Ins.mUIStoryData.param.FindAll(p => p.need == output);
+            outPutDic.Add(output, rows);
         }
-        if (list.Count == 0 || waiting.Exists(w => w.rows == list))
-            return list;
-        if (list == showing && MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
-            return list;
-        waiting.Add((list, useTween));
-        return list;
+        if (rows.Count == 0 || waiting.Exists(w => w.rows == rows))
+            return rows;
+        if (rows == showing && MSingleton<UIManager>.Ins.IsPanelOpen(PanelName.UIStoryPanel))
+            return rows;
+        waiting.Add((rows, useTween));
+        return rows;
     }
 
     void Update()
