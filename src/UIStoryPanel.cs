@@ -45,7 +45,7 @@ public class UIStoryPanel : BaseUIPanel
     /// Countdown that Update lowers after a skipped typing effect; clicks come back when it reaches
     /// 0.
     /// </summary>
-    private float tempTimeData = 0.6f;
+    private float clickCountdown = 0.6f;
     /// <summary>
     /// 只显示文字 无其他特殊情况
     /// </summary>
@@ -120,8 +120,7 @@ public class UIStoryPanel : BaseUIPanel
         {
             // Throws when nowStorys is null or nowStep is past the end of the list.
             UIStoryData.Param nowData = nowStorys[nowStep];
-            int langID = nowData.lanId;
-            showStr = LanguageManger.Ins.GetText(langID);
+            showStr = LanguageManger.Ins.GetText(nowData.lanId);
             dirction = nowData.direction;
             headID = nowData.charactId;
         }
@@ -148,8 +147,8 @@ public class UIStoryPanel : BaseUIPanel
             m_textMsg.text = string.Empty;
             inTextAnim = true;
             // Duration grows with the text length, so every line types at the same speed.
-            float logTime = showStr.Length / (float)textSpeed;
-            nowTextTween = m_textMsg.DOText(showStr, logTime);
+            float typingTime = showStr.Length / (float)textSpeed;
+            nowTextTween = m_textMsg.DOText(showStr, typingTime);
             nowTextTween.onComplete = () => { inTextAnim = false; };
             nowTextTween.SetEase(Ease.Linear);
         }
@@ -210,11 +209,11 @@ public class UIStoryPanel : BaseUIPanel
         }
         if (parm.taskId != 0)
         {
-            TaskData.Param one = MissionManager.Ins.mTaskData.param.Find(obj => (obj.id == parm.taskId));
-            if (one != null)
+            TaskData.Param taskData = MissionManager.Ins.mTaskData.param.Find(obj => (obj.id == parm.taskId));
+            if (taskData != null)
             {
                 // Only task types 1 and 2 update the tip text.
-                if (one.type == (int)TaskType.Dialog || one.type == (int)TaskType.Transmit)
+                if (taskData.type == (int)TaskType.Dialog || taskData.type == (int)TaskType.Transmit)
                 {
                     TaskDataManaer.Ins.UpdateTipLan(parm.taskId, parm.lanId);
                 }
@@ -249,7 +248,7 @@ public class UIStoryPanel : BaseUIPanel
                 nowTextTween.Complete();
                 nowTextTween.Kill(true);
                 canClickNext = false;
-                tempTimeData = clickIntervel;
+                clickCountdown = clickIntervel;
             }
             else
             {
@@ -275,8 +274,8 @@ public class UIStoryPanel : BaseUIPanel
             // after a skip.
             if(useTween)
             {
-                tempTimeData -= Time.deltaTime;
-                if(tempTimeData <=0)
+                clickCountdown -= Time.deltaTime;
+                if(clickCountdown <=0)
                 {
                     canClickNext = true;
                 }
