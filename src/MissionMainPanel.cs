@@ -447,9 +447,9 @@ public class MissionMainPanel : BaseUIPanel
         float progress = nowHappinessValue / 100.0f;
         // The toggles are refreshed only after the 0.7 s slider tween, because RefershToogle reads
         // the slider's current value and not the target.
-        var tw = m_sliderProgress.DOValue(progress, 0.7f);
-        tw.onComplete = RefershToogle;
-        tw.SetEase(Ease.Linear);
+        var sliderTween = m_sliderProgress.DOValue(progress, 0.7f);
+        sliderTween.onComplete = RefershToogle;
+        sliderTween.SetEase(Ease.Linear);
         // Mission 0 skips the rate-us, Next and settlement steps, and it also skips restoring
         // touch below.
         if (MissionManager.Ins.NowMissionID == 0)
