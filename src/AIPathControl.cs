@@ -157,14 +157,14 @@ public class AIPathControl : AILerp
             SetWalkAnim(false);
             return;
         }
-        int v = version;
+        int versionAtArrival = version;
         int reached = index;
         int next = index + dir;
         bool end = next < 0 || next >= nodes.Count;
         if (NodeReached != null)
             NodeReached(reached, nodes[reached], end);
         // A handler may have started another walk (or turned this one round).
-        if (v != version)
+        if (versionAtArrival != version)
             return;
         if (!end)
             GoTo(next);
