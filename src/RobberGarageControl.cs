@@ -23,13 +23,11 @@ public class RobberGarageControl : MonoBehaviour
         int step = MSingleton<StoryManager>.Ins.GetCurTaskStep(2);
         if (step < 2014)
         {
-            string text1 = MSingleton<LanguageManger>.Ins.GetText(146);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, text1, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(146), false, true);
         }
         else if(step == 2014)
         {
-            string text2 = MSingleton<LanguageManger>.Ins.GetText(199);
-            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, text2, false, true);
+            MSingleton<UIManager>.Ins.Open(PanelName.UIStoryPanel, MSingleton<LanguageManger>.Ins.GetText(199), false, true);
             MSingleton<StoryManager>.Ins.UpdateTask(2, 2015);
         }
     }
