@@ -8,7 +8,7 @@ public class CatPathControl : AnimalPathControl
 {
 
     private CatControl catControl;
-    private bool isSeeMosue;
+    private bool isSeeMouse;
     
     protected override void Awake()
     {
@@ -39,15 +39,14 @@ public class CatPathControl : AnimalPathControl
     public override void OnTargetReachedOver()
     {
         base.OnTargetReachedOver();
-        if (isSeeMosue)
+        if (isSeeMouse)
         {
             MSingleton<ScenesManager>.Ins.bBottom.transform.Find("Tiggers/CatVsMouseTigger").gameObject.GetComponent<CatVSMouseControl>().StartFight();
             gameObject.SetActive(false);
         }
         else
         {
-            int random = UnityEngine.Random.Range(0, 50);
-            if (random < 25)
+            if (UnityEngine.Random.Range(0, 50) < 25)
             {
                 SetAnim(CatAnim.idle.ToString());
             }
@@ -67,7 +66,7 @@ public class CatPathControl : AnimalPathControl
         defaultPath = false;
         targetObj.transform.position = catControl.mouseTarget.transform.position;
 
-        isSeeMosue = true;
+        isSeeMouse = true;
         speed = 0;
         ManualSetDirection(AnimalDirection.right_down);
         SetAnim(idleAnim);
@@ -93,7 +92,7 @@ public class CatPathControl : AnimalPathControl
     {
 		isManual = false;
         ResetMove();
-        isSeeMosue = false;
+        isSeeMouse = false;
 
         moveAnim = CatAnim.walk.ToString();
         defaultPath = true;
@@ -108,7 +107,7 @@ public class CatPathControl : AnimalPathControl
     {
         isManual = false;
         ResetBeforeMove();
-        isSeeMosue = false;
+        isSeeMouse = false;
         
         moveAnim = CatAnim.walk.ToString();
         defaultPath = true;
