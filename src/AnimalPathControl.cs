@@ -274,15 +274,15 @@ public class AnimalPathControl : AILerp
 
                 // Sign is set from the absolute value, so the authored magnitude is kept; for
                 // example, -1.2 becomes 1.2.
-                RectTransform titleCot = animObjA.GetComponent<RectTransform>();
-                Vector3 targetScale = titleCot.localScale;
+                RectTransform viewRect = animObjA.GetComponent<RectTransform>();
+                Vector3 targetScale = viewRect.localScale;
                 float scale = targetScale.x;
                 if (targetScale.x < 0)
                 {
                     scale = targetScale.x * -1;
                 }
 
-                titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+                viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
             }
             else if (curPos.y < tarPos.y)
             {
@@ -293,14 +293,14 @@ public class AnimalPathControl : AILerp
                 animObjA.SetActive(false);
                 animObjB.SetActive(true);
 
-                RectTransform titleCot = animObjB.GetComponent<RectTransform>();
-                Vector3 targetScale = titleCot.localScale;
+                RectTransform viewRect = animObjB.GetComponent<RectTransform>();
+                Vector3 targetScale = viewRect.localScale;
                 float scale = targetScale.x;
                 if (targetScale.x > 0)
                 {
                     scale = targetScale.x * -1;
                 }
-                titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+                viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
             }
         }
         else if (curPos.x < tarPos.x)
@@ -313,14 +313,14 @@ public class AnimalPathControl : AILerp
                 direction = AnimalDirection.right_down;
                 animObjA.SetActive(true);
                 animObjB.SetActive(false); 
-                RectTransform titleCot = animObjA.GetComponent<RectTransform>();
-                Vector3 targetScale = titleCot.localScale;
+                RectTransform viewRect = animObjA.GetComponent<RectTransform>();
+                Vector3 targetScale = viewRect.localScale;
                 float scale = targetScale.x;
                 if (targetScale.x > 0)
                 {
                     scale = targetScale.x * -1;
                 }
-                titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+                viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
             }
             else if (curPos.y < tarPos.y)
             {
@@ -330,14 +330,14 @@ public class AnimalPathControl : AILerp
                 direction = AnimalDirection.right_up;
                 animObjB.SetActive(true);
                 animObjA.SetActive(false);
-                RectTransform titleCot = animObjB.GetComponent<RectTransform>();
-                Vector3 targetScale = titleCot.localScale;
+                RectTransform viewRect = animObjB.GetComponent<RectTransform>();
+                Vector3 targetScale = viewRect.localScale;
                 float scale = targetScale.x;
                 if (targetScale.x < 0)
                 {
                     scale = targetScale.x * -1;
                 }
-                titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+                viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
             }
         }
 
@@ -362,14 +362,14 @@ public class AnimalPathControl : AILerp
             animObjA.SetActive(false);
             animObjB.SetActive(true);
 
-            RectTransform titleCot = animObjB.GetComponent<RectTransform>();
-            Vector3 targetScale = titleCot.localScale;
+            RectTransform viewRect = animObjB.GetComponent<RectTransform>();
+            Vector3 targetScale = viewRect.localScale;
             float scale = targetScale.x;
             if (targetScale.x > 0)
             {
                 scale = targetScale.x * -1;
             }
-            titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+            viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
         }
         else if (dir == AnimalDirection.left_down)
         {
@@ -377,43 +377,43 @@ public class AnimalPathControl : AILerp
             animObjA.SetActive(true);
             animObjB.SetActive(false);
 
-            RectTransform titleCot = animObjA.GetComponent<RectTransform>();
-            Vector3 targetScale = titleCot.localScale;
+            RectTransform viewRect = animObjA.GetComponent<RectTransform>();
+            Vector3 targetScale = viewRect.localScale;
             float scale = targetScale.x;
             if (targetScale.x < 0)
             {
                 scale = targetScale.x * -1;
             }
 
-            titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+            viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
         }
         else if (dir == AnimalDirection.right_up)
         {
             direction = dir;
             animObjB.SetActive(true);
             animObjA.SetActive(false);
-            RectTransform titleCot = animObjB.GetComponent<RectTransform>();
-            Vector3 targetScale = titleCot.localScale;
+            RectTransform viewRect = animObjB.GetComponent<RectTransform>();
+            Vector3 targetScale = viewRect.localScale;
             float scale = targetScale.x;
             if (targetScale.x < 0)
             {
                 scale = targetScale.x * -1;
             }
-            titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+            viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
         }
         else if (dir == AnimalDirection.right_down)
         {
             direction = dir;
             animObjA.SetActive(true);
             animObjB.SetActive(false);
-            RectTransform titleCot = animObjA.GetComponent<RectTransform>();
-            Vector3 targetScale = titleCot.localScale;
+            RectTransform viewRect = animObjA.GetComponent<RectTransform>();
+            Vector3 targetScale = viewRect.localScale;
             float scale = targetScale.x;
             if (targetScale.x > 0)
             {
                 scale = targetScale.x * -1;
             }
-            titleCot.localScale = new Vector3(scale, targetScale.y, targetScale.z);
+            viewRect.localScale = new Vector3(scale, targetScale.y, targetScale.z);
         }
     }
 }
