@@ -35,8 +35,8 @@ public class BaseManholeCoverControl : MonoBehaviour
     {
         // Unless a Turtle sits under the cover, reactivation replays the idle pose that matches
         // isOpen.
-        Transform gai = transform.Find("ManholeCover/jinggai/Turtle");
-        if (gai != null)
+        Transform turtle = transform.Find("ManholeCover/jinggai/Turtle");
+        if (turtle != null)
         {
             return;
         }
@@ -65,8 +65,8 @@ public class BaseManholeCoverControl : MonoBehaviour
         if (gameObject.name.Equals("XiaShuiDaoTurtle"))
         {
             // Clicks do nothing while the turtle is there.
-            Transform gai1 = transform.Find("ManholeCover/jinggai/Turtle");
-            if (gai1 != null)
+            Transform turtle = transform.Find("ManholeCover/jinggai/Turtle");
+            if (turtle != null)
             {
                 return;
             }
@@ -157,7 +157,7 @@ public class BaseManholeCoverControl : MonoBehaviour
         // CatVsMouseTigger has started.
         if (isOpen && gameObject.name.Equals("XiaShuiDaoMouse"))
         {
-            CatVSMouseControl mouse = MSingleton<ScenesManager>.Ins.bBottom.transform.Find("Tiggers/CatVsMouseTigger")
+            CatVSMouseControl catVsMouse = MSingleton<ScenesManager>.Ins.bBottom.transform.Find("Tiggers/CatVsMouseTigger")
                 .GetComponent<CatVSMouseControl>();
             //说明结束了
             if (MSingleton<StoryManager>.Ins.finishTaskDic.ContainsKey(6))
@@ -166,17 +166,17 @@ public class BaseManholeCoverControl : MonoBehaviour
             }
 
             //说明触发了
-            if (mouse.isStart)
+            if (catVsMouse.isStart)
             {
                 return;
             }
 
             // Set before spawning so a second click can't spawn another mouse.
-            mouse.isStart = true;
+            catVsMouse.isStart = true;
             MSingleton<AudioManager>.Ins.PlaySound(AudioName.mouseVoice);
-            GameObject m = MSingleton<ResourceManager>.Ins.LoadAndCreatGameObj(ResType.AI, "FightMouse");
-            m.transform.SetParent(MSingleton<ScenesManager>.Ins.pCenter.transform);
-            m.SetActive(true);
+            GameObject fightMouse = MSingleton<ResourceManager>.Ins.LoadAndCreatGameObj(ResType.AI, "FightMouse");
+            fightMouse.transform.SetParent(MSingleton<ScenesManager>.Ins.pCenter.transform);
+            fightMouse.SetActive(true);
         }
     }
 
