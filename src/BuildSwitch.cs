@@ -25,14 +25,12 @@ public class BuildSwitch : MonoBehaviour
         }
         
         // Range(0, 100) gives 0..99, so < 50 starts the lid open half the time.
-        int ran = UnityEngine.Random.Range(0, 100);
-        if (ran < 50) {
+        if (UnityEngine.Random.Range(0, 100) < 50) {
             animator.Play("idle_open");
             if (housefly != null && cockroach!=null) {
                 // Range(1, 100) gives 1..99, so the fly shows for 49 of 99 values and the
                 // cockroach otherwise. An open start with both present always shows one of them.
-                int ran1 = UnityEngine.Random.Range(1, 100);
-                if (ran1 < 50) {
+                if (UnityEngine.Random.Range(1, 100) < 50) {
                     cockroach.gameObject.SetActive(false);
                     housefly.gameObject.SetActive(true);
                 }
@@ -74,11 +72,11 @@ public class BuildSwitch : MonoBehaviour
             if (housefly != null && cockroach != null) {
                 // On opening: 1..24 shows the fly (24/99), 25..49 the playing cockroach (25/99),
                 // and the rest nothing (50/99).
-                int ran1 = UnityEngine.Random.Range(1, 100);
-                if (ran1 < 25) {
+                int roll = UnityEngine.Random.Range(1, 100);
+                if (roll < 25) {
                     cockroach.gameObject.SetActive(false);
                     housefly.gameObject.SetActive(true);
-                } else if (ran1 >= 25 && ran1 < 50) {
+                } else if (roll >= 25 && roll < 50) {
                     cockroach.gameObject.SetActive(true);
                     housefly.gameObject.SetActive(false);
                     cockroachAnim.Play("zhanglang_play");
