@@ -36,13 +36,13 @@ public class CashmachineControl : MonoBehaviour
     void OnClick(GameObject obj)
     {
         // A missing task 9 counts as 0. From stage 902 on, clicks are ignored.
-        int taskID = 0;
+        int taskStep = 0;
         if (MSingleton<StoryManager>.Ins.taskDic.ContainsKey(9))
         {
-            taskID = MSingleton<StoryManager>.Ins.taskDic[9];
+            taskStep = MSingleton<StoryManager>.Ins.taskDic[9];
         }
 
-        if (taskID >= 902)
+        if (taskStep >= 902)
         {
             return;
         }
