@@ -72,19 +72,19 @@ public class FightEffectBase : MonoBehaviour
     /// The object must have a RectTransform; zero anchored position and rotation make it sit
     /// exactly on the root.
     /// </summary>
-    void SetParent(GameObject a,Transform trans)
+    void SetParent(GameObject fighter,Transform trans)
     {
-        a.transform.SetParent(trans);
-        RectTransform rectTrans = a.GetComponent<RectTransform>();
+        fighter.transform.SetParent(trans);
+        RectTransform rectTrans = fighter.GetComponent<RectTransform>();
         rectTrans.anchoredPosition = Vector2.zero;
         rectTrans.localEulerAngles = Vector3.zero;
     }
     /// <summary>
     /// Loops "att" on track 0 of the first SkeletonGraphic found under the object.
     /// </summary>
-    void PlayFightAnim(GameObject a)
+    void PlayFightAnim(GameObject fighter)
     {
-        SkeletonGraphic skletonGraphicA = a.GetComponentInChildren<SkeletonGraphic>();
-        skletonGraphicA.AnimationState.SetAnimation(0, "att", true);
+        SkeletonGraphic skeletonGraphic = fighter.GetComponentInChildren<SkeletonGraphic>();
+        skeletonGraphic.AnimationState.SetAnimation(0, "att", true);
     }
 }
