@@ -56,12 +56,12 @@ public class HotDogStallControl : MonoBehaviour
             begger = MSingleton<ScenesManager>.Ins.aiDic[80];
         }
 
-        List<GameObject> moveNodeNameList = new List<GameObject>();
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall7").gameObject);
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
+        List<GameObject> moveNodeList = new List<GameObject>();
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall7").gameObject);
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
 
         begger.GetComponent<AIPathData>().reciprocat = false;
-        begger.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeNameList);
+        begger.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeList);
     }
 
     public void BeggerPickHotDog()
@@ -96,11 +96,11 @@ public class HotDogStallControl : MonoBehaviour
         {
             hotDogBoss = MSingleton<ScenesManager>.Ins.aiDic[82];
         }
-        MSingleton<AIChatManager>.Ins.ShowChat(hotDogBoss, 1, 108, 0, 0);
-        List<GameObject> moveNodeNameList = new List<GameObject>();
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
-        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeNameList);
+        MSingleton<AIChatManager>.Ins.ShowChat(hotDogBoss, AIChatType.Text, 108, 0, 0);
+        List<GameObject> moveNodeList = new List<GameObject>();
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
+        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeList);
 
     }
 
@@ -111,10 +111,10 @@ public class HotDogStallControl : MonoBehaviour
         {
             hotDogBoss = MSingleton<ScenesManager>.Ins.aiDic[82];
         }
-        List<GameObject> moveNodeNameList = new List<GameObject>();
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall5").gameObject);
-        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeNameList);
+        List<GameObject> moveNodeList = new List<GameObject>();
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall5").gameObject);
+        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeList);
     }
 
     #endregion
@@ -170,10 +170,10 @@ public class HotDogStallControl : MonoBehaviour
         {
             hotDogBoss = MSingleton<ScenesManager>.Ins.aiDic[82];
         }
-        List<GameObject> moveNodeNameList = new List<GameObject>();
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall5").gameObject);
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
-        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeNameList);
+        List<GameObject> moveNodeList = new List<GameObject>();
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall5").gameObject);
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
+        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeList);
         // Four seconds later the coconut tree is restarted.
         Invoke("ResetBossPickCoconut", 4f);
     }
@@ -184,10 +184,10 @@ public class HotDogStallControl : MonoBehaviour
         {
             hotDogBoss = MSingleton<ScenesManager>.Ins.aiDic[82];
         }
-        List<GameObject> moveNodeNameList = new List<GameObject>();
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
-        moveNodeNameList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
-        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeNameList);
+        List<GameObject> moveNodeList = new List<GameObject>();
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall11").gameObject);
+        moveNodeList.Add(MSingleton<ScenesManager>.Ins.FindNode("StreetStall1").gameObject);
+        hotDogBoss.GetComponent<AIStoryControl>().ScenceStartMove(moveNodeList);
         // Three seconds later, if a coconut fell in the meantime, the coconut chain starts.
         Invoke("ResetHotDogBackStall", 3f);
         // Cleared here so the next tap can knock the hot dog down again.
