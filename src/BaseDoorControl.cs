@@ -156,7 +156,7 @@ public class BaseDoorControl : MonoBehaviour
                 .GetComponent<SchoolGameControl>();
         }
 
-        schoolGameControl.AddFindKid(2);
+        schoolGameControl.AddFindKid(SchoolGameControl.state_b);
     }
 
     //ai进到屋子

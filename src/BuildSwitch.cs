@@ -119,7 +119,7 @@ public class BuildSwitch : MonoBehaviour
                 .GetComponent<SchoolGameControl>();
         }
 
-        schoolGameControl.AddFindKid(1);
+        schoolGameControl.AddFindKid(SchoolGameControl.state_a);
     }
 
     void Reset()

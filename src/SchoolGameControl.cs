@@ -124,22 +124,22 @@ public class SchoolGameControl : MonoBehaviour
         bool lastKid = kidDic.Count == 3;
         yield return new WaitForSeconds(0.5f);
         MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIPathControl>().Stop();
-        MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[40], 2, 5);
-        if (state == 1)
+        MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[40], AIChatType.Phiz, 5);
+        if (state == state_a)
         {
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[99], 2, 5);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[99], AIChatType.Phiz, 5);
         }
-        else if (state == 2)
+        else if (state == state_b)
         {
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[100], 2, 5);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[100], AIChatType.Phiz, 5);
         }
-        else if (state == 3)
+        else if (state == state_c)
         {
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[103], 2, 5);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[103], AIChatType.Phiz, 5);
         }
         yield return new WaitForSeconds(2);
         MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[40]);
-        MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[40], 1, 224);
+        MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[40], AIChatType.Text, 224);
         yield return new WaitForSeconds(2);
         MSingleton<ScenesManager>.Ins.aiDic[40].GetComponent<AIPathControl>().SetDefaultSpeed();
         MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[40]);
@@ -147,22 +147,22 @@ public class SchoolGameControl : MonoBehaviour
 
         //停止说话 往家移动
         MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[40]);
-        if (state == 1)
+        if (state == state_a)
         {
             MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[99]);
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[99], 1, 174);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[99], AIChatType.Text, 174);
             MSingleton<ScenesManager>.Ins.aiDic[99].GetComponent<AIStoryControl>().ScenceMoveNode("KidSchoolGameA");
         }
-        else if (state == 2)
+        else if (state == state_b)
         {
             MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[100]);
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[100], 1, 175);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[100], AIChatType.Text, 175);
             MSingleton<ScenesManager>.Ins.aiDic[100].GetComponent<AIStoryControl>().ScenceMoveNode("KidSchoolGameB");
         }
-        else if (state == 3)
+        else if (state == state_c)
         {
             MSingleton<AIChatManager>.Ins.CloseChat(MSingleton<ScenesManager>.Ins.aiDic[103]);
-            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[103], 1, 176);
+            MSingleton<AIChatManager>.Ins.ShowChat(MSingleton<ScenesManager>.Ins.aiDic[103], AIChatType.Text, 176);
             MSingleton<ScenesManager>.Ins.aiDic[103].GetComponent<AIStoryControl>().ScenceMoveNode("KidSchoolGameC");
         }
 

@@ -115,7 +115,7 @@ public class TreeControl : TreeControlBase
             schoolGameControl = MSingleton<ScenesManager>.Ins.bBottom.transform.Find("School")
                 .GetComponent<SchoolGameControl>();
         }
-        schoolGameControl.AddFindKid(3);
+        schoolGameControl.AddFindKid(SchoolGameControl.state_c);
     }
 
     void StartMoveHotDogBoss()
