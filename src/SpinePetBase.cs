@@ -54,13 +54,13 @@ public class SpinePetBase : MonoBehaviour
 
         // Only the horizontal gap sets duration and facing. Example: x from 300 to 100 at mSpeed
         // 100 takes 2 seconds, and the gap is positive, so ChangeForward(true) is used.
-        float time = (mRt.anchoredPosition.x - nowTargetPos.x);
+        float gap = (mRt.anchoredPosition.x - nowTargetPos.x);
 
-        ChangeForward(time > 0);
+        ChangeForward(gap > 0);
 
-        float maxTime = Mathf.Abs(time / mSpeed);
+        float duration = Mathf.Abs(gap / mSpeed);
 
-        nowTween = mRt.DOLocalMove(nowTargetPos, maxTime, false);
+        nowTween = mRt.DOLocalMove(nowTargetPos, duration, false);
         nowTween.SetEase(Ease.Linear);
         return nowTween;
     }
@@ -80,10 +80,9 @@ public class SpinePetBase : MonoBehaviour
     /// </summary>
     public float GetMoveNeedTime(Vector2 target)
     {
-        float time = (mRt.anchoredPosition.x - target.x);
+        float gap = (mRt.anchoredPosition.x - target.x);
 
-        float maxTime = Mathf.Abs(time / mSpeed);
-        return maxTime;
+        return Mathf.Abs(gap / mSpeed);
     }
 
     #region  Spine动画播放
