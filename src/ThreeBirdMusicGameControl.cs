@@ -103,9 +103,7 @@ public class ThreeBirdMusicGameControl : MonoBehaviour
     /// </summary>
     public bool CheckNextNoteRight(char note)
     {
-        string streadyadd = nowMovementStr + note;
-
-        return finalMovementStr.StartsWith(streadyadd);
+        return finalMovementStr.StartsWith(nowMovementStr + note);
     }
 
     /// <summary>
