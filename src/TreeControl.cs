@@ -72,10 +72,10 @@ public class TreeControl : TreeControlBase
         {
             return;
         }
-        Transform hostdogstand = MSingleton<ScenesManager>.Ins.bTop.transform.Find("StreetStallHotDog");
-        if (hostdogstand != null)
+        Transform hotDogStall = MSingleton<ScenesManager>.Ins.bTop.transform.Find("StreetStallHotDog");
+        if (hotDogStall != null)
         {
-            if (hostdogstand.GetComponent<HotDogStallControl>().bossPickCoconut)
+            if (hotDogStall.GetComponent<HotDogStallControl>().bossPickCoconut)
             {
                 return;
             }
@@ -139,11 +139,11 @@ public class TreeControl : TreeControlBase
     /// </summary>
     void StartMoveTurtle()
     {
-        GameObject mh = MSingleton<ScenesManager>.Ins.bTop.transform.Find("XiaShuiDaoTurtle/ManholeCover").gameObject;
-        mh.GetComponent<Animator>().Play("ManholeCoverIdle");
-        GameObject turt= MSingleton<ScenesManager>.Ins.bTop.transform.Find("XiaShuiDaoTurtle/ManholeCover/jinggai/Turtle").gameObject;
-        turt.GetComponent<TurtleControl>().seeApple = true;
-        turt.transform.SetParent(MSingleton<ScenesManager>.Ins.pTop.transform);
-        turt.GetComponent<TurtleControl>().Init();
+        GameObject manholeCover = MSingleton<ScenesManager>.Ins.bTop.transform.Find("XiaShuiDaoTurtle/ManholeCover").gameObject;
+        manholeCover.GetComponent<Animator>().Play("ManholeCoverIdle");
+        GameObject turtle= MSingleton<ScenesManager>.Ins.bTop.transform.Find("XiaShuiDaoTurtle/ManholeCover/jinggai/Turtle").gameObject;
+        turtle.GetComponent<TurtleControl>().seeApple = true;
+        turtle.transform.SetParent(MSingleton<ScenesManager>.Ins.pTop.transform);
+        turtle.GetComponent<TurtleControl>().Init();
     }
 }
