@@ -30,13 +30,12 @@ public class TreeWithAnimalsControl : TreeControlBase
             return;
         if (timeInterval == 0)
         {
-            foreach (Animator a in anims)
+            foreach (Animator anim in anims)
             {
-                a.SetTrigger("play");
+                anim.SetTrigger("play");
             }
             isInAnim = true;
-            TimerBehaviour t = TimerBehaviour.AddTimer(gameObject);
-            t.StartTimer(defaultAnimTime, null, OnAnimFinish);
+            TimerBehaviour.AddTimer(gameObject).StartTimer(defaultAnimTime, null, OnAnimFinish);
         }
         else
         {
@@ -49,8 +48,7 @@ public class TreeWithAnimalsControl : TreeControlBase
                 });
             }
             isInAnim = true;
-            TimerBehaviour t = TimerBehaviour.AddTimer(gameObject);
-            t.StartTimer(defaultAnimTime * anims.Count, null, OnAnimFinish);
+            TimerBehaviour.AddTimer(gameObject).StartTimer(defaultAnimTime * anims.Count, null, OnAnimFinish);
         }
     }
 
